@@ -1,0 +1,83 @@
+using System.Windows.Forms;
+using Utilities;
+using torsaFen.SeldaTra;
+using System.Collections.Generic;
+
+namespace torsaFen.Forms.CustomControls.MissionElementUi
+{
+    /// <summary>
+    /// Editor for commands without a dedicated panel: position plus the four raw parameters.
+    /// </summary>
+    public static class UI_UnknownCommand
+    {
+        public static Control[] GenerateControls(int WaypointID, Locationwp wp)
+        {
+            List<Control> retrunControls = new List<Control>();
+
+            SingleRowButtonApplyCancel applyActionButton = new SingleRowButtonApplyCancel("Apply", "Cancel", true, true)
+            {
+                Name = "ApplyButton",
+                Visible = false
+            };
+
+
+            Control[] generatedControls = SingleRowAltitudeControl.GenerateControls(new int[] { WaypointID }, wp, () => { applyActionButton.Visible = true; });
+
+
+
+            // Assumes the altitude helper returns its altitude text box as the last control.
+            SingleRowTextBox altitudeRow = generatedControls[generatedControls.Length - 1] as SingleRowTextBox;
+
+            // Coordinates are shown as float, so precision below about a metre may be lost when
+            // applied.
+            SingleRowTextBox latitudeRow = new SingleRowTextBox("Latitude:", (float)wp.lat, float.MinValue, float.MaxValue, 1f, false);
+            SingleRowTextBox longitudeRow = new SingleRowTextBox("Longitude:", (float)wp.lng, float.MinValue, float.MaxValue, 1f, false);
+            SingleRowTextBox holdParam1Row = new SingleRowTextBox("Parameter 1:", wp.p1, float.MinValue, float.MaxValue, 1f, false);
+            SingleRowTextBox holdParam2Row = new SingleRowTextBox("Parameter 2:", wp.p2, float.MinValue, float.MaxValue, 1f, false);
+            SingleRowTextBox holdParam3Row = new SingleRowTextBox("Parameter 3:", wp.p3, float.MinValue, float.MaxValue, 1f, false);
+            SingleRowTextBox holdParam4Row = new SingleRowTextBox("Parameter 4:", wp.p4, float.MinValue, float.MaxValue, 1f, false);
+
+            holdParam1Row.OnValueChanged += (sender, e) => { applyActionButton.Visible = true; };
+            holdParam2Row.OnValueChanged += (sender, e) => { applyActionButton.Visible = true; };
+            holdParam3Row.OnValueChanged += (sender, e) => { applyActionButton.Visible = true; };
+            holdParam4Row.OnValueChanged += (sender, e) => { applyActionButton.Visible = true; };
+            latitudeRow.OnValueChanged += (sender, e) => { applyActionButton.Visible = true; };
+            longitudeRow.OnValueChanged += (sender, e) => { applyActionButton.Visible = true; };
+           
+            applyActionButton.OnApplyPressed += (sender, e) =>
+            {
+                // Parameters are written before the position; both come from the same Apply press.
+                MainView.Mission.ModifyParams(WaypointID, holdParam1Row.Value, holdParam2Row.Value, holdParam3Row.Value, holdParam4Row.Value, true);
+                PointLatLngAlt pll = new PointLatLngAlt(latitudeRow.Value, longitudeRow.Value, altitudeRow.Value);
+                MainView.Mission.ModifyPosition(pll);
+            };
+
+            // Cancel restores the rows from wp, the state captured when the panel was built.
+            applyActionButton.OnCancelPressed += (sender, e) =>
+            {
+                altitudeRow.Value = wp.alt;
+                latitudeRow.Value = (float)wp.lat;
+                longitudeRow.Value = (float)wp.lng;
+                holdParam1Row.Value = wp.p1;
+                holdParam2Row.Value = wp.p2;
+                holdParam3Row.Value = wp.p3;
+                holdParam4Row.Value = wp.p4;
+                applyActionButton.Visible = false;
+            };
+
+
+            // Added in reverse of display order, the altitude controls last.
+            retrunControls.Add(applyActionButton);
+            retrunControls.Add(holdParam4Row);
+            retrunControls.Add(holdParam3Row);
+            retrunControls.Add(holdParam2Row);
+            retrunControls.Add(holdParam1Row);
+            retrunControls.Add(longitudeRow);
+            retrunControls.Add(latitudeRow);
+            retrunControls.AddRange(generatedControls);
+            return retrunControls.ToArray();
+
+        }
+
+    }
+}
