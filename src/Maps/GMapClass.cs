@@ -32,7 +32,7 @@ namespace torsaFen.Maps
         public GMapMarkerFence CurrentFenceMarker;
         public GMapMarkerFenceCircle CurrentFenceMarkerCircle;
         public GMapMarkerLoiter CurrentLoiterMarker;
-        public GMapMarkerSurvey CurrentSurveyMarker;
+        public GMapMarkerCrossPattern CurrentSurveyMarker;
         public GMapMarkerCoridor CurrentCoridorMarker;
         public GMapMarker CurrentMarker;
         public PointLatLng MouseDownStart;
@@ -408,7 +408,7 @@ namespace torsaFen.Maps
         {
             try
             {
-                GMapMarkerSurvey m = new GMapMarkerSurvey(bounds, point, tag, textInfo)
+                GMapMarkerCrossPattern m = new GMapMarkerCrossPattern(bounds, point, tag, textInfo)
                 {
                     ToolTipMode = MarkerTooltipMode.Never,
                     ToolTipText = tag,

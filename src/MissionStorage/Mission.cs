@@ -915,15 +915,16 @@ namespace torsaFen.MissionStorage
                 return;
 
             _waypoints.Reverse();
-            // ModifyCommand applies SetDefaultValues, which can already raise a zero altitude to
-            // 35 m. The check at 791 then sees a non-zero altitude and keeps that value.
+            // The land's altitude is read before ModifyCommand, whose SetDefaultValues already
+            // raises a zero altitude to 35 m.
             if (_waypoints[0].Waypoint.id == CmdVtolLand)
             {
+                bool hadNoAltitude = _waypoints[0].Waypoint.alt == 0f;
                 ModifyCommand(0, CmdVtolTakeoff);
                 float takeoffAltitude = 35f;
                 if (_waypoints[_waypoints.Count - 1].Waypoint.id == CmdVtolTakeoff)
                     takeoffAltitude = _waypoints[_waypoints.Count - 1].Waypoint.alt;
-                if (_waypoints[0].Waypoint.alt == 0f)
+                if (hadNoAltitude)
                     ModifyAltitude(0, takeoffAltitude, false);
             }
             if (_waypoints[_waypoints.Count - 1].Waypoint.id == CmdVtolTakeoff)

@@ -60,7 +60,7 @@ namespace torsaFen.MissionStorage
 
             switch (action.type)
             {
-                case UserAction.UserActionType.moveWaypoint:
+                case USER_ACTION_TYPE.MODIFIED_POSITION:
                     MainView.Mission.ModifyPosition(action.waypointID, action.prevWaypointState.toLatLonAlt(), false, false);
                     break;
             }
@@ -73,7 +73,7 @@ namespace torsaFen.MissionStorage
 
             switch (action.type)
             {
-                case UserAction.UserActionType.moveWaypoint:
+                case USER_ACTION_TYPE.MODIFIED_POSITION:
                     MainView.Mission.ModifyPosition(action.waypointID, action.newWaypointState.toLatLonAlt(), false, false);
                     break;
             }

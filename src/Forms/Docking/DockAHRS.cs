@@ -8,7 +8,6 @@ using System.Reflection;
 using DarkUI.Docking;
 using torsaFen.Forms.Dialogs;
 using torsaFen.AlveRio;
-using MissionPlanner.Controls.Icon;
 using System.Resources;
 using System.Linq;
 using System.Text.RegularExpressions;

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using torsaFen.Forms.CustomControls.MissionElementUi;
 using torsaFen.GDMission;
-using static CurrentState;
+using static torsaFen.CurrentState;
 using System.Globalization;
 using MAVLink;
 using torsaFen.GDCommon;

@@ -1,0 +1,25 @@
+// Stand-in for the Communication library: IComm, the byte link to the vehicle.
+namespace Communication
+{
+    /// <summary>A byte link to the vehicle: open it, then read what arrived and write packets.</summary>
+    public interface IComm
+    {
+        string PortName { get; set; }
+        int BaudRate { get; set; }
+
+        /// <summary>Milliseconds Read and ReadByte wait for data; -1 waits forever.</summary>
+        int ReadTimeout { get; set; }
+
+        bool IsOpen { get; }
+
+        /// <summary>Bytes received and not yet read.</summary>
+        int BytesToRead { get; }
+
+        void Open();
+        void Close();
+        void DiscardInBuffer();
+        int Read(byte[] buffer, int offset, int count);
+        int ReadByte();
+        void Write(byte[] buffer, int offset, int count);
+    }
+}

@@ -1,0 +1,137 @@
+// Stand-in for the DarkUI control library: DarkListView and DarkListItem, an owner-drawn dark
+// list box whose items are DarkListItem objects kept in an observable collection.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using DarkUI.Config;
+
+namespace DarkUI.Controls
+{
+    /// <summary>
+    /// One row of a DarkListView; changing Text redraws the list.
+    /// </summary>
+    public class DarkListItem
+    {
+        private string _text;
+
+        public DarkListItem(string text)
+        {
+            _text = text;
+        }
+
+        public string Text
+        {
+            get { return _text; }
+            set
+            {
+                _text = value;
+                Owner?.Invalidate();
+            }
+        }
+
+        internal DarkListView Owner { get; set; }
+    }
+
+    /// <summary>
+    /// Dark list with single or extended multi selection. Items is the source of rows; the
+    /// ListBox underneath mirrors it and does selection, scrolling and hit testing.
+    /// </summary>
+    public class DarkListView : ListBox
+    {
+        public DarkListView()
+        {
+            DrawMode = DrawMode.OwnerDrawFixed;
+            ItemHeight = 20;
+            IntegralHeight = false;
+            BorderStyle = BorderStyle.None;
+            BackColor = Colors.GreyBackground;
+            ForeColor = Colors.LightText;
+            Items.CollectionChanged += OnItemsChanged;
+        }
+
+        public event EventHandler SelectedIndicesChanged;
+
+        public new ObservableCollection<DarkListItem> Items { get; } = new ObservableCollection<DarkListItem>();
+
+        /// <summary>
+        /// Selected row numbers, ascending, as a new list.
+        /// </summary>
+        public new List<int> SelectedIndices => base.SelectedIndices.Cast<int>().ToList();
+
+        public bool MultiSelect
+        {
+            get { return SelectionMode == SelectionMode.MultiExtended; }
+            set { SelectionMode = value ? SelectionMode.MultiExtended : SelectionMode.One; }
+        }
+
+        /// <summary>
+        /// Makes the row the only selected one and scrolls it into view.
+        /// </summary>
+        public void SelectItem(int index)
+        {
+            if (index < 0 || index >= base.Items.Count)
+            {
+                return;
+            }
+            ClearSelected();
+            SetSelected(index, true);
+            int rows = Math.Max(1, ClientSize.Height / ItemHeight);
+            if (index < TopIndex || index >= TopIndex + rows)
+            {
+                TopIndex = Math.Max(0, index - rows + 1);
+            }
+        }
+
+        protected override void OnSelectedIndexChanged(EventArgs e)
+        {
+            base.OnSelectedIndexChanged(e);
+            SelectedIndicesChanged?.Invoke(this, e);
+        }
+
+        protected override void OnDrawItem(DrawItemEventArgs e)
+        {
+            if (e.Index < 0 || e.Index >= base.Items.Count)
+            {
+                return;
+            }
+            bool selected = (e.State & DrawItemState.Selected) != 0;
+            Color back = selected ? Colors.BlueSelection : (e.Index % 2 == 0 ? BackColor : Colors.HeaderBackground);
+            using (var brush = new SolidBrush(back))
+            {
+                e.Graphics.FillRectangle(brush, e.Bounds);
+            }
+            var textBounds = new Rectangle(e.Bounds.X + 4, e.Bounds.Y, e.Bounds.Width - 8, e.Bounds.Height);
+            TextRenderer.DrawText(e.Graphics, ((DarkListItem)base.Items[e.Index]).Text, Font, textBounds, Colors.LightText,
+                TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
+        }
+
+        private void OnItemsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            switch (e.Action)
+            {
+                case NotifyCollectionChangedAction.Add:
+                    for (int i = 0; i < e.NewItems.Count; i++)
+                    {
+                        ((DarkListItem)e.NewItems[i]).Owner = this;
+                        base.Items.Insert(e.NewStartingIndex + i, e.NewItems[i]);
+                    }
+                    break;
+                case NotifyCollectionChangedAction.Remove:
+                    base.Items.RemoveAt(e.OldStartingIndex);
+                    break;
+                default:
+                    base.Items.Clear();
+                    foreach (var item in Items)
+                    {
+                        item.Owner = this;
+                        base.Items.Add(item);
+                    }
+                    break;
+            }
+        }
+    }
+}
