@@ -126,6 +126,12 @@ namespace torsaFen.MissionStorage
         public event EventHandler<CollectionChangedEventArguments> CollectionChanged;
 
         /// <summary>
+        /// Raised when a user moves a waypoint, with the waypoint before and after the move, so
+        /// that the move can be undone.
+        /// </summary>
+        public event EventHandler<EventArgsUserAction> UserActionPerformed;
+
+        /// <summary>
         /// Central change hook. It runs before subscribers are notified, so subscribers already see
         /// the updated HomePosition and tags.
         /// </summary>
@@ -689,7 +695,8 @@ namespace torsaFen.MissionStorage
             if (wpID < 0)
                 return;
             _waypoints[wpID].Position = pnew;
-            Locationwp wp = _waypoints[wpID].Waypoint;
+            Locationwp previous = _waypoints[wpID].Waypoint;
+            Locationwp wp = previous;
             wp.lat = pnew.Lat;
             wp.lng = pnew.Lng;
             if (!double.IsNaN(pnew.Alt))
@@ -697,6 +704,8 @@ namespace torsaFen.MissionStorage
             if (wp.id == CmdDoSetRoiLocation)
                 wp.alt = (float)srtm.getAltitude(wp.lat, wp.lng, 16d).alt;
             _waypoints[wpID].Waypoint = wp;
+            if (userAction)
+                UserActionPerformed?.Invoke(this, new EventArgsUserAction { isUserAction = true, Action = new UserAction { type = USER_ACTION_TYPE.MODIFIED_POSITION, waypointID = wpID, prevWaypointState = previous, newWaypointState = wp } });
             if (!silent)
                 OnCollectionChanged(_waypoints, new CollectionChangedEventArguments { Action = Action.Modify, ItemID = wpID });
         }

@@ -23,6 +23,7 @@ namespace torsaFen.MissionStorage
                     return;
                 Clear();
             };
+            _mission.UserActionPerformed += (s, e) => AddActionLog(e.Action);
         }
 
         private void Clear()
