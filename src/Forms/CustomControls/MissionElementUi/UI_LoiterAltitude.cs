@@ -1,15 +1,25 @@
-using System;
 using System.Windows.Forms;
-using torsaFen.MissionStorage;
+using torsaFen.SeldaTra;
 using Utilities;
 
 namespace torsaFen.Forms.CustomControls.MissionElementUi
 {
+    /// <summary>
+    /// Editor for loiter-to-altitude: the loiter radius (held in p2), applied when it changes.
+    /// </summary>
     public static class UI_LoiterAltitude
     {
         public static Control[] GenerateControls(int WaypointID, Locationwp wp)
         {
-            throw new NotImplementedException();
+            SingleRowTextBox radiusRow = new SingleRowTextBox("Radius (" + MainView.UnitsConverter.GetDistanceUnits + "):",
+                (float)MainView.UnitsConverter.DistanceToDisplayUnits(wp.p2), 0f, (float)MainView.UnitsConverter.DistanceToDisplayUnits(100000), 10f, true);
+
+            radiusRow.OnValueChanged += (sender, e) =>
+            {
+                MainView.Mission.ModifyLoiterRadius(WaypointID, (float)MainView.UnitsConverter.DistanceToApUnits(radiusRow.Value));
+            };
+
+            return new Control[] { radiusRow };
         }
     }
 }
