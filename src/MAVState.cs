@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 
 namespace torsaFen
 {
@@ -15,53 +16,92 @@ namespace torsaFen
 
         public event EventHandler<MAVLink.MAVLinkMessage> OnPacketReceived;
 
+        private readonly ConcurrentDictionary<uint, MAVLink.MAVLinkMessage> _packets = new ConcurrentDictionary<uint, MAVLink.MAVLinkMessage>();
+
         public MAVState()
         {
             cs.parent = this;
         }
 
-        public MAVLinkParamList param
+        public MAVLinkParamList param { get; } = new MAVLinkParamList();
+
+        /// <summary>
+        /// Keeps packet as the latest of its message id, marks the link alive and passes the
+        /// packet to the OnPacketReceived handlers (on the link's reader thread).
+        /// </summary>
+        internal void addPacket(MAVLink.MAVLinkMessage packet)
         {
-            get { throw new NotImplementedException(); }
+            _packets[packet.msgid] = packet;
+            lastvalidpacket = DateTime.Now;
+            OnPacketReceived?.Invoke(this, packet);
         }
 
+        /// <summary>
+        /// The latest packet of msgid not yet cleared, or null.
+        /// </summary>
         public MAVLink.MAVLinkMessage getPacket(uint msgid)
         {
-            throw new NotImplementedException();
+            MAVLink.MAVLinkMessage packet;
+            _packets.TryGetValue(msgid, out packet);
+            return packet;
         }
 
         public MAVLink.MAVLinkMessage getPacket(MAVLink.MAVLINK_MSG_ID msgid)
         {
-            throw new NotImplementedException();
+            return getPacket((uint)msgid);
         }
 
         public void clearPacket(uint msgid)
         {
-            throw new NotImplementedException();
+            MAVLink.MAVLinkMessage packet;
+            _packets.TryRemove(msgid, out packet);
         }
 
         public void clearPacket(MAVLink.MAVLINK_MSG_ID msgid)
         {
-            throw new NotImplementedException();
+            clearPacket((uint)msgid);
         }
     }
 
     /// <summary>
-    /// The vehicle's parameters by name.
+    /// The vehicle's parameters by name, as far as it has reported them (PARAM_VALUE). A name it
+    /// has not reported gives null.
     /// </summary>
     public class MAVLinkParamList
     {
+        private readonly ConcurrentDictionary<string, MAVLinkParam> _params = new ConcurrentDictionary<string, MAVLinkParam>();
+
         public MAVLinkParam this[string name]
         {
-            get { throw new NotImplementedException(); }
+            get
+            {
+                MAVLinkParam param;
+                _params.TryGetValue(name, out param);
+                return param;
+            }
+            internal set { _params[name] = value; }
         }
     }
 
+    /// <summary>
+    /// One reported parameter: its value and the type the vehicle gave it (MAV_PARAM_TYPE), which
+    /// a PARAM_SET of it repeats.
+    /// </summary>
     public class MAVLinkParam
     {
+        private readonly float _value;
+
+        internal byte Type { get; }
+
+        public MAVLinkParam(float value, byte type)
+        {
+            _value = value;
+            Type = type;
+        }
+
         public float GetValue()
         {
-            throw new NotImplementedException();
+            return _value;
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Threading.Tasks;
 using System.Windows.Forms;
+using DarkUI.Forms;
 using torsaFen.Forms.Docking;
 using torsaFen.MissionStorage;
 using Utilities;
@@ -47,6 +49,58 @@ namespace torsaFen
             Text = "torsaFen";
             Width = 1280;
             Height = 800;
+        }
+
+        /// <summary>
+        /// Finds the vehicle's port with SerialScan, resets the telemetry state, opens the link on
+        /// that port and raises Connected. When no port answers or the port does not open, the
+        /// user is told and nothing is raised.
+        /// </summary>
+        public static void Connect()
+        {
+            SerialScan.Scan();
+            if (!SerialScan.foundport)
+            {
+                DarkMessageBox.ShowWarning("No vehicle found on the serial ports.", "Connect", DarkDialogButton.Ok);
+                return;
+            }
+            try
+            {
+                // Reset before the link's threads start, so no telemetry pass holds the state.
+                MavInterface.MAV.cs.ResetInternals();
+                MavInterface.MAV.cs.ResetState();
+                MavInterface.BaseStream.PortName = SerialScan.portName;
+                // SerialScan keeps only the port's name; 57600 is the rate it tries first.
+                MavInterface.BaseStream.BaudRate = 57600;
+                MavInterface.Open();
+            }
+            catch (Exception ex)
+            {
+                log.Error("MainView: Unable to open " + SerialScan.portName, ex);
+                DarkMessageBox.ShowError("Unable to open " + SerialScan.portName + ".", "Connect", DarkDialogButton.Ok);
+                return;
+            }
+            Connected?.Invoke(null, EventArgs.Empty);
+
+            // DockAHRS takes the battery thresholds from the parameter list: ask the vehicle.
+            Task.Run(() =>
+            {
+                try
+                {
+                    MavInterface.RequestParam("BAT_LOW_THR");
+                    MavInterface.RequestParam("BAT_CRIT_THR");
+                }
+                catch (Exception ex)
+                {
+                    log.Warning("MainView: Battery thresholds not read.", ex);
+                }
+            });
+        }
+
+        public static void Disconnect()
+        {
+            MavInterface.Close();
+            Disconnected?.Invoke(null, EventArgs.Empty);
         }
 
         public void ExecuteAsAdmin()

@@ -1,0 +1,208 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using DarkUI.Forms;
+using torsaFen.MissionStorage;
+using Utilities;
+using Xunit;
+
+namespace torsaFen.Tests
+{
+    /// <summary>
+    /// Runs the vehicle stand-in on one end of a socat pseudo-terminal pair and keeps
+    /// MainView.MavInterface open on the other end while the tests run.
+    /// </summary>
+    public class VehicleLink : IDisposable
+    {
+        public readonly string Dir = Path.Combine(Path.GetTempPath(), "torsaFen-link-" + Guid.NewGuid().ToString("N"));
+        public readonly byte[] Log = new byte[1000];
+        public readonly Process Vehicle;
+        private readonly Process _socat;
+
+        public VehicleLink()
+        {
+            Directory.CreateDirectory(Dir);
+            new Random(4).NextBytes(Log);
+            File.WriteAllBytes(Dir + "/flight.log", Log);
+            _socat = Process.Start(new ProcessStartInfo("socat", $"PTY,link={Dir}/gcs,raw,echo=0 PTY,link={Dir}/vehicle,raw,echo=0") { UseShellExecute = false });
+            WaitFor(() => File.Exists(Dir + "/gcs") && File.Exists(Dir + "/vehicle"));
+            Vehicle = Process.Start(new ProcessStartInfo("mono", $"{Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VehicleStandIn.exe")} {Dir}/vehicle --armed --log {Dir}/flight.log") { UseShellExecute = false });
+            MainView.MavInterface.BaseStream.PortName = Dir + "/gcs";
+            MainView.MavInterface.Open();
+            WaitFor(() => MainView.MavInterface.MAV.sysid != 0);
+            if (MainView.MavInterface.MAV.sysid == 0)
+                throw new InvalidOperationException("The vehicle stand-in does not answer.");
+        }
+
+        public static void WaitFor(Func<bool> condition)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(10); !condition() && DateTime.Now < end;)
+                Thread.Sleep(50);
+        }
+
+        public void Dispose()
+        {
+            MainView.MavInterface.Close();
+            Vehicle.Kill();
+            _socat.Kill();
+            Directory.Delete(Dir, true);
+        }
+    }
+
+    public class VehicleLinkTests : IClassFixture<VehicleLink>
+    {
+        private readonly VehicleLink _link;
+
+        public VehicleLinkTests(VehicleLink link)
+        {
+            _link = link;
+        }
+
+        private static Locationwp Wp(ushort id, double lat, double lng, float alt, float p1 = 0)
+        {
+            return new Locationwp { id = id, lat = lat, lng = lng, alt = alt, p1 = p1, frame = 3 };
+        }
+
+        /// <summary>
+        /// Runs action while a second thread closes each DarkMessageBox it shows; gives the first
+        /// box's message, or null when none was shown.
+        /// </summary>
+        private static string MessageShownBy(Action action)
+        {
+            string message = null;
+            bool done = false;
+            Thread closer = new Thread(() =>
+            {
+                for (; !done; Thread.Sleep(100))
+                {
+                    foreach (DarkMessageBox box in Application.OpenForms.OfType<DarkMessageBox>().Where(form => form.IsHandleCreated && form.Visible).ToList())
+                    {
+                        message = message ?? (string)typeof(DarkMessageBox).GetField("_message", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+                        box.Invoke((Action)box.Close);
+                    }
+                }
+            });
+            closer.Start();
+            action();
+            done = true;
+            closer.Join();
+            return message;
+        }
+
+        [Fact]
+        public void UploadedMissionWithSurveyFencesAndRallyPointDownloadTheSame()
+        {
+            Mission mission = new Mission();
+            mission.AddWP(Wp(84, 48.1372, 11.5755, 40f));
+            mission.AddWP(Wp(16, 48.1391234, 11.5787654, 90f, 5f));
+            mission.AddWP(Wp(50000, 48.1385, 11.5770, 100f));
+            ((SurveyMissionItem)mission.GetWaypoint(2)).Spacing = 50;
+            mission.AddWP(Wp(85, 48.1372, 11.5755, 0f));
+            mission.AddFence(Wp(5001, 48.1380, 11.5770, 0f));
+            mission.AddFence(Wp(5004, 48.1400, 11.5800, 0f, 250f));
+            mission.AddRally(Wp(5100, 48.1365, 11.5741, 60f));
+            Mission back = new Mission();
+            ProgressBar progress = new ProgressBar();
+
+            Assert.Null(MessageShownBy(() =>
+            {
+                mission.UploadWPS(progress);
+                back.DownloadWPS(progress);
+            }));
+
+            List<Locationwp> sent = mission.GeneratePlainMission(), got = back.GeneratePlainMission();
+            Assert.Equal(sent.Count, got.Count);
+            for (int i = 0; i < sent.Count; i++)
+            {
+                Locationwp a = sent[i], b = got[i];
+                Assert.Equal(new object[] { a.id, (byte)Common.getWaypointFrame(a.id, (MAVLink.MAV_FRAME)a.frame), a.alt, a.p1, a.p2, a.p3, a.p4 },
+                             new object[] { b.id, b.frame, b.alt, b.p1, b.p2, b.p3, b.p4 });
+                Assert.Equal(a.lat, b.lat, 6);
+                Assert.Equal(a.lng, b.lng, 6);
+            }
+            Assert.Equal(new ushort[] { 5001, 5004 }, back.GetGeoFences().Select(fence => fence.Waypoint.id));
+            Assert.Equal(4, back.GetFence(0).Bounds.Count);
+            for (int i = 0; i < 4; i++)
+            {
+                Assert.Equal(mission.GetFence(0).Bounds[i].Lat, back.GetFence(0).Bounds[i].Lat, 6);
+                Assert.Equal(mission.GetFence(0).Bounds[i].Lng, back.GetFence(0).Bounds[i].Lng, 6);
+            }
+            Assert.Equal(250f, back.GetFence(1).Waypoint.p1);
+            Assert.Equal(48.14, back.GetFence(1).Waypoint.lat, 6);
+            Assert.Equal(1, back.RallypointCount);
+            Assert.Equal(new[] { 48.1365, 11.5741, 60 }, new[] { back.GetRally(0).Waypoint.lat, back.GetRally(0).Waypoint.lng, back.GetRally(0).Waypoint.alt }.Select(v => Math.Round(v, 6)));
+        }
+
+        [Fact]
+        public void TelemetryReachesCurrentState()
+        {
+            CurrentState cs = MainView.MavInterface.MAV.cs;
+
+            VehicleLink.WaitFor(() => cs.IsVehicleArmed && cs.VehicleBatteryRemaining > 0 && cs.VehicleAltitude != 0);
+
+            Assert.True(cs.IsVehicleArmed);
+            Assert.Equal("LOITER", cs.VehicleFlightMode);
+            Assert.Equal(76, cs.VehicleBatteryRemaining);
+            Assert.Equal(new[] { 48.1372, 11.5755, 50 }, new[] { cs.VehicleLatitude, cs.VehicleLongitude, cs.VehicleAltitude }.Select(v => Math.Round(v, 6)));
+            Assert.True(cs.datetime > DateTime.Now.AddSeconds(-2));
+        }
+
+        [Fact]
+        public void SetParamChangesTheVehiclesValue()
+        {
+            MAVLinkInterface mav = MainView.MavInterface;
+            mav.RequestParam("BAT_CAPACITY");
+            float capacity = mav.MAV.param["BAT_CAPACITY"].GetValue() + 2000;
+
+            Assert.True(mav.setParam("BAT_CAPACITY", capacity));
+
+            // Asked again, so the value is the vehicle's answer, not the one just set.
+            mav.RequestParam("BAT_CAPACITY");
+            Assert.Equal(capacity, mav.MAV.param["BAT_CAPACITY"].GetValue());
+        }
+
+        private class NoProgress : IProgressReporterDialog
+        {
+            public event EventHandler Aborted { add { } remove { } }
+
+            public void UpdateStatus(string status)
+            {
+            }
+        }
+
+        [Fact]
+        public void LogDownloadWritesTheVehiclesLogByteForByte()
+        {
+            string file = _link.Dir + "/downloaded.log";
+
+            Task download = Task.Run(() => new LogDownloadController(MainView.MavInterface).DownloadToFile(new NoProgress(), 1, file, 1000));
+
+            Assert.True(SpinWait.SpinUntil(() => download.IsCompleted, 30000));
+            Assert.Null(download.Exception);
+            Assert.Equal(_link.Log, File.ReadAllBytes(file));
+        }
+
+        [Fact]
+        public void TransferFromASilentVehicleEndsInTheTimeoutMessage()
+        {
+            string vehicle = _link.Vehicle.Id.ToString();
+            ProgressBar progress = new ProgressBar();
+            Process.Start("kill", "-STOP " + vehicle).WaitForExit();
+            string message;
+            // A link that waited for ever would get its answers once the vehicle resumes, and
+            // show no message.
+            using (new System.Threading.Timer(state => Process.Start("kill", "-CONT " + vehicle).WaitForExit(), null, 15000, Timeout.Infinite))
+            {
+                message = MessageShownBy(() => new Mission().DownloadWPS(progress));
+            }
+            Process.Start("kill", "-CONT " + vehicle).WaitForExit();
+            Assert.Equal("Autopilot: Operation timeout. Please retry...", message);
+        }
+    }
+}
