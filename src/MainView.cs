@@ -1,7 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Security.Principal;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using DarkUI.Forms;
+using FenvaRa;
+using torsaFen.ModuleManager;
 using torsaFen.Forms.Docking;
 using torsaFen.MissionStorage;
 using Utilities;
@@ -28,6 +33,8 @@ namespace torsaFen
         public static event EventHandler Disconnected;
         public static event EventHandler ColorModeSwitched;
 
+        private const string PlanFilter = "Plan (*.plan)|*.plan";
+
         private static MainView _instance;
 
         /// <summary>
@@ -43,12 +50,92 @@ namespace torsaFen
             return _instance;
         }
 
+        private ICollection<IPlugin> _plugins = new List<IPlugin>();
+
         public MainView()
         {
             _instance = this;
-            Text = "torsaFen";
-            Width = 1280;
-            Height = 800;
+            InitializeComponent();
+            Text = "torsaFen " + ProductVersion;
+
+            // The map comes first: the other docks hook it when they are built.
+            _dockMap = new DockMap();
+            _dockWaypoints = new DockWaypoints();
+            DockPanel.AddContent(_dockMap);
+            DockPanel.AddContent(_dockWaypoints);
+            DockPanel.AddContent(new DockWaypointManager());
+            DockPanel.AddContent(new DockAHRS());
+            DockPanel.AddContent(new DockElevationPlot());
+
+            HookEvents();
+        }
+
+        private void HookEvents()
+        {
+            Load += (sender, e) => LoadPlugins();
+            FormClosing += (sender, e) =>
+            {
+                foreach (IPlugin plugin in _plugins)
+                    plugin.RunOnClose();
+                if (MavInterface.BaseStream.IsOpen)
+                    Disconnect();
+            };
+
+            connectToolStripMenuItem.Click += (sender, e) =>
+            {
+                if (!MavInterface.BaseStream.IsOpen)
+                    Connect();
+            };
+            disconnectToolStripMenuItem.Click += (sender, e) => Disconnect();
+            readMissionToolStripMenuItem.Click += (sender, e) => Task.Run(() => Mission.DownloadWPS(SyncProgress));
+            writeMissionToolStripMenuItem.Click += (sender, e) => Task.Run(() => Mission.UploadWPS(SyncProgress));
+            openPlanToolStripMenuItem.Click += (sender, e) =>
+            {
+                using (OpenFileDialog dialog = new OpenFileDialog { Filter = PlanFilter })
+                {
+                    if (dialog.ShowDialog(this) == DialogResult.OK)
+                        Mission.LoadFromFile(dialog.FileName);
+                }
+            };
+            savePlanToolStripMenuItem.Click += (sender, e) =>
+            {
+                using (SaveFileDialog dialog = new SaveFileDialog { Filter = PlanFilter, FileName = Mission.MissionFilename })
+                {
+                    if (dialog.ShowDialog(this) == DialogResult.OK)
+                        Mission.SaveToFile(dialog.FileName);
+                }
+            };
+            exportCsvToolStripMenuItem.Click += (sender, e) =>
+            {
+                using (SaveFileDialog dialog = new SaveFileDialog { Filter = "CSV (*.csv)|*.csv" })
+                {
+                    if (dialog.ShowDialog(this) == DialogResult.OK)
+                        Mission.SaveToFile_CSV(dialog.FileName);
+                }
+            };
+            reverseMissionToolStripMenuItem.Click += (sender, e) => Mission.ReverseMission();
+            undoToolStripMenuItem.Click += (sender, e) => Mission.Undo();
+            redoToolStripMenuItem.Click += (sender, e) => Mission.Redo();
+            moduleManagerToolStripMenuItem.Click += (sender, e) => DockPanel.AddContent(new ModuleManagerUI { DockText = "Module manager" });
+        }
+
+        /// <summary>
+        /// Carries out the plugin removals and updates left by the module manager, then loads the
+        /// plugins and docks their windows. When a pending step needs admin rights the program
+        /// restarts instead, and the new instance loads them.
+        /// </summary>
+        private void LoadPlugins()
+        {
+            bool isAdmin = new WindowsPrincipal(WindowsIdentity.GetCurrent()).IsInRole(WindowsBuiltInRole.Administrator);
+            if (!PluginLoader.DeletePengingPlugins(isAdmin) || !PluginLoader.ExtractPengingPlugins(isAdmin))
+                return;
+            _plugins = PluginLoader.LoadPlugins() ?? new List<IPlugin>();
+            foreach (IPlugin plugin in _plugins)
+            {
+                plugin.RunOnStart();
+                if (plugin.pluginUI != null)
+                    DockPanel.AddContent(plugin.pluginUI);
+            }
         }
 
         /// <summary>
@@ -103,9 +190,18 @@ namespace torsaFen
             Disconnected?.Invoke(null, EventArgs.Empty);
         }
 
+        /// <summary>
+        /// Starts the program again, with admin rights where the system asks for them, and closes
+        /// this instance.
+        /// </summary>
         public void ExecuteAsAdmin()
         {
-            throw new NotImplementedException();
+            ProcessStartInfo info = Type.GetType("Mono.Runtime") != null
+                ? new ProcessStartInfo("mono", "\"" + Application.ExecutablePath + "\"") { UseShellExecute = false }
+                : new ProcessStartInfo(Application.ExecutablePath) { Verb = "runas" };
+            info.WorkingDirectory = Environment.CurrentDirectory;
+            Process.Start(info);
+            Close();
         }
     }
 }

@@ -123,7 +123,9 @@ namespace VehicleStandIn
                 case MAVLINK_MSG_ID.GLOBAL_POSITION_INT:
                     return new mavlink_global_position_int_t { time_boot_ms = bootMs, lat = lat, lon = lng, alt = (int)((HomeAlt + Height) * 1000), relative_alt = (int)(Height * 1000), hdg = 9000 };
                 case MAVLINK_MSG_ID.ATTITUDE:
-                    return new mavlink_attitude_t { time_boot_ms = bootMs, roll = 0.05f, pitch = 0.02f, yaw = (float)(Math.PI / 2) };
+                    // The vehicle sways slowly and turns, so the horizon has something to show.
+                    double t = bootMs / 1000.0;
+                    return new mavlink_attitude_t { time_boot_ms = bootMs, roll = (float)(0.3 * Math.Sin(t / 3)), pitch = (float)(0.1 * Math.Sin(t / 5)), yaw = (float)(t / 10 % (2 * Math.PI)) };
                 case MAVLINK_MSG_ID.VFR_HUD:
                     return new mavlink_vfr_hud_t { airspeed = 0.4f, alt = HomeAlt + Height, heading = 90, throttle = 45 };
                 case MAVLINK_MSG_ID.FLIGHT_INFORMATION:

@@ -42,6 +42,8 @@ namespace DarkUI.Controls
     /// </summary>
     public class DarkListView : ListBox
     {
+        private List<int> _reported = new List<int>();
+
         public DarkListView()
         {
             DrawMode = DrawMode.OwnerDrawFixed;
@@ -51,6 +53,13 @@ namespace DarkUI.Controls
             BackColor = Colors.GreyBackground;
             ForeColor = Colors.LightText;
             Items.CollectionChanged += OnItemsChanged;
+            // Mono selects on the press but reports it on the release; report it on the press, as
+            // Windows does, so that a handler starting a drag on the press does not swallow it.
+            MouseDown += (sender, e) =>
+            {
+                if (!SelectedIndices.SequenceEqual(_reported))
+                    OnSelectedIndexChanged(e);
+            };
         }
 
         public event EventHandler SelectedIndicesChanged;
@@ -89,6 +98,7 @@ namespace DarkUI.Controls
         protected override void OnSelectedIndexChanged(EventArgs e)
         {
             base.OnSelectedIndexChanged(e);
+            _reported = SelectedIndices;
             SelectedIndicesChanged?.Invoke(this, e);
         }
 
@@ -125,6 +135,8 @@ namespace DarkUI.Controls
                     break;
                 default:
                     base.Items.Clear();
+                    // Mono keeps the old first visible row after a clear; selecting a row above it then fails.
+                    TopIndex = 0;
                     foreach (var item in Items)
                     {
                         item.Owner = this;
