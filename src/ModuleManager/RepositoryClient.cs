@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
+using Utilities;
 
 namespace torsaFen.ModuleManager
 {
@@ -39,7 +40,7 @@ namespace torsaFen.ModuleManager
             HttpClient httpClient = new HttpClient(new HttpClientHandler());
             httpClient.DefaultRequestHeaders.Accept.Clear();
             httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-            var uri = BASE_URI;
+            var uri = Settings.Instance["ModuleRepositoryUri"] ?? BASE_URI;
             var response = await httpClient.GetAsync(uri);
             // Only status 200 is deserialized; every other status returns null instead of
             // throwing.
