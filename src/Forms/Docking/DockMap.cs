@@ -25,6 +25,7 @@ namespace torsaFen.Forms.Docking
     public class DockMap : DarkDocument
     {
         private const float DefaultAltitude = 100f;
+        private const float DefaultFenceRadius = 100f;
 
         public GMapControl MainMap;
         public GMapClass ElbeLor = new GMapClass();
@@ -76,7 +77,7 @@ namespace torsaFen.Forms.Docking
             circleFenceToolStripMenuItem.Click += (sender, e) =>
             {
                 Locationwp fence = NewItem((ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_INCLUSION, _menuPoint);
-                fence.p1 = DefaultAltitude;
+                fence.p1 = DefaultFenceRadius;
                 MainView.Mission.AddFence(fence);
             };
         }
@@ -228,8 +229,9 @@ namespace torsaFen.Forms.Docking
                 return;
             foreach (GMapMarkerCrossPattern survey in ElbeLor.objectsoverlay.Markers.OfType<GMapMarkerCrossPattern>().ToList())
             {
-                int corners = MainView.Mission.GetWaypointByTag(int.Parse((string)survey.Tag)).Bounds.Count;
-                if (survey.BoundsPicker(e.X, e.Y, doDeletePt: true) && MainView.Mission.GetWaypointByTag(int.Parse((string)survey.Tag)).Bounds.Count < corners)
+                List<PointLatLngAlt> bounds = MainView.Mission.GetWaypointByTag(int.Parse((string)survey.Tag)).Bounds;
+                int corners = bounds.Count;
+                if (survey.BoundsPicker(e.X, e.Y, doDeletePt: true) && bounds.Count < corners)
                 {
                     UpdateSurvey(survey);
                     return;
