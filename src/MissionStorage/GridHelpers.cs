@@ -18,7 +18,8 @@ namespace torsaFen.MissionStorage
                 return 0;
 
             // close the polygon temporarily if it is not closed yet
-            if (polygon[0] != polygon[polygon.Count - 1])
+            bool closedHere = polygon[0] != polygon[polygon.Count - 1];
+            if (closedHere)
                 polygon.Add(polygon[0]);
 
             var ctfac = new CoordinateTransformationFactory();
@@ -48,8 +49,8 @@ namespace torsaFen.MissionStorage
 
             double areasum = (sum1 - sum2) / 2;
 
-            // remove the temp close
-            if (polygon[0] == polygon[polygon.Count - 1])
+            // remove the temp close, and only that
+            if (closedHere)
                 polygon.RemoveAt(polygon.Count - 1);
 
             return Math.Abs(areasum);
