@@ -106,7 +106,8 @@ namespace torsaFen.Tests
             Row<SingleRowTextBox>(rows, "Angle").Value = 30f;
             Press(rows, "Apply");
             Assert.Equal(new[] { 30d, 150d }, new[] { survey.Angle, survey.Altitude });
-            Assert.Equal(survey.Camera.GetGroundResolution(150).GSD_CM.ToString("0.00"), Row<SingleRowTable>(rows, "Ground Sampling").Value);
+            // First preset (13.2 mm sensor, 8.8 mm lens, 5472 px) at 150 m: 13.2 * 150 / 8.8 = 225 m, / 5472 px = 4.11 cm.
+            Assert.Equal("4.11", Row<SingleRowTable>(rows, "Ground Sampling").Value);
         }
 
         [Fact]

@@ -59,7 +59,7 @@ namespace torsaFen.Tests
         }
 
         [Fact]
-        public void DraggedWaypointMovesAndUndoPutsItBack()
+        public void DraggedWaypointIsUndoneAndRedoneUntilAnAddClearsTheHistory()
         {
             Click(400, 300);
             Locationwp before = MainView.Mission.GetWaypoint(0).Waypoint;
@@ -76,6 +76,12 @@ namespace torsaFen.Tests
             MainView.Mission.Undo();
             Assert.Equal(before.lat, MainView.Mission.GetWaypoint(0).Waypoint.lat);
             Assert.Equal(before.lng, MainView.Mission.GetWaypoint(0).Waypoint.lng);
+            MainView.Mission.Redo();
+            Assert.Equal(dropped.Lng, MainView.Mission.GetWaypoint(0).Waypoint.lng, 9);
+
+            Click(100, 100);
+            MainView.Mission.Undo();
+            Assert.Equal(dropped.Lng, MainView.Mission.GetWaypoint(0).Waypoint.lng, 9);
         }
 
         [Fact]

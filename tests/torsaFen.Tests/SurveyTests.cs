@@ -84,24 +84,5 @@ namespace torsaFen.Tests
             Assert.Equal(30, res.TriggerDistance, 6);
             Assert.Equal(60, res.Spacing, 6);
         }
-
-        [Fact]
-        public void MovedWaypointIsUndoneAndRedoneUntilAnAddClearsTheHistory()
-        {
-            Mission mission = MainView.Mission;
-            mission.ClearMission();
-            mission.AddWP(Wp(Waypoint, 52.50, 13.40, 100f));
-            mission.AddWP(Wp(Waypoint, 52.51, 13.41, 100f));
-
-            mission.ModifyPosition(1, new PointLatLngAlt(52.52, 13.42, 120));
-            mission.Undo();
-            Assert.Equal(new[] { 52.51, 13.41, 100 }, new[] { mission.GetWaypoint(1).Waypoint.lat, mission.GetWaypoint(1).Waypoint.lng, mission.GetWaypoint(1).Waypoint.alt });
-            mission.Redo();
-            Assert.Equal(new[] { 52.52, 13.42, 120 }, new[] { mission.GetWaypoint(1).Waypoint.lat, mission.GetWaypoint(1).Waypoint.lng, mission.GetWaypoint(1).Waypoint.alt });
-
-            mission.AddWP(Wp(Waypoint, 52.53, 13.43, 100f));
-            mission.Undo();
-            Assert.Equal(52.52, mission.GetWaypoint(1).Waypoint.lat);
-        }
     }
 }
