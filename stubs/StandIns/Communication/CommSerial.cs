@@ -10,8 +10,8 @@ namespace Communication
     /// <summary>
     /// A serial link on a device file (/dev/ttyUSB0, a pseudo-terminal, ...). Open sets raw mode
     /// and the baud rate with stty and opens the file; a background thread buffers what arrives.
-    /// Read and ReadByte take from that buffer: with nothing buffered they wait up to ReadTimeout
-    /// ms and then throw TimeoutException (as System.IO.Ports.SerialPort does); a count of 0
+    /// Read takes from that buffer: with nothing buffered it waits up to ReadTimeout ms and
+    /// then throws TimeoutException (as System.IO.Ports.SerialPort does); a count of 0
     /// returns 0 at once. If the device fails (unplugged), IsOpen turns false and reads throw
     /// IOException once the buffer is empty.
     /// </summary>
@@ -106,13 +106,6 @@ namespace Communication
                 Buffer.BlockCopy(_buffer, n, _buffer, 0, _count);
                 return n;
             }
-        }
-
-        public int ReadByte()
-        {
-            var one = new byte[1];
-            Read(one, 0, 1);
-            return one[0];
         }
 
         public void Write(byte[] buffer, int offset, int count)

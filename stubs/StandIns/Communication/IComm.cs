@@ -7,7 +7,7 @@ namespace Communication
         string PortName { get; set; }
         int BaudRate { get; set; }
 
-        /// <summary>Milliseconds Read and ReadByte wait for data; -1 waits forever.</summary>
+        /// <summary>Milliseconds Read waits for data; -1 waits forever.</summary>
         int ReadTimeout { get; set; }
 
         bool IsOpen { get; }
@@ -19,7 +19,6 @@ namespace Communication
         void Close();
         void DiscardInBuffer();
         int Read(byte[] buffer, int offset, int count);
-        int ReadByte();
         void Write(byte[] buffer, int offset, int count);
     }
 }

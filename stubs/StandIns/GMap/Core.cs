@@ -1,5 +1,5 @@
-// Stand-in for the GMap.NET core types: geographic and pixel points, the geocoder status, the map
-// event delegates and the web-mercator projection the map control draws with.
+// Stand-in for the GMap.NET core types: geographic and pixel points, the geocoder status and the
+// web-mercator projection the map control draws with.
 using System;
 
 namespace GMap.NET
@@ -9,8 +9,6 @@ namespace GMap.NET
     /// </summary>
     public struct PointLatLng
     {
-        public static readonly PointLatLng Empty = new PointLatLng();
-
         private double _lat;
         private double _lng;
 
@@ -23,9 +21,6 @@ namespace GMap.NET
         public double Lat { get => _lat; set => _lat = value; }
 
         public double Lng { get => _lng; set => _lng = value; }
-
-        /// <summary>True for (0, 0), the value of <see cref="Empty"/>.</summary>
-        public bool IsEmpty => _lat == 0 && _lng == 0;
 
         public static bool operator ==(PointLatLng a, PointLatLng b) => a._lat == b._lat && a._lng == b._lng;
 
@@ -44,8 +39,6 @@ namespace GMap.NET
     /// </summary>
     public struct GPoint
     {
-        public static readonly GPoint Empty = new GPoint();
-
         public GPoint(long x, long y)
         {
             X = x;
@@ -57,8 +50,6 @@ namespace GMap.NET
         public long Y { get; set; }
 
         public static GPoint operator +(GPoint a, GPoint b) => new GPoint(a.X + b.X, a.Y + b.Y);
-
-        public static GPoint operator -(GPoint a, GPoint b) => new GPoint(a.X - b.X, a.Y - b.Y);
 
         public override string ToString() => "{X=" + X + ", Y=" + Y + "}";
     }
@@ -72,12 +63,6 @@ namespace GMap.NET
         UNKNOWN_ERROR = -1,
         OK = 0,
     }
-
-    /// <summary>Raised when the map centre moves.</summary>
-    public delegate void PositionChanged(PointLatLng point);
-
-    /// <summary>Raised when the map zoom changes.</summary>
-    public delegate void MapZoomChanged();
 
     /// <summary>
     /// Spherical web-mercator projection with 256-pixel tiles: at zoom z the world is

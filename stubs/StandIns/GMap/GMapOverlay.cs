@@ -1,4 +1,4 @@
-// Stand-in for the GMap.NET WinForms overlay: a named layer of polygons, routes and markers that
+// Stand-in for the GMap.NET WinForms overlay: a layer of polygons, routes and markers that
 // the map control draws in that order.
 using System;
 using System.Collections.ObjectModel;
@@ -16,13 +16,10 @@ namespace GMap.NET.WindowsForms
 
         public GMapOverlay(string id)
         {
-            Id = id;
             Markers = new OwnedCollection<GMapMarker>(m => m.Overlay = this, m => m.Overlay = null, m => Control?.UpdateMarkerLocalPosition(m), Changed);
             Routes = new OwnedCollection<GMapRoute>(r => r.Overlay = this, r => r.Overlay = null, null, Changed);
             Polygons = new OwnedCollection<GMapPolygon>(p => p.Overlay = this, p => p.Overlay = null, null, Changed);
         }
-
-        public string Id { get; }
 
         public ObservableCollection<GMapMarker> Markers { get; }
 

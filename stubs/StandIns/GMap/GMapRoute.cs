@@ -41,20 +41,6 @@ namespace GMap.NET.WindowsForms
         /// <summary>Index of the leg that is not drawn; -1 draws all.</summary>
         public int RouteNoDrawIndex { get; set; } = -1;
 
-        /// <summary>Length of the whole route in kilometres (great-circle legs).</summary>
-        public double Distance
-        {
-            get
-            {
-                double metres = 0;
-                for (int i = 1; i < Points.Count; i++)
-                {
-                    metres += MercatorProjection.DistanceMetres(Points[i - 1], Points[i]);
-                }
-                return metres / 1000.0;
-            }
-        }
-
         /// <summary>The overlay whose <see cref="GMapOverlay.Routes"/> hold this route.</summary>
         public GMapOverlay Overlay { get; internal set; }
 

@@ -17,8 +17,8 @@ namespace Utilities
         private static readonly object _lock = new object();
         private static readonly Dictionary<string, TileData> _tiles = new Dictionary<string, TileData>();
 
-        /// <summary>Folder holding the .hgt files; defaults to "srtm" under the running directory.</summary>
-        public static string datadirectory { get; set; } = Settings.GetRunningDirectory() + "srtm";
+        /// <summary>Folder holding the .hgt files: "srtm" under the running directory.</summary>
+        public static string datadirectory { get; } = Settings.GetRunningDirectory() + "srtm";
 
         /// <summary>A terrain height answer. Compare with <see cref="Invalid"/> and <see cref="Ocean"/> by reference.</summary>
         public class altresponce
