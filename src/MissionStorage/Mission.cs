@@ -156,10 +156,9 @@ namespace torsaFen.MissionStorage
             }
             else
             {
-                // ItemID is treated as a tag here and mapped back to a list index. Index 0 is
-                // excluded by the > 0 test.
-                int index = GetWaypointIndexByTag(e.ItemID);
-                if (index > 0 && index < _waypoints.Count)
+                // ItemID is the item's list index.
+                int index = e.ItemID;
+                if (index < _waypoints.Count)
                 {
                     if (_waypoints[index] is SurveyMissionItem || _waypoints[index] is CorridorMissionItem)
                         UpdateWaypointTags();

@@ -59,10 +59,11 @@ namespace torsaFen.SeldaTra
             // 
             // _label
             // 
-            this._label.AutoSize = true;
-            this._label.Location = new Point(6, 7);
+            // The label fills what the value leaves and ends in an ellipsis when too long.
+            this._label.AutoEllipsis = true;
+            this._label.Dock = DockStyle.Fill;
             this._label.Name = "_label";
-            this._label.Size = new Size(62, 13);
+            this._label.TextAlign = ContentAlignment.MiddleLeft;
             this._label.TabIndex = 1;
             // 
             // _comboBox

@@ -18,10 +18,10 @@ namespace torsaFen.ElbeLor.GMapMarkers
         private readonly int m_wprad = 12;
         public int m_selectedIndex = -1;
         private readonly string m_textInfo = "";
-        private List<GPoint> m_points = new List<GPoint>();
-        private List<GPoint> m_midPoints = new List<GPoint>();
+        protected List<GPoint> m_points = new List<GPoint>();
+        protected List<GPoint> m_midPoints = new List<GPoint>();
         private List<PointLatLngAlt> m_bounds = new List<PointLatLngAlt>();
-        private PointF[] m_polygon;
+        protected PointF[] m_polygon;
 
         public GMapMarkerCrossPattern(List<PointLatLngAlt> bounds, PointLatLng p, string tag, string textInfo) : base(p)
         {
@@ -98,7 +98,7 @@ namespace torsaFen.ElbeLor.GMapMarkers
         /// shape follows the marker's own render origin. Example: marker at local (100,100) with
         /// Position at control (400,300) and a bound at (450,280) gives (150,80).
         /// </summary>
-        private void ReGenerateBoundPoints()
+        protected void ReGenerateBoundPoints()
         {
             m_points.Clear();
             m_midPoints.Clear();
@@ -142,6 +142,23 @@ namespace torsaFen.ElbeLor.GMapMarkers
 
             m_bounds[m_selectedIndex].Lat = pnew.Lat;
             m_bounds[m_selectedIndex].Lng = pnew.Lng;
+        }
+
+        /// <summary>
+        /// Draws the corner and midpoint handles left by ReGenerateBoundPoints as OnRender does,
+        /// for the markers that draw their own shape under them.
+        /// </summary>
+        protected void DrawHandles(Graphics g)
+        {
+            int wprad = (int)(m_wprad * 0.5);
+            foreach (var p in m_points)
+            {
+                g.FillEllipse(Brushes.White, (int)(p.X - wprad), (int)(p.Y - wprad), m_wprad, m_wprad);
+            }
+            foreach (var p in m_midPoints)
+            {
+                g.DrawEllipse(Pens.LightGray, (int)(p.X - wprad), (int)(p.Y - wprad), m_wprad, m_wprad);
+            }
         }
 
         public override void OnRender(Graphics g)

@@ -148,8 +148,8 @@ namespace torsaFen.Forms.Docking
 
         /// <summary>
         /// Rebuilds both series from the beginning. Only navigation commands produce points. The X
-        /// axis is the cumulative ground distance in metres, and the first navigation point is
-        /// treated as X = 0 only when it is at index 0.
+        /// axis is the cumulative ground distance in metres from the first navigation point, each
+        /// leg measured from the navigation point before it.
         /// </summary>
         private int UpdatePlot(List<Locationwp> wps)
         {
@@ -158,6 +158,7 @@ namespace torsaFen.Forms.Docking
             Plot.Annotations.Clear();
             Plot.InvalidatePlot(true);
             PointLatLngAlt first, second;
+            int previous = -1;
             float distance = 0;
             int offsetStack = 0;
 
@@ -165,10 +166,10 @@ namespace torsaFen.Forms.Docking
             {
                 if (Common.isNavigationCommand(wps[i]))
                 {
-                    if (i > 0)
+                    if (previous >= 0)
                     {
                         first = wps[i].toLatLonAlt();
-                        second = wps[i - 1].toLatLonAlt();
+                        second = wps[previous].toLatLonAlt();
 
                         // Terrain is sampled about every 50 m along each leg. For example, a 230 m
                         // leg gives interval 4 and samples at offsets 0, 50, 100 and 150 m. Legs
@@ -256,6 +257,7 @@ namespace torsaFen.Forms.Docking
                         Stroke = OxyColors.Transparent,
                         Offset = new ScreenVector(0, -5 - offsetStack * 15),
                     });
+                    previous = i;
                 }
             }
 

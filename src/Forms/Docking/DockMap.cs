@@ -17,10 +17,11 @@ namespace torsaFen.Forms.Docking
 {
     /// <summary>
     /// The map document. It draws the plan on the map and edits it with the mouse: a left click
-    /// adds an item of the tools mode (0 waypoint, 1 polygon fence, 2 rally point), a left drag
-    /// moves a marker's item or a survey corner, a click on a survey edge's midpoint inserts a
-    /// corner and a double click on a corner deletes it, a right click opens the menu of the area
-    /// items and a right drag pans.
+    /// adds an item of the tools mode (0 waypoint, 1 polygon fence, 2 rally point), a click on a
+    /// marker selects its item, a left drag moves a marker's item or a point of a survey, polygon
+    /// fence or corridor, a click on an edge's midpoint inserts a point and a double click on a
+    /// point deletes it, a right click opens the menu of the area items and a right drag pans.
+    /// The inside of a survey's polygon is its marker.
     /// </summary>
     public class DockMap : DarkDocument
     {
@@ -35,8 +36,13 @@ namespace torsaFen.Forms.Docking
         /// </summary>
         public event EventHandler OnFlightRouteGenerated;
 
+        /// <summary>
+        /// Raised after a click on a marker has selected its item, for the docks to follow.
+        /// </summary>
+        public event MarkerClick OnMarkerClick;
+
         private int _toolsMode;
-        private bool _pressTaken;
+        private GMapMarker _pressedMarker;
         private Point _mouseDownPoint;
         private PointLatLng _menuPoint;
         private DarkUI.Controls.DarkContextMenu MapMenu;
@@ -96,7 +102,7 @@ namespace torsaFen.Forms.Docking
             GMapMarker inner = (marker as GMapMarkerRect)?.InnerMarker ?? marker;
             if (inner is GMapMarkerRallyPoint)
                 return typeof(RallyPoint);
-            if (inner is GMapMarkerFenceCircle)
+            if (inner is GMapMarkerFenceCircle || inner is GMapMarkerFence)
                 return typeof(GeoFence);
             return typeof(GenericMissionItem);
         }
@@ -117,16 +123,38 @@ namespace torsaFen.Forms.Docking
                 ElbeLor.SelectedPoint = tag;
                 MainView.Mission.SelectedWaypoint = MainView.Mission.GetWaypointIndexByTag(tag);
             }
+            OnMarkerClick?.Invoke(item, e);
         }
 
+        /// <summary>
+        /// The topmost marker whose hit area holds the point, else the survey whose polygon holds
+        /// it (a point inside breaks an exclusion fence of the survey's shape).
+        /// </summary>
         private GMapMarker MarkerAt(Point point)
         {
-            return ElbeLor.objectsoverlay.Markers.LastOrDefault(m => m.IsVisible && m.IsHitTestVisible && m.Area.Contains(point));
+            PointLatLngAlt at = new PointLatLngAlt(MainMap.FromLocalToLatLng(point.X, point.Y));
+            return ElbeLor.objectsoverlay.Markers.LastOrDefault(m => m.IsVisible && m.IsHitTestVisible && m.Area.Contains(point))
+                ?? ElbeLor.objectsoverlay.Markers.LastOrDefault(m => m.GetType() == typeof(GMapMarkerCrossPattern)
+                    && new GeoFence(new Locationwp { id = (ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_EXCLUSION }) { Bounds = BoundsOf((GMapMarkerCrossPattern)m) }.CheckGeofenceViolation(at));
         }
+
+        /// <summary>
+        /// The points a survey, polygon fence or corridor marker edits: its item's Bounds.
+        /// </summary>
+        private static List<PointLatLngAlt> BoundsOf(GMapMarkerCrossPattern shape)
+        {
+            int tag = int.Parse((string)shape.Tag);
+            return shape is GMapMarkerFence ? MainView.Mission.GetFence(tag).Bounds : MainView.Mission.GetWaypointByTag(tag).Bounds;
+        }
+
+        /// <summary>
+        /// The survey, polygon fence or corridor marker whose point a drag moves, or null.
+        /// </summary>
+        private GMapMarkerCrossPattern DraggedShape => ElbeLor.CurrentSurveyMarker ?? ElbeLor.CurrentFenceMarker ?? (GMapMarkerCrossPattern)ElbeLor.CurrentCoridorMarker;
 
         private void MainMap_MouseDown(object sender, MouseEventArgs e)
         {
-            _pressTaken = false;
+            _pressedMarker = null;
             _mouseDownPoint = e.Location;
             ElbeLor.MouseDownStart = MainMap.FromLocalToLatLng(e.X, e.Y);
             if (e.Button != MouseButtons.Left)
@@ -135,22 +163,30 @@ namespace torsaFen.Forms.Docking
                 return;
 
             ElbeLor.isMouseDown = true;
-            ElbeLor.CurrentRectMarker = MarkerAt(e.Location) as GMapMarkerRect;
+            _pressedMarker = MarkerAt(e.Location);
+            ElbeLor.CurrentRectMarker = _pressedMarker as GMapMarkerRect;
             ElbeLor.CurrentSurveyMarker = null;
+            ElbeLor.CurrentFenceMarker = null;
+            ElbeLor.CurrentCoridorMarker = null;
             if (ElbeLor.CurrentRectMarker != null)
                 return;
-            foreach (GMapMarkerCrossPattern survey in ElbeLor.objectsoverlay.Markers.OfType<GMapMarkerCrossPattern>().ToList())
+            foreach (GMapMarkerCrossPattern shape in ElbeLor.objectsoverlay.Markers.OfType<GMapMarkerCrossPattern>().ToList())
             {
-                if (survey.BoundsPicker(e.X, e.Y))
+                if (shape.BoundsPicker(e.X, e.Y))
                 {
-                    ElbeLor.CurrentSurveyMarker = survey;
-                    _pressTaken = true;
+                    _pressedMarker = shape;
+                    if (shape is GMapMarkerFence fence)
+                        ElbeLor.CurrentFenceMarker = fence;
+                    else if (shape is GMapMarkerCoridor corridor)
+                        ElbeLor.CurrentCoridorMarker = corridor;
+                    else
+                        ElbeLor.CurrentSurveyMarker = shape;
                     return;
                 }
-                if (survey.MidpointsPicker(e.X, e.Y, e.X, e.Y))
+                if (shape.MidpointsPicker(e.X, e.Y, e.X, e.Y))
                 {
-                    _pressTaken = true;
-                    UpdateSurvey(survey);
+                    _pressedMarker = shape;
+                    UpdateShape(shape);
                     return;
                 }
             }
@@ -168,17 +204,19 @@ namespace torsaFen.Forms.Docking
                 if (ElbeLor.CurrentRectMarker.InnerMarker != null)
                     ElbeLor.CurrentRectMarker.InnerMarker.Position = point;
             }
-            else if (ElbeLor.CurrentSurveyMarker != null)
+            else if (DraggedShape != null)
             {
                 ElbeLor.isMouseDraging = true;
-                ElbeLor.CurrentSurveyMarker.MoveSelectedBound(point);
+                DraggedShape.MoveSelectedBound(point);
                 MainMap.Invalidate();
             }
         }
 
         /// <summary>
         /// Ends a drag by writing the new position into the plan, or, for a press that was no drag
-        /// and hit nothing, adds the item of the tools mode where the mouse is.
+        /// and hit nothing, adds the item of the tools mode where the mouse is. A press on a
+        /// marker adds nothing: the map control reports a click on a marker with a hit area, and
+        /// this selects a survey, fence or corridor, which have none.
         /// </summary>
         private void MainMap_MouseUp(object sender, MouseEventArgs e)
         {
@@ -211,40 +249,53 @@ namespace torsaFen.Forms.Docking
                 else
                     MainView.Mission.ModifyPosition(MainView.Mission.GetWaypointIndexByTag(tag), point);
             }
-            else if (dragged && ElbeLor.CurrentSurveyMarker != null)
+            else if (dragged && DraggedShape != null)
             {
-                UpdateSurvey(ElbeLor.CurrentSurveyMarker);
+                UpdateShape(DraggedShape);
             }
-            else if (ElbeLor.CurrentRectMarker == null && !_pressTaken)
+            else if (_pressedMarker is GMapMarkerCrossPattern)
+            {
+                MainMap_OnMarkerClick(_pressedMarker, e);
+            }
+            else if (_pressedMarker == null)
             {
                 AddAtToolsMode(ElbeLor.MouseDownEnd);
             }
             ElbeLor.CurrentRectMarker = null;
             ElbeLor.CurrentSurveyMarker = null;
+            ElbeLor.CurrentFenceMarker = null;
+            ElbeLor.CurrentCoridorMarker = null;
         }
 
         private void MainMap_MouseDoubleClick(object sender, MouseEventArgs e)
         {
             if (e.Button != MouseButtons.Left || MainView.MissionLocked)
                 return;
-            foreach (GMapMarkerCrossPattern survey in ElbeLor.objectsoverlay.Markers.OfType<GMapMarkerCrossPattern>().ToList())
+            foreach (GMapMarkerCrossPattern shape in ElbeLor.objectsoverlay.Markers.OfType<GMapMarkerCrossPattern>().ToList())
             {
-                List<PointLatLngAlt> bounds = MainView.Mission.GetWaypointByTag(int.Parse((string)survey.Tag)).Bounds;
+                List<PointLatLngAlt> bounds = BoundsOf(shape);
                 int corners = bounds.Count;
-                if (survey.BoundsPicker(e.X, e.Y, doDeletePt: true) && bounds.Count < corners)
+                if (shape.BoundsPicker(e.X, e.Y, doDeletePt: true) && bounds.Count < corners)
                 {
-                    UpdateSurvey(survey);
+                    UpdateShape(shape);
                     return;
                 }
             }
         }
 
         /// <summary>
-        /// The survey marker edits its item's Bounds in place; this regrids the item and shows it.
+        /// A survey, polygon fence or corridor marker edits its item's Bounds in place; this
+        /// regrids a survey or corridor, or raises the fence's change, so the map and docks show it.
         /// </summary>
-        private void UpdateSurvey(GMapMarkerCrossPattern survey)
+        private void UpdateShape(GMapMarkerCrossPattern shape)
         {
-            int index = MainView.Mission.GetWaypointIndexByTag(int.Parse((string)survey.Tag));
+            int tag = int.Parse((string)shape.Tag);
+            if (shape is GMapMarkerFence)
+            {
+                MainView.Mission.ModifyFencePosition(tag, new PointLatLngAlt(MainView.Mission.GetFence(tag).Waypoint));
+                return;
+            }
+            int index = MainView.Mission.GetWaypointIndexByTag(tag);
             MainView.Mission.GetWaypoint(index).Update();
             MainView.Mission.ForceMissionUpdate(index, Mission.Action.BoundChanged);
         }

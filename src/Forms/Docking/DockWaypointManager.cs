@@ -125,6 +125,19 @@ namespace torsaFen.Forms.Docking
             // The list is not touched here. It is refreshed when the mission raises its Swapped
             // event.
             MainView.Mission.SwapWaypoints(srcIndex, targetIndex);
+            hideEditor();
+        }
+
+        /// <summary>
+        /// Hides the editor of items that were deleted or moved, or of the tab left. Resetting the
+        /// index makes the next selection rebuild the editor even if it has the same index as
+        /// before.
+        /// </summary>
+        private void hideEditor()
+        {
+            SELECTED_INDEX = -1;
+            ContentPanel.Visible = false;
+            LBL_Command.Visible = false;
         }
 
 
@@ -403,13 +416,13 @@ namespace torsaFen.Forms.Docking
         private void HookMissionEvents()
         {
             MainView.Mission.CollectionChanged += Mission_CollectionChanged;
-            MainView._dockMap.MainMap.OnMarkerClick += MainMap_OnMarkerClick;
+            MainView._dockMap.OnMarkerClick += MainMap_OnMarkerClick;
         }
 
         private void UnHookMissionEvents()
         {
             MainView.Mission.CollectionChanged -= Mission_CollectionChanged;
-            MainView._dockMap.MainMap.OnMarkerClick -= MainMap_OnMarkerClick;
+            MainView._dockMap.OnMarkerClick -= MainMap_OnMarkerClick;
         }
 
         /// <summary>
@@ -533,9 +546,7 @@ namespace torsaFen.Forms.Docking
             MainView._dockMap.SetToolsMode((int)currentLayout);
 
             updateFullList();
-            // Resetting the index makes the next selection rebuild the editor even if it has the
-            // same index as before.
-            SELECTED_INDEX = -1;
+            hideEditor();
         }
 
         private void Mission_CollectionChanged(object sender, MissionStorage.Mission.CollectionChangedEventArguments e)
@@ -584,8 +595,9 @@ namespace torsaFen.Forms.Docking
                     if (WaypointList.SelectedIndices.Count <= 1)
                     {
                         // The list text is updated before the editor is rebuilt for the modified
-                        // item.
+                        // item; a survey or corridor edit renumbers the items after it.
                         updateSingleItem(e.ItemID);
+                        updateTags(e.ItemID);
                         selectWaypoint(e.ItemID);
                     }            
                     break;
@@ -896,6 +908,7 @@ namespace torsaFen.Forms.Docking
             // A Load action passes the layout filter in Mission_CollectionChanged and falls
             // through to a full rebuild, so the list is redrawn once after all deletions.
             MainView.Mission.ForceMissionUpdate(0, Mission.Action.Load);
+            hideEditor();
         }
 
         private void appendMissionElement(object item)

@@ -2,6 +2,7 @@ using DarkUI.Docking;
 using torsaFen.Forms.CustomControls;
 using torsaFen.MissionStorage;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Forms;
@@ -146,7 +147,7 @@ namespace torsaFen.Forms.Docking
         private void HookMissionEvents()
         {
             MainView.Mission.CollectionChanged += Mission_CollectionChanged;
-            MainView._dockMap.MainMap.OnMarkerClick += MainMap_OnMarkerClick;
+            MainView._dockMap.OnMarkerClick += MainMap_OnMarkerClick;
         }
 
         private void MainMap_OnMarkerClick(GMap.NET.WindowsForms.GMapMarker item, MouseEventArgs e)
@@ -161,7 +162,7 @@ namespace torsaFen.Forms.Docking
         private void UnHookMissionEvents()
         {
             MainView.Mission.CollectionChanged -= Mission_CollectionChanged;
-            MainView._dockMap.MainMap.OnMarkerClick -= MainMap_OnMarkerClick;
+            MainView._dockMap.OnMarkerClick -= MainMap_OnMarkerClick;
         }
 
         /// <summary>
@@ -171,6 +172,13 @@ namespace torsaFen.Forms.Docking
         /// </summary>
         private void Mission_CollectionChanged(object sender, Mission.CollectionChangedEventArguments e)
         {
+            // Changes of a list that the chosen tab does not show leave the rows alone.
+            if (e.Action != Mission.Action.Load)
+            {
+                if (sender is List<GenericMissionItem> && _currentLayout != ToolsMode.MISSION) return;
+                if (sender is List<GeoFence> && _currentLayout != ToolsMode.FENCE) return;
+                if (sender is List<RallyPoint> && _currentLayout != ToolsMode.RALLY) return;
+            }
             if (e.Action == Mission.Action.Reset)
             {
                 clearPlannedMission();

@@ -43,6 +43,7 @@ namespace DarkUI.Controls
     public class DarkListView : ListBox
     {
         private List<int> _reported = new List<int>();
+        private bool _dragging;
 
         public DarkListView()
         {
@@ -63,6 +64,32 @@ namespace DarkUI.Controls
         }
 
         public event EventHandler SelectedIndicesChanged;
+
+        /// <summary>
+        /// Drags from the list as Control.DoDragDrop does. While the drag lasts the pressed mouse
+        /// does not reach the list, so moving it does not extend the selection (on Windows the
+        /// drag takes the mouse; Mono's list would select the rows the mouse passes).
+        /// </summary>
+        public new DragDropEffects DoDragDrop(object data, DragDropEffects allowedEffects)
+        {
+            _dragging = true;
+            try
+            {
+                return base.DoDragDrop(data, allowedEffects);
+            }
+            finally
+            {
+                _dragging = false;
+            }
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            if (!_dragging)
+            {
+                base.OnMouseMove(e);
+            }
+        }
 
         public new ObservableCollection<DarkListItem> Items { get; } = new ObservableCollection<DarkListItem>();
 

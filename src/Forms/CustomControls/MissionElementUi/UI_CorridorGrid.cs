@@ -6,8 +6,9 @@ using torsaFen.SeldaTra;
 namespace torsaFen.Forms.CustomControls.MissionElementUi
 {
     /// <summary>
-    /// Builds the editing rows for one corridor item: width, lane spacing, trigger distance and
-    /// turnaround, in display units. Edits are held in the rows until Apply.
+    /// Builds the editing rows for one corridor item: the grid switch (lanes within the width, at
+    /// the spacing, instead of one path), width, lane spacing, trigger distance and turnaround, in
+    /// display units. Edits are held in the rows until Apply.
     /// </summary>
     public static class UI_CorridorGrid
     {
@@ -29,10 +30,12 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             SingleRowTextBox widthRow = new SingleRowTextBox("Width" + unit, (float)units.DistanceToDisplayUnits(cGrid.Width), min, max, step, true);
             SingleRowTextBox spacingRow = new SingleRowTextBox("Spacing" + unit, (float)units.DistanceToDisplayUnits(cGrid.Spacing), min, max, step, true);
             SingleRowTextBox triggerDistanceRow = new SingleRowTextBox("Trigger distance" + unit, (float)units.DistanceToDisplayUnits(cGrid.TrigDist), min, max, step, true);
+            SingleRowCheckBox gridRow = new SingleRowCheckBox("Grid: ", "Enable", cGrid.isGrid);
             SingleRowTextBox turnaroundRow = new SingleRowTextBox("Turnaround" + unit, (float)units.DistanceToDisplayUnits(cGrid.Overshoot), 0f, max, step, true);
 
             applyActionButton.OnApplyPressed += (sender, e) =>
             {
+                cGrid.isGrid = gridRow.IsChecked;
                 cGrid.Width = units.DistanceToApUnits(widthRow.Value);
                 cGrid.Spacing = units.DistanceToApUnits(spacingRow.Value);
                 cGrid.TrigDist = units.DistanceToApUnits(triggerDistanceRow.Value);
@@ -53,6 +56,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             // The rows are restored from the item, which holds the last applied values.
             applyActionButton.OnCancelPressed += (sender, e) =>
             {
+                gridRow.IsChecked = cGrid.isGrid;
                 widthRow.Value = (float)units.DistanceToDisplayUnits(cGrid.Width);
                 spacingRow.Value = (float)units.DistanceToDisplayUnits(cGrid.Spacing);
                 triggerDistanceRow.Value = (float)units.DistanceToDisplayUnits(cGrid.TrigDist);
@@ -60,6 +64,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 applyActionButton.Visible = false;
             };
 
+            gridRow.OnValueChanged += (sender, e) => { applyActionButton.Visible = true; };
             widthRow.OnValueChanged += (sender, e) => { applyActionButton.Visible = true; };
             spacingRow.OnValueChanged += (sender, e) => { applyActionButton.Visible = true; };
             triggerDistanceRow.OnValueChanged += (sender, e) => { applyActionButton.Visible = true; };
@@ -71,6 +76,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             retrunControls.Add(triggerDistanceRow);
             retrunControls.Add(spacingRow);
             retrunControls.Add(widthRow);
+            retrunControls.Add(gridRow);
             return retrunControls.ToArray();
         }
     }

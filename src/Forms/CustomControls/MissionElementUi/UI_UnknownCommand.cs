@@ -49,7 +49,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 // Parameters are written before the position; both come from the same Apply press.
                 MainView.Mission.ModifyParams(WaypointID, holdParam1Row.Value, holdParam2Row.Value, holdParam3Row.Value, holdParam4Row.Value, true);
                 PointLatLngAlt pll = new PointLatLngAlt(latitudeRow.Value, longitudeRow.Value, altitudeRow.Value);
-                MainView.Mission.ModifyPosition(pll);
+                MainView.Mission.ModifyPosition(WaypointID, pll);
             };
 
             // Cancel restores the rows from wp, the state captured when the panel was built.
