@@ -56,8 +56,11 @@ namespace DarkUI.Controls
             Items.CollectionChanged += OnItemsChanged;
             // Mono selects on the press but reports it on the release; report it on the press, as
             // Windows does, so that a handler starting a drag on the press does not swallow it.
+            // The press also takes the keyboard, which Mono leaves with a control hidden while it
+            // had it.
             MouseDown += (sender, e) =>
             {
+                Focus();
                 if (!SelectedIndices.SequenceEqual(_reported))
                     OnSelectedIndexChanged(e);
             };
