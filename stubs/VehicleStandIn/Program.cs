@@ -129,7 +129,9 @@ namespace VehicleStandIn
                 case MAVLINK_MSG_ID.VFR_HUD:
                     return new mavlink_vfr_hud_t { airspeed = 0.4f, alt = HomeAlt + Height, heading = 90, throttle = 45 };
                 case MAVLINK_MSG_ID.FLIGHT_INFORMATION:
-                    return new mavlink_flight_information_t { arming_time_utc = (ulong)(_boot - new DateTime(1970, 1, 1)).Ticks / 10, time_boot_ms = bootMs };
+                    // The vehicle is armed from boot (or not at all): its arming time is 0 in the
+                    // unit CurrentState.timeInAir reads, milliseconds since boot.
+                    return new mavlink_flight_information_t { arming_time_utc = 0, time_boot_ms = bootMs };
                 default:
                     return null;
             }
