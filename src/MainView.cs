@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Security.Principal;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -121,8 +122,9 @@ namespace torsaFen
 
         /// <summary>
         /// Carries out the plugin removals and updates left by the module manager, then loads the
-        /// plugins and docks their windows. When a pending step needs admin rights the program
-        /// restarts instead, and the new instance loads them.
+        /// plugins, docks their windows and gives each a menu entry, named by the plugin, that runs
+        /// it, under the main-menu entry its MenuPath names. When a pending step needs admin rights
+        /// the program restarts instead, and the new instance loads them.
         /// </summary>
         private void LoadPlugins()
         {
@@ -135,6 +137,10 @@ namespace torsaFen
                 plugin.RunOnStart();
                 if (plugin.pluginUI != null)
                     DockPanel.AddContent(plugin.pluginUI);
+                ToolStripMenuItem menu = MainMenu.Items.OfType<ToolStripMenuItem>().FirstOrDefault(item => item.Text == plugin.MenuPath);
+                if (menu == null)
+                    MainMenu.Items.Add(menu = new ToolStripMenuItem(plugin.MenuPath));
+                menu.DropDownItems.Add(plugin.Name, null, (sender, e) => plugin.Run());
             }
         }
 

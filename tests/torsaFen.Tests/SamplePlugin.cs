@@ -11,7 +11,8 @@ namespace torsaFen.Tests
     {
         /// <summary>
         /// Compiles folder/name.dll: assembly version <paramref name="version"/>, one IPlugin named
-        /// <paramref name="name"/> whose gcsVersion is <paramref name="gcsVersion"/>. Returns its path.
+        /// <paramref name="name"/> whose gcsVersion is <paramref name="gcsVersion"/>; RunOnStart and Run
+        /// set the AppDomain data "name started" and "name ran". Returns its path.
         /// </summary>
         public static string Build(string folder, string name, string version, string gcsVersion)
         {
@@ -21,7 +22,8 @@ namespace torsaFen.Tests
                 + "public bool isWidget => false;\npublic string Name => \"" + name + "\";\n"
                 + "public string MenuPath => \"Plugins\";\npublic string gcsVersion => \"" + gcsVersion + "\";\n"
                 + "public bool isLicenseValidated { get; set; }\n"
-                + "public void RunOnStart() { }\npublic void RunOnClose() { }\npublic void Run() { }\n}\n";
+                + "public void RunOnStart() { System.AppDomain.CurrentDomain.SetData(Name + \" started\", true); }\n"
+                + "public void RunOnClose() { }\npublic void Run() { System.AppDomain.CurrentDomain.SetData(Name + \" ran\", true); }\n}\n";
             string bin = AppDomain.CurrentDomain.BaseDirectory;
             return Compile(Path.Combine(folder, name + ".dll"), source, "System.dll", "System.Windows.Forms.dll",
                 Path.Combine(bin, "torsaFen.exe"), Path.Combine(bin, "StandIns.dll"));
