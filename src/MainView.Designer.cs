@@ -61,16 +61,19 @@ namespace torsaFen
             // 
             // disconnectToolStripMenuItem
             // 
+            this.disconnectToolStripMenuItem.Enabled = false;
             this.disconnectToolStripMenuItem.Name = "disconnectToolStripMenuItem";
             this.disconnectToolStripMenuItem.Text = "Disconnect";
             // 
             // readMissionToolStripMenuItem
             // 
+            this.readMissionToolStripMenuItem.Enabled = false;
             this.readMissionToolStripMenuItem.Name = "readMissionToolStripMenuItem";
             this.readMissionToolStripMenuItem.Text = "Read mission from vehicle";
             // 
             // writeMissionToolStripMenuItem
             // 
+            this.writeMissionToolStripMenuItem.Enabled = false;
             this.writeMissionToolStripMenuItem.Name = "writeMissionToolStripMenuItem";
             this.writeMissionToolStripMenuItem.Text = "Write mission to vehicle";
             // 

@@ -65,10 +65,18 @@ namespace torsaFen
             DockPanel.AddContent(_dockMap);
             DockPanel.AddContent(_dockWaypoints);
             DockPanel.AddContent(new DockWaypointManager());
-            DockPanel.AddContent(new DockAHRS());
+            DockAHRS dockAHRS = new DockAHRS();
+            DockPanel.AddContent(dockAHRS);
             DockPanel.AddContent(new DockElevationPlot());
 
             HookEvents();
+
+            // The horizon follows the link only while it is open, and is reset when it closes.
+            Disconnected += (sender, e) =>
+            {
+                MavInterface.MAV.cs.Detach(dockAHRS);
+                dockAHRS.ResetState();
+            };
         }
 
         private void HookEvents()
@@ -82,6 +90,8 @@ namespace torsaFen
                     Disconnect();
             };
 
+            Connected += (sender, e) => OfferLinkCommands(true);
+            Disconnected += (sender, e) => OfferLinkCommands(false);
             connectToolStripMenuItem.Click += (sender, e) =>
             {
                 if (!MavInterface.BaseStream.IsOpen)
@@ -118,6 +128,16 @@ namespace torsaFen
             undoToolStripMenuItem.Click += (sender, e) => Mission.Undo();
             redoToolStripMenuItem.Click += (sender, e) => Mission.Redo();
             moduleManagerToolStripMenuItem.Click += (sender, e) => DockPanel.AddContent(new ModuleManagerUI { DockText = "Module manager" });
+        }
+
+        /// <summary>
+        /// Offers Connect only while disconnected, and Disconnect and the mission transfers only
+        /// while connected.
+        /// </summary>
+        private void OfferLinkCommands(bool connected)
+        {
+            connectToolStripMenuItem.Enabled = !connected;
+            disconnectToolStripMenuItem.Enabled = readMissionToolStripMenuItem.Enabled = writeMissionToolStripMenuItem.Enabled = connected;
         }
 
         /// <summary>

@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using FenvaRa;
+using torsaFen.Forms.CustomControls;
 using Xunit;
 
 namespace torsaFen.Tests
@@ -33,18 +37,103 @@ namespace torsaFen.Tests
         }
     }
 
-    public class MainViewTests : IClassFixture<StartedMainView>
+    public class MainViewTests : IClassFixture<StartedMainView>, IDisposable
     {
         private readonly MainView _view;
+        private VehicleLink _vehicle;
 
         public MainViewTests(StartedMainView started)
         {
             _view = started.View;
         }
 
+        public void Dispose()
+        {
+            if (MainView.MavInterface.BaseStream.IsOpen)
+                MainView.Disconnect();
+            _vehicle?.Dispose();
+        }
+
+        /// <summary>Starts the stand-in on /dev/ttyUSB89 and chooses Vehicle > Connect.</summary>
+        private void Connect(bool armed)
+        {
+            _vehicle = new VehicleLink("/dev/ttyUSB89", armed);
+            Item("Connect").PerformClick();
+        }
+
         private ToolStripMenuItem Item(string text)
         {
             return _view.MainMenuStrip.Items.OfType<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>().Prepend(m)).Single(i => i.Text == text);
+        }
+
+        private static IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => All(c).Prepend(c));
+        }
+
+        /// <summary>Lets the window handle its messages until condition holds, for seconds at most.</summary>
+        private static bool Until(Func<bool> condition, double seconds = 10)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(seconds); !condition() && DateTime.Now < end; Thread.Sleep(5))
+                Application.DoEvents();
+            return condition();
+        }
+
+        [Fact]
+        public void ConnectShowsTelemetryInTheHorizonAndDisconnectResetsIt()
+        {
+            bool connected = false;
+            MainView.Connected += (sender, e) => connected = true;
+            AHRS_Garmin horizon = All(_view).OfType<AHRS_Garmin>().Single();
+
+            Connect(false);
+
+            Assert.True(connected);
+            Assert.Equal("/dev/ttyUSB89", MainView.MavInterface.BaseStream.PortName);
+            // The battery is shown last in a telemetry pass: Disconnect comes between passes.
+            Assert.True(Until(() => horizon.Heading != 0 && horizon.Altitude == 50 && All(_view).OfType<Label>().Any(l => l.Text == "76 %")));
+            MainView.Disconnect();
+            // A telemetry pass may still run after the link closes.
+            Assert.False(Until(() => horizon.Altitude != 0, 0.5));
+            Assert.Equal(new float[5], new[] { horizon.Roll, horizon.Pitch, horizon.Heading, horizon.Airspeed, horizon.Altitude });
+        }
+
+        [Fact]
+        public void MissionTransfersAreOfferedOnlyWhileConnected()
+        {
+            Func<string> offered = () => string.Join(", ", Item("Vehicle").DropDownItems.Cast<ToolStripItem>().Where(i => i.Enabled).Select(i => i.Text));
+            Assert.Equal("Connect", offered());
+
+            Connect(false);
+            Assert.Equal("Disconnect, Read mission from vehicle, Write mission to vehicle", offered());
+
+            Item("Disconnect").PerformClick();
+            Assert.Equal("Connect", offered());
+        }
+
+        [Fact]
+        public void BatteryChosenInTheHorizonSetsTheVehiclesCapacityAndRebootsIt()
+        {
+            Connect(false);
+            bool rebooted = false;
+            MainView.MavInterface.MAV.OnPacketReceived += (sender, packet) => rebooted |= packet.msgid == (uint)MAVLink.MAVLINK_MSG_ID.COMMAND_ACK
+                && packet.ToStructure<MAVLink.mavlink_command_ack_t>().command == (ushort)MAVLink.MAV_CMD.PREFLIGHT_REBOOT_SHUTDOWN;
+            Control battery = All(_view).OfType<Label>().Single(l => l.Text == "BATTERY");
+            new Thread(() =>
+            {
+                Form question;
+                while ((question = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name == "ConfirmationDialog")) == null)
+                    Thread.Sleep(50);
+                question.Invoke((Action)(() => question.Controls.OfType<Button>().Single(b => b.Text == "Yes").PerformClick()));
+            }) { IsBackground = true }.Start();
+
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(battery, new object[] { new MouseEventArgs(MouseButtons.Right, 1, 0, 0, 0) });
+            ToolStrip menu = (ToolStrip)battery.Parent.Parent.GetType().GetField("BatteryTypeMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(battery.Parent.Parent);
+            menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "GD 20 Ah").PerformClick();
+
+            MainView.MavInterface.RequestParam("BAT_CAPACITY");
+            Assert.Equal(20000f, MainView.MavInterface.MAV.param["BAT_CAPACITY"].GetValue());
+            Assert.True(rebooted);
         }
 
         [Fact]

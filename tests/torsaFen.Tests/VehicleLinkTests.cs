@@ -24,20 +24,28 @@ namespace torsaFen.Tests
         public readonly byte[] Log = new byte[1000];
         public readonly Process Vehicle;
         private readonly Process _socat;
+        private readonly string _gcs;
 
-        public VehicleLink()
+        public VehicleLink() : this(null, true)
+        {
+            DateTime opened = DateTime.Now;
+            MainView.MavInterface.BaseStream.PortName = Dir + "/gcs";
+            MainView.MavInterface.Open();
+            WaitFor(() => MainView.MavInterface.MAV.cs.datetime > opened);
+            if (MainView.MavInterface.MAV.cs.datetime <= opened)
+                throw new InvalidOperationException("The vehicle stand-in does not answer.");
+        }
+
+        /// <summary>Starts the stand-in only, its other end linked as gcs (Dir/gcs when null).</summary>
+        internal VehicleLink(string gcs, bool armed)
         {
             Directory.CreateDirectory(Dir);
             new Random(4).NextBytes(Log);
             File.WriteAllBytes(Dir + "/flight.log", Log);
-            _socat = Process.Start(new ProcessStartInfo("socat", $"PTY,link={Dir}/gcs,raw,echo=0 PTY,link={Dir}/vehicle,raw,echo=0") { UseShellExecute = false });
-            WaitFor(() => File.Exists(Dir + "/gcs") && File.Exists(Dir + "/vehicle"));
-            Vehicle = Process.Start(new ProcessStartInfo("mono", $"{Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VehicleStandIn.exe")} {Dir}/vehicle --armed --log {Dir}/flight.log") { UseShellExecute = false });
-            MainView.MavInterface.BaseStream.PortName = Dir + "/gcs";
-            MainView.MavInterface.Open();
-            WaitFor(() => MainView.MavInterface.MAV.sysid != 0);
-            if (MainView.MavInterface.MAV.sysid == 0)
-                throw new InvalidOperationException("The vehicle stand-in does not answer.");
+            _gcs = gcs ?? Dir + "/gcs";
+            _socat = Process.Start(new ProcessStartInfo("socat", $"PTY,link={_gcs},raw,echo=0 PTY,link={Dir}/vehicle,raw,echo=0") { UseShellExecute = false });
+            WaitFor(() => File.Exists(_gcs) && File.Exists(Dir + "/vehicle"));
+            Vehicle = Process.Start(new ProcessStartInfo("mono", $"{Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VehicleStandIn.exe")} {Dir}/vehicle {(armed ? "--armed" : "")} --log {Dir}/flight.log") { UseShellExecute = false });
         }
 
         public static void WaitFor(Func<bool> condition)
@@ -51,6 +59,7 @@ namespace torsaFen.Tests
             MainView.MavInterface.Close();
             Vehicle.Kill();
             _socat.Kill();
+            File.Delete(_gcs);
             Directory.Delete(Dir, true);
         }
     }
