@@ -100,14 +100,14 @@ namespace torsaFen
             disconnectToolStripMenuItem.Click += (sender, e) => Disconnect();
             readMissionToolStripMenuItem.Click += (sender, e) => Task.Run(() => Mission.DownloadWPS(SyncProgress));
             writeMissionToolStripMenuItem.Click += (sender, e) => Task.Run(() => Mission.UploadWPS(SyncProgress));
-            openPlanToolStripMenuItem.Click += (sender, e) =>
+            openPlanToolStripMenuItem.Click += Unlocked((sender, e) =>
             {
                 using (OpenFileDialog dialog = new OpenFileDialog { Filter = PlanFilter })
                 {
                     if (dialog.ShowDialog(this) == DialogResult.OK)
                         Mission.LoadFromFile(dialog.FileName);
                 }
-            };
+            });
             savePlanToolStripMenuItem.Click += (sender, e) =>
             {
                 using (SaveFileDialog dialog = new SaveFileDialog { Filter = PlanFilter, FileName = Mission.MissionFilename })
@@ -124,9 +124,9 @@ namespace torsaFen
                         Mission.SaveToFile_CSV(dialog.FileName);
                 }
             };
-            reverseMissionToolStripMenuItem.Click += (sender, e) => Mission.ReverseMission();
-            undoToolStripMenuItem.Click += (sender, e) => Mission.Undo();
-            redoToolStripMenuItem.Click += (sender, e) => Mission.Redo();
+            reverseMissionToolStripMenuItem.Click += Unlocked((sender, e) => Mission.ReverseMission());
+            undoToolStripMenuItem.Click += Unlocked((sender, e) => Mission.Undo());
+            redoToolStripMenuItem.Click += Unlocked((sender, e) => Mission.Redo());
             moduleManagerToolStripMenuItem.Click += (sender, e) => DockPanel.AddContent(new ModuleManagerUI { DockText = "Module manager" });
         }
 
@@ -138,6 +138,19 @@ namespace torsaFen
         {
             connectToolStripMenuItem.Enabled = !connected;
             disconnectToolStripMenuItem.Enabled = readMissionToolStripMenuItem.Enabled = writeMissionToolStripMenuItem.Enabled = connected;
+        }
+
+        /// <summary>
+        /// A plan command that does nothing while the plan is locked (MissionLocked), as the map
+        /// refuses edits then.
+        /// </summary>
+        private static EventHandler Unlocked(EventHandler command)
+        {
+            return (sender, e) =>
+            {
+                if (!MissionLocked)
+                    command(sender, e);
+            };
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Forms;
 using FenvaRa;
 using torsaFen.Forms.CustomControls;
+using Utilities;
 using Xunit;
 
 namespace torsaFen.Tests
@@ -109,6 +110,37 @@ namespace torsaFen.Tests
 
             Item("Disconnect").PerformClick();
             Assert.Equal("Connect", offered());
+        }
+
+        [Fact]
+        public void PlanMenuCommandsLeaveTheArmedVehiclesPlanUnchanged()
+        {
+            MissionStorage.Mission mission = MainView.Mission;
+            mission.ClearMission();
+            mission.AddWP(new Locationwp { id = 16, lat = 48.1, lng = 11.5, alt = 50 });
+            mission.AddWP(new Locationwp { id = 16, lat = 48.2, lng = 11.6, alt = 50 });
+            mission.ModifyPosition(1, new PointLatLngAlt(48.3, 11.7, 50));
+            mission.ModifyPosition(1, new PointLatLngAlt(48.4, 11.8, 50));
+            // One move is left to undo and one to redo.
+            mission.Undo();
+            Func<string> plan = () => string.Join(" ", mission.GetWaypoints().Select(w => w.Waypoint.lat + "," + w.Waypoint.lng));
+            string before = plan();
+            Connect(true);
+            Assert.True(Until(() => MainView.MissionLocked));
+            // A file dialog that Open plan shows is counted and closed.
+            int dialogs = 0;
+            using (new System.Threading.Timer(state => Application.OpenForms.Cast<Form>().Where(f => !(f is MainView)).ToList().ForEach(f =>
+            {
+                dialogs++;
+                f.Invoke((Action)f.Close);
+            }), null, 2000, 1000))
+            {
+                foreach (string command in new[] { "Reverse mission", "Undo", "Redo", "Open plan..." })
+                    Item(command).PerformClick();
+            }
+
+            Assert.Equal(before, plan());
+            Assert.Equal(0, dialogs);
         }
 
         [Fact]
