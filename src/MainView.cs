@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Security.Principal;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -64,10 +65,18 @@ namespace torsaFen
             DockPanel.AddContent(_dockMap);
             DockPanel.AddContent(_dockWaypoints);
             DockPanel.AddContent(new DockWaypointManager());
-            DockPanel.AddContent(new DockAHRS());
+            DockAHRS dockAHRS = new DockAHRS();
+            DockPanel.AddContent(dockAHRS);
             DockPanel.AddContent(new DockElevationPlot());
 
             HookEvents();
+
+            // The horizon follows the link only while it is open, and is reset when it closes.
+            Disconnected += (sender, e) =>
+            {
+                MavInterface.MAV.cs.Detach(dockAHRS);
+                dockAHRS.ResetState();
+            };
         }
 
         private void HookEvents()
@@ -81,6 +90,8 @@ namespace torsaFen
                     Disconnect();
             };
 
+            Connected += (sender, e) => OfferLinkCommands(true);
+            Disconnected += (sender, e) => OfferLinkCommands(false);
             connectToolStripMenuItem.Click += (sender, e) =>
             {
                 if (!MavInterface.BaseStream.IsOpen)
@@ -89,14 +100,14 @@ namespace torsaFen
             disconnectToolStripMenuItem.Click += (sender, e) => Disconnect();
             readMissionToolStripMenuItem.Click += (sender, e) => Task.Run(() => Mission.DownloadWPS(SyncProgress));
             writeMissionToolStripMenuItem.Click += (sender, e) => Task.Run(() => Mission.UploadWPS(SyncProgress));
-            openPlanToolStripMenuItem.Click += (sender, e) =>
+            openPlanToolStripMenuItem.Click += Unlocked((sender, e) =>
             {
                 using (OpenFileDialog dialog = new OpenFileDialog { Filter = PlanFilter })
                 {
                     if (dialog.ShowDialog(this) == DialogResult.OK)
                         Mission.LoadFromFile(dialog.FileName);
                 }
-            };
+            });
             savePlanToolStripMenuItem.Click += (sender, e) =>
             {
                 using (SaveFileDialog dialog = new SaveFileDialog { Filter = PlanFilter, FileName = Mission.MissionFilename })
@@ -113,16 +124,40 @@ namespace torsaFen
                         Mission.SaveToFile_CSV(dialog.FileName);
                 }
             };
-            reverseMissionToolStripMenuItem.Click += (sender, e) => Mission.ReverseMission();
-            undoToolStripMenuItem.Click += (sender, e) => Mission.Undo();
-            redoToolStripMenuItem.Click += (sender, e) => Mission.Redo();
+            reverseMissionToolStripMenuItem.Click += Unlocked((sender, e) => Mission.ReverseMission());
+            undoToolStripMenuItem.Click += Unlocked((sender, e) => Mission.Undo());
+            redoToolStripMenuItem.Click += Unlocked((sender, e) => Mission.Redo());
             moduleManagerToolStripMenuItem.Click += (sender, e) => DockPanel.AddContent(new ModuleManagerUI { DockText = "Module manager" });
         }
 
         /// <summary>
+        /// Offers Connect only while disconnected, and Disconnect and the mission transfers only
+        /// while connected.
+        /// </summary>
+        private void OfferLinkCommands(bool connected)
+        {
+            connectToolStripMenuItem.Enabled = !connected;
+            disconnectToolStripMenuItem.Enabled = readMissionToolStripMenuItem.Enabled = writeMissionToolStripMenuItem.Enabled = connected;
+        }
+
+        /// <summary>
+        /// A plan command that does nothing while the plan is locked (MissionLocked), as the map
+        /// refuses edits then.
+        /// </summary>
+        private static EventHandler Unlocked(EventHandler command)
+        {
+            return (sender, e) =>
+            {
+                if (!MissionLocked)
+                    command(sender, e);
+            };
+        }
+
+        /// <summary>
         /// Carries out the plugin removals and updates left by the module manager, then loads the
-        /// plugins and docks their windows. When a pending step needs admin rights the program
-        /// restarts instead, and the new instance loads them.
+        /// plugins, docks their windows and gives each a menu entry, named by the plugin, that runs
+        /// it, under the main-menu entry its MenuPath names. When a pending step needs admin rights
+        /// the program restarts instead, and the new instance loads them.
         /// </summary>
         private void LoadPlugins()
         {
@@ -135,6 +170,10 @@ namespace torsaFen
                 plugin.RunOnStart();
                 if (plugin.pluginUI != null)
                     DockPanel.AddContent(plugin.pluginUI);
+                ToolStripMenuItem menu = MainMenu.Items.OfType<ToolStripMenuItem>().FirstOrDefault(item => item.Text == plugin.MenuPath);
+                if (menu == null)
+                    MainMenu.Items.Add(menu = new ToolStripMenuItem(plugin.MenuPath));
+                menu.DropDownItems.Add(plugin.Name, null, (sender, e) => plugin.Run());
             }
         }
 
