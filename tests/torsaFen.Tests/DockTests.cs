@@ -206,6 +206,21 @@ namespace torsaFen.Tests
         }
 
         [Fact]
+        public void PressOnARowAfterTheListIsRebuiltOpensItsEditor()
+        {
+            Press("DockWaypointManager", "BTN_FenceTab");
+            Click(At(new PointLatLng(10.5, 10.5)));
+            ManagerList.SelectItem(0);
+            Press("DockWaypointManager", "BTN_RallyTab");
+            Press("DockWaypointManager", "BTN_FenceTab");
+            Assert.False(In("DockWaypointManager", "ContentPanel").Visible);
+
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ManagerList, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 20, ManagerList.ItemHeight / 2, 0) });
+
+            Assert.True(In("DockWaypointManager", "ContentPanel").Visible);
+        }
+
+        [Fact]
         public void SurveyEditRenumbersTheItemsAfterIt()
         {
             Click(At(new PointLatLng(10.5, 10.5)), MouseButtons.Right);

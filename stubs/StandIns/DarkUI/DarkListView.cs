@@ -151,6 +151,9 @@ namespace DarkUI.Controls
 
         private void OnItemsChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            // Changed rows leave no selection reported, as a WinForms list has none after its
+            // rows are cleared, so the next press on any row is reported.
+            _reported = new List<int>();
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Add:
