@@ -76,7 +76,9 @@ namespace torsaFen.Tests
 
         private void Click(Point at, MouseButtons button = MouseButtons.Left)
         {
+            // As a control raises them: the click comes before the release.
             Mouse("OnMouseDown", button, at);
+            Mouse("OnMouseClick", button, at);
             Mouse("OnMouseUp", button, at);
         }
 
@@ -107,6 +109,35 @@ namespace torsaFen.Tests
         private void Apply()
         {
             In("DockWaypointManager", "ApplyButton").Controls.OfType<Button>().Single(b => b.Text == "Apply").PerformClick();
+        }
+
+        [Fact]
+        public void ClickOnACommandsBoxSelectsItAndAddsNothing()
+        {
+            Click(At(new PointLatLng(10.5, 10.5)));
+            MainView.Mission.AddWP(new Locationwp().Set(0, 0, 0, (ushort)MAVLink.MAV_CMD.DO_CHANGE_SPEED, 3));
+            Click(At(new PointLatLng(10.501, 10.5)));
+            _map.MainMap.Refresh();
+
+            // The box is drawn right of and below the waypoint it follows.
+            Click(At(new PointLatLng(10.5, 10.5)) + new Size(25, 18));
+
+            Assert.Equal(new[] { 3, 1 }, new[] { MainView.Mission.WaypointCount, MainView.Mission.SelectedWaypoint });
+            Assert.Equal(new[] { 1 }, ManagerList.SelectedIndices);
+        }
+
+        [Fact]
+        public void UnknownCommandsEditorMovesItsOwnItem()
+        {
+            Click(At(new PointLatLng(10.5, 10.5)));
+            MainView.Mission.AddWP(new Locationwp().Set(10.501, 10.5, 50, (ushort)MAVLink.MAV_CMD.LOITER_TURNS, 3));
+            Click(At(new PointLatLng(10.5, 10.5)));
+            ManagerList.SelectItem(1);
+
+            Editor<SingleRowTextBox>("Latitude").Value = 10.502f;
+            Apply();
+
+            Assert.Equal(new[] { 10.5, 10.502 }, MainView.Mission.GetWaypoints().Select(w => Math.Round(w.Waypoint.lat, 5)));
         }
 
         [Fact]

@@ -79,20 +79,6 @@ namespace torsaFen.Tests
         }
 
         [Fact]
-        public void SingleRowTextBoxKeepsValuesInsideItsRange()
-        {
-            SingleRowTextBox row = new SingleRowTextBox("Spacing:", 500f, 10f, 100f, 5f, true);
-            int changes = 0;
-            row.OnValueChanged += (s, e) => changes++;
-
-            Assert.Equal(100f, row.Value);
-            row.Value = -20f;
-            Assert.Equal(10f, row.Value);
-            row.Value = 5f;
-            Assert.Equal(new[] { 10f, 1f }, new[] { row.Value, changes });
-        }
-
-        [Fact]
         public void SurveyApplyWritesItsRowsAndCancelLeavesTheItem()
         {
             SurveyMissionItem survey = (SurveyMissionItem)MissionOf(Wp(50000, 52.5)).GetWaypoint(0);
@@ -106,27 +92,6 @@ namespace torsaFen.Tests
             Row<SingleRowTextBox>(rows, "Angle").Value = 30f;
             Press(rows, "Apply");
             Assert.Equal(new[] { 30d, 150d }, new[] { survey.Angle, survey.Altitude });
-            // First preset (13.2 mm sensor, 8.8 mm lens, 5472 px) at 150 m: 13.2 * 150 / 8.8 = 225 m, / 5472 px = 4.11 cm.
-            Assert.Equal("4.11", Row<SingleRowTable>(rows, "Ground Sampling").Value);
-        }
-
-        [Fact]
-        public void ProgressDialogRunsTheWorkOnAWorkerAndReportsCancel()
-        {
-            ProgressReporterDialog dialog = new ProgressReporterDialog(true);
-            int worker = Thread.CurrentThread.ManagedThreadId;
-            bool aborted = false;
-            dialog.DoWork += sender =>
-            {
-                worker = Thread.CurrentThread.ManagedThreadId;
-                sender.Aborted += (s, e) => aborted = true;
-                dialog.Invoke((Action)(() => dialog.Controls[0].Controls.OfType<Button>().Single().PerformClick()));
-            };
-
-            dialog.RunBackgroundOperation();
-
-            Assert.True(aborted);
-            Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, worker);
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using FenvaRa;
@@ -127,6 +128,10 @@ namespace torsaFen.Tests
             string before = plan();
             Connect(true);
             Assert.True(Until(() => MainView.MissionLocked));
+            // The stand-in was armed at its start, a few seconds ago.
+            Control dock = All(_view).Single(c => c.Name == "DockAHRS");
+            Label flightTime = (Label)dock.GetType().GetField("FlightTimeValue", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dock);
+            Assert.True(Until(() => Regex.IsMatch(flightTime.Text, "^00:00:[0-5][0-9]$") && flightTime.Text != "00:00:00"), flightTime.Text);
             // A file dialog that Open plan shows is counted and closed.
             int dialogs = 0;
             using (new System.Threading.Timer(state => Application.OpenForms.Cast<Form>().Where(f => !(f is MainView)).ToList().ForEach(f =>

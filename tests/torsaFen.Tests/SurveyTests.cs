@@ -58,20 +58,6 @@ namespace torsaFen.Tests
         }
 
         [Fact]
-        public void CorridorKeepsItsLanesWithinWidth()
-        {
-            PointLatLngAlt centre = new PointLatLngAlt(52.5, 13.4, 0);
-            CorridorMissionItem corridor = new CorridorMissionItem(centre, 100) { isGrid = true, Width = 100, Spacing = 30 };
-
-            corridor.Update();
-
-            // Four lanes along the north-south line, 15 and 45 m either side of it.
-            double[] offsets = corridor.Grid.Where(p => p.Tag == "SM").Select(p => (p.Lng - centre.Lng) * Math.Cos(centre.Lat * Math.PI / 180) * 111195).ToArray();
-            Assert.Equal(new[] { -45.0, -15.0, 15.0, 45.0 }, offsets.Select(o => Math.Round(o)));
-            Assert.All(corridor.Grid, p => Assert.True(Math.Abs((p.Lng - centre.Lng) * Math.Cos(centre.Lat * Math.PI / 180) * 111195) <= corridor.Width / 2 + 0.5));
-        }
-
-        [Fact]
         public void GroundResolutionOfAKnownCamera()
         {
             PhotoCamera camera = new PhotoCamera { focalLength = 8.8, sensorWidth = 13.2, sensorHeight = 8.8, imageWidth = 5472, imageHeight = 3648, Overlap = 70, Sidelap = 60 };

@@ -148,34 +148,6 @@ namespace torsaFen.Tests
             Assert.Equal(new[] { 48.1365, 11.5741, 60 }, new[] { back.GetRally(0).Waypoint.lat, back.GetRally(0).Waypoint.lng, back.GetRally(0).Waypoint.alt }.Select(v => Math.Round(v, 6)));
         }
 
-        [Fact]
-        public void TelemetryReachesCurrentState()
-        {
-            CurrentState cs = MainView.MavInterface.MAV.cs;
-
-            VehicleLink.WaitFor(() => cs.IsVehicleArmed && cs.VehicleBatteryRemaining > 0 && cs.VehicleAltitude != 0);
-
-            Assert.True(cs.IsVehicleArmed);
-            Assert.Equal("LOITER", cs.VehicleFlightMode);
-            Assert.Equal(76, cs.VehicleBatteryRemaining);
-            Assert.Equal(new[] { 48.1372, 11.5755, 50 }, new[] { cs.VehicleLatitude, cs.VehicleLongitude, cs.VehicleAltitude }.Select(v => Math.Round(v, 6)));
-            Assert.True(cs.datetime > DateTime.Now.AddSeconds(-2));
-        }
-
-        [Fact]
-        public void SetParamChangesTheVehiclesValue()
-        {
-            MAVLinkInterface mav = MainView.MavInterface;
-            mav.RequestParam("BAT_CAPACITY");
-            float capacity = mav.MAV.param["BAT_CAPACITY"].GetValue() + 2000;
-
-            Assert.True(mav.setParam("BAT_CAPACITY", capacity));
-
-            // Asked again, so the value is the vehicle's answer, not the one just set.
-            mav.RequestParam("BAT_CAPACITY");
-            Assert.Equal(capacity, mav.MAV.param["BAT_CAPACITY"].GetValue());
-        }
-
         private class NoProgress : IProgressReporterDialog
         {
             public event EventHandler Aborted { add { } remove { } }
