@@ -23,17 +23,6 @@ namespace Common
         public DisplayTextAttribute(string text, float min = float.NaN, float max = float.NaN, int decimals = 2,
             MeasurementType measured = MeasurementType.None)
         {
-            Text = text;
-            Min = min;
-            Max = max;
-            Decimals = decimals;
-            Measured = measured;
         }
-
-        public string Text { get; }
-        public float Min { get; }
-        public float Max { get; }
-        public int Decimals { get; }
-        public MeasurementType Measured { get; }
     }
 }

@@ -35,6 +35,7 @@ namespace Communication
 
         public bool IsOpen => _stream != null && _readError == null;
 
+        /// <summary>Bytes received and not yet read.</summary>
         public int BytesToRead
         {
             get

@@ -12,12 +12,8 @@ namespace Communication
 
         bool IsOpen { get; }
 
-        /// <summary>Bytes received and not yet read.</summary>
-        int BytesToRead { get; }
-
         void Open();
         void Close();
-        void DiscardInBuffer();
         int Read(byte[] buffer, int offset, int count);
         void Write(byte[] buffer, int offset, int count);
     }

@@ -61,7 +61,6 @@ namespace GMap.NET
     public enum GeoCoderStatusCode
     {
         UNKNOWN_ERROR = -1,
-        OK = 0,
     }
 
     /// <summary>

@@ -7,18 +7,16 @@ using System.Drawing;
 namespace GMap.NET.WindowsForms
 {
     /// <summary>
-    /// A layer of the map. Adding an item to one of its collections makes this overlay the item's
-    /// owner; every change projects the item and redraws the control the overlay is on.
+    /// A layer of the map. Adding a marker makes this overlay the marker's owner and projects it;
+    /// every change redraws the control the overlay is on.
     /// </summary>
     public class GMapOverlay
     {
-        private bool _isVisibile = true;
-
         public GMapOverlay(string id)
         {
             Markers = new OwnedCollection<GMapMarker>(m => m.Overlay = this, m => m.Overlay = null, m => Control?.UpdateMarkerLocalPosition(m), Changed);
-            Routes = new OwnedCollection<GMapRoute>(r => r.Overlay = this, r => r.Overlay = null, null, Changed);
-            Polygons = new OwnedCollection<GMapPolygon>(p => p.Overlay = this, p => p.Overlay = null, null, Changed);
+            Routes = new OwnedCollection<GMapRoute>(r => { }, r => { }, null, Changed);
+            Polygons = new OwnedCollection<GMapPolygon>(p => { }, p => { }, null, Changed);
         }
 
         public ObservableCollection<GMapMarker> Markers { get; }
@@ -29,16 +27,6 @@ namespace GMap.NET.WindowsForms
 
         /// <summary>The control whose <see cref="GMapControl.Overlays"/> hold this overlay.</summary>
         public GMapControl Control { get; internal set; }
-
-        public bool IsVisibile
-        {
-            get => _isVisibile;
-            set
-            {
-                _isVisibile = value;
-                Changed();
-            }
-        }
 
         private void Changed()
         {

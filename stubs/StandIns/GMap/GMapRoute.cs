@@ -17,10 +17,7 @@ namespace GMap.NET.WindowsForms
 
         public GMapRoute(string name)
         {
-            Name = name;
         }
-
-        public string Name { get; set; }
 
         public List<PointLatLng> Points { get; } = new List<PointLatLng>();
 
@@ -40,9 +37,6 @@ namespace GMap.NET.WindowsForms
 
         /// <summary>Index of the leg that is not drawn; -1 draws all.</summary>
         public int RouteNoDrawIndex { get; set; } = -1;
-
-        /// <summary>The overlay whose <see cref="GMapOverlay.Routes"/> hold this route.</summary>
-        public GMapOverlay Overlay { get; internal set; }
 
         internal void Render(Graphics g, GMapControl control)
         {
@@ -122,19 +116,13 @@ namespace GMap.NET.WindowsForms
         public GMapPolygon(List<PointLatLng> points, string name)
         {
             Points = points ?? new List<PointLatLng>();
-            Name = name;
         }
-
-        public string Name { get; set; }
 
         public List<PointLatLng> Points { get; }
 
         public Pen Stroke { get; set; } = new Pen(Color.FromArgb(155, Color.MidnightBlue), 3);
 
         public Brush Fill { get; set; } = new SolidBrush(Color.FromArgb(62, Color.AliceBlue));
-
-        /// <summary>The overlay whose <see cref="GMapOverlay.Polygons"/> hold this polygon.</summary>
-        public GMapOverlay Overlay { get; internal set; }
 
         internal void Render(Graphics g, GMapControl control)
         {

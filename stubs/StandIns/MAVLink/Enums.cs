@@ -104,14 +104,9 @@ namespace MAVLink
     public enum MAV_FRAME : byte
     {
         GLOBAL = 0,
-        LOCAL_NED = 1,
         MISSION = 2,
         GLOBAL_RELATIVE_ALT = 3,
-        LOCAL_ENU = 4,
-        GLOBAL_INT = 5,
-        GLOBAL_RELATIVE_ALT_INT = 6,
         GLOBAL_TERRAIN_ALT = 10,
-        GLOBAL_TERRAIN_ALT_INT = 11,
     }
 
     /// <summary>
@@ -143,9 +138,6 @@ namespace MAVLink
     public enum MAV_MISSION_TYPE : byte
     {
         MISSION = 0,
-        FENCE = 1,
-        RALLY = 2,
-        ALL = 255,
     }
 
     /// <summary>
@@ -153,23 +145,8 @@ namespace MAVLink
     /// </summary>
     public enum MAV_VTOL_STATE : byte
     {
-        UNDEFINED = 0,
-        TRANSITION_TO_FW = 1,
-        TRANSITION_TO_MC = 2,
         MC = 3,
         FW = 4,
-    }
-
-    /// <summary>
-    /// Landed states (MAV_LANDED_STATE), in EXTENDED_SYS_STATE.
-    /// </summary>
-    public enum MAV_LANDED_STATE : byte
-    {
-        UNDEFINED = 0,
-        ON_GROUND = 1,
-        IN_AIR = 2,
-        TAKEOFF = 3,
-        LANDING = 4,
     }
 
     /// <summary>
@@ -179,12 +156,6 @@ namespace MAVLink
     public enum MAV_MODE_FLAG : byte
     {
         CUSTOM_MODE_ENABLED = 1,
-        TEST_ENABLED = 2,
-        AUTO_ENABLED = 4,
-        GUIDED_ENABLED = 8,
-        STABILIZE_ENABLED = 16,
-        HIL_ENABLED = 32,
-        MANUAL_INPUT_ENABLED = 64,
         SAFETY_ARMED = 128,
     }
 
@@ -193,15 +164,9 @@ namespace MAVLink
     /// </summary>
     public enum MAV_STATE : byte
     {
-        UNINIT = 0,
-        BOOT = 1,
-        CALIBRATING = 2,
         STANDBY = 3,
         ACTIVE = 4,
         CRITICAL = 5,
-        EMERGENCY = 6,
-        POWEROFF = 7,
-        FLIGHT_TERMINATION = 8,
     }
 
     /// <summary>
@@ -209,15 +174,8 @@ namespace MAVLink
     /// </summary>
     public enum MAV_TYPE : byte
     {
-        GENERIC = 0,
-        FIXED_WING = 1,
-        QUADROTOR = 2,
         GCS = 6,
-        VTOL_TAILSITTER_DUOROTOR = 19,
-        VTOL_TAILSITTER_QUADROTOR = 20,
-        VTOL_TILTROTOR = 21,
         VTOL_FIXEDROTOR = 22,
-        VTOL_TAILSITTER = 23,
     }
 
     /// <summary>
@@ -225,8 +183,6 @@ namespace MAVLink
     /// </summary>
     public enum MAV_AUTOPILOT : byte
     {
-        GENERIC = 0,
-        ARDUPILOTMEGA = 3,
         INVALID = 8,
         PX4 = 12,
     }
@@ -237,12 +193,7 @@ namespace MAVLink
     public enum MAV_RESULT : byte
     {
         ACCEPTED = 0,
-        TEMPORARILY_REJECTED = 1,
-        DENIED = 2,
         UNSUPPORTED = 3,
-        FAILED = 4,
-        IN_PROGRESS = 5,
-        CANCELLED = 6,
     }
 
     /// <summary>
@@ -250,16 +201,7 @@ namespace MAVLink
     /// </summary>
     public enum MAV_PARAM_TYPE : byte
     {
-        UINT8 = 1,
-        INT8 = 2,
-        UINT16 = 3,
-        INT16 = 4,
-        UINT32 = 5,
-        INT32 = 6,
-        UINT64 = 7,
-        INT64 = 8,
         REAL32 = 9,
-        REAL64 = 10,
     }
 
     /// <summary>
@@ -269,9 +211,5 @@ namespace MAVLink
     public enum MAV_PROTOCOL_CAPABILITY : ulong
     {
         MISSION_FLOAT = 1,
-        PARAM_FLOAT = 2,
-        MISSION_INT = 4,
-        COMMAND_INT = 8,
-        MAVLINK2 = 8192,
     }
 }

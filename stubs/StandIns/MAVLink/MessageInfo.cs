@@ -1,5 +1,5 @@
-// Stand-in for the MAVLink protocol library: the message table (msgid, name, crc_extra, base and
-// full payload length, payload struct) and the X.25 checksum. crc_extra is computed at type init
+// Stand-in for the MAVLink protocol library: the message table (by msgid: name, crc_extra, base
+// and full payload length) and the X.25 checksum. crc_extra is computed at type init
 // from each message's field signature, as the MAVLink specification defines it.
 using System;
 using System.Collections.Generic;
@@ -9,16 +9,14 @@ namespace MAVLink
     /// <summary>
     /// What the framing needs to know about one message id. minlength is the payload length of
     /// the base fields (a MAVLink 1 frame carries only these), length the full payload length
-    /// with extension fields. type is the payload struct, or null where the payload has none.
+    /// with extension fields.
     /// </summary>
     public struct message_info
     {
-        public uint msgid;
         public string name;
         public byte crc;
         public uint minlength;
         public uint length;
-        public Type type;
     }
 
     /// <summary>
@@ -38,65 +36,65 @@ namespace MAVLink
             const string missionItemRequest = "uint16_t seq,uint8_t target_system,uint8_t target_component|uint8_t mission_type";
             const string positionTarget = "float vx,float vy,float vz,float afx,float afy,float afz,float yaw,float yaw_rate,uint16_t type_mask,uint8_t coordinate_frame";
 
-            Add(0, "HEARTBEAT", typeof(mavlink_heartbeat_t), "uint32_t custom_mode,uint8_t type,uint8_t autopilot,uint8_t base_mode,uint8_t system_status,uint8_t mavlink_version");
-            Add(1, "SYS_STATUS", typeof(mavlink_sys_status_t), "uint32_t onboard_control_sensors_present,uint32_t onboard_control_sensors_enabled,uint32_t onboard_control_sensors_health,uint16_t load,uint16_t voltage_battery,int16_t current_battery,uint16_t drop_rate_comm,uint16_t errors_comm,uint16_t errors_count1,uint16_t errors_count2,uint16_t errors_count3,uint16_t errors_count4,int8_t battery_remaining"
+            Add(0, "HEARTBEAT", "uint32_t custom_mode,uint8_t type,uint8_t autopilot,uint8_t base_mode,uint8_t system_status,uint8_t mavlink_version");
+            Add(1, "SYS_STATUS", "uint32_t onboard_control_sensors_present,uint32_t onboard_control_sensors_enabled,uint32_t onboard_control_sensors_health,uint16_t load,uint16_t voltage_battery,int16_t current_battery,uint16_t drop_rate_comm,uint16_t errors_comm,uint16_t errors_count1,uint16_t errors_count2,uint16_t errors_count3,uint16_t errors_count4,int8_t battery_remaining"
                 + "|uint32_t onboard_control_sensors_present_extended,uint32_t onboard_control_sensors_enabled_extended,uint32_t onboard_control_sensors_health_extended");
-            Add(4, "PING", typeof(mavlink_ping_t), "uint64_t time_usec,uint32_t seq,uint8_t target_system,uint8_t target_component");
-            Add(20, "PARAM_REQUEST_READ", typeof(mavlink_param_request_read_t), "int16_t param_index,uint8_t target_system,uint8_t target_component,char[16] param_id");
-            Add(22, "PARAM_VALUE", typeof(mavlink_param_value_t), "float param_value,uint16_t param_count,uint16_t param_index,char[16] param_id,uint8_t param_type");
-            Add(23, "PARAM_SET", typeof(mavlink_param_set_t), "float param_value,uint8_t target_system,uint8_t target_component,char[16] param_id,uint8_t param_type");
-            Add(24, "GPS_RAW_INT", typeof(mavlink_gps_raw_int_t), "uint64_t time_usec,int32_t lat,int32_t lon,int32_t alt,uint16_t eph,uint16_t epv,uint16_t vel,uint16_t cog,uint8_t fix_type,uint8_t satellites_visible"
+            Add(4, "PING", "uint64_t time_usec,uint32_t seq,uint8_t target_system,uint8_t target_component");
+            Add(20, "PARAM_REQUEST_READ", "int16_t param_index,uint8_t target_system,uint8_t target_component,char[16] param_id");
+            Add(22, "PARAM_VALUE", "float param_value,uint16_t param_count,uint16_t param_index,char[16] param_id,uint8_t param_type");
+            Add(23, "PARAM_SET", "float param_value,uint8_t target_system,uint8_t target_component,char[16] param_id,uint8_t param_type");
+            Add(24, "GPS_RAW_INT", "uint64_t time_usec,int32_t lat,int32_t lon,int32_t alt,uint16_t eph,uint16_t epv,uint16_t vel,uint16_t cog,uint8_t fix_type,uint8_t satellites_visible"
                 + "|int32_t alt_ellipsoid,uint32_t h_acc,uint32_t v_acc,uint32_t vel_acc,uint32_t hdg_acc,uint16_t yaw");
-            Add(30, "ATTITUDE", typeof(mavlink_attitude_t), "uint32_t time_boot_ms,float roll,float pitch,float yaw,float rollspeed,float pitchspeed,float yawspeed");
-            Add(32, "LOCAL_POSITION_NED", typeof(mavlink_local_position_ned_t), "uint32_t time_boot_ms,float x,float y,float z,float vx,float vy,float vz");
-            Add(33, "GLOBAL_POSITION_INT", typeof(mavlink_global_position_int_t), "uint32_t time_boot_ms,int32_t lat,int32_t lon,int32_t alt,int32_t relative_alt,int16_t vx,int16_t vy,int16_t vz,uint16_t hdg");
-            Add(38, "MISSION_WRITE_PARTIAL_LIST", typeof(mavlink_mission_write_partial_list_t), "int16_t start_index,int16_t end_index,uint8_t target_system,uint8_t target_component|uint8_t mission_type");
-            Add(40, "MISSION_REQUEST", typeof(mavlink_mission_request_t), missionItemRequest);
-            Add(41, "MISSION_SET_CURRENT", typeof(mavlink_mission_set_current_t), "uint16_t seq,uint8_t target_system,uint8_t target_component");
-            Add(42, "MISSION_CURRENT", typeof(mavlink_mission_current_t), "uint16_t seq");
-            Add(43, "MISSION_REQUEST_LIST", typeof(mavlink_mission_request_list_t), "uint8_t target_system,uint8_t target_component|uint8_t mission_type");
-            Add(44, "MISSION_COUNT", typeof(mavlink_mission_count_t), "uint16_t count,uint8_t target_system,uint8_t target_component|uint8_t mission_type");
-            Add(47, "MISSION_ACK", typeof(mavlink_mission_ack_t), "uint8_t target_system,uint8_t target_component,uint8_t type|uint8_t mission_type");
-            Add(51, "MISSION_REQUEST_INT", typeof(mavlink_mission_request_int_t), missionItemRequest);
-            Add(62, "NAV_CONTROLLER_OUTPUT", typeof(mavlink_nav_controller_output_t), "float nav_roll,float nav_pitch,float alt_error,float aspd_error,float xtrack_error,int16_t nav_bearing,int16_t target_bearing,uint16_t wp_dist");
-            Add(65, "RC_CHANNELS", typeof(mavlink_rc_channels_t), "uint32_t time_boot_ms," + Channels(1, 18) + "uint8_t chancount,uint8_t rssi");
-            Add(70, "RC_CHANNELS_OVERRIDE", typeof(mavlink_rc_channels_override_t), Channels(1, 8) + "uint8_t target_system,uint8_t target_component|" + Channels(9, 18).TrimEnd(','));
-            Add(73, "MISSION_ITEM_INT", typeof(mavlink_mission_item_int_t), "float param1,float param2,float param3,float param4,int32_t x,int32_t y,float z,uint16_t seq,uint16_t command,uint8_t target_system,uint8_t target_component,uint8_t frame,uint8_t current,uint8_t autocontinue|uint8_t mission_type");
-            Add(74, "VFR_HUD", typeof(mavlink_vfr_hud_t), "float airspeed,float groundspeed,float alt,float climb,int16_t heading,uint16_t throttle");
-            Add(76, "COMMAND_LONG", typeof(mavlink_command_long_t), "float param1,float param2,float param3,float param4,float param5,float param6,float param7,uint16_t command,uint8_t target_system,uint8_t target_component,uint8_t confirmation");
-            Add(77, "COMMAND_ACK", typeof(mavlink_command_ack_t), "uint16_t command,uint8_t result|uint8_t progress,int32_t result_param2,uint8_t target_system,uint8_t target_component");
-            Add(83, "ATTITUDE_TARGET", typeof(mavlink_attitude_target_t), "uint32_t time_boot_ms,float[4] q,float body_roll_rate,float body_pitch_rate,float body_yaw_rate,float thrust,uint8_t type_mask");
-            Add(85, "POSITION_TARGET_LOCAL_NED", typeof(mavlink_position_target_local_ned_t), "uint32_t time_boot_ms,float x,float y,float z," + positionTarget);
-            Add(87, "POSITION_TARGET_GLOBAL_INT", typeof(mavlink_position_target_global_int_t), "uint32_t time_boot_ms,int32_t lat_int,int32_t lon_int,float alt," + positionTarget);
-            Add(105, "HIGHRES_IMU", typeof(mavlink_highres_imu_t), "uint64_t time_usec,float xacc,float yacc,float zacc,float xgyro,float ygyro,float zgyro,float xmag,float ymag,float zmag,float abs_pressure,float diff_pressure,float pressure_alt,float temperature,uint16_t fields_updated|uint8_t id");
-            Add(109, "RADIO_STATUS", typeof(mavlink_radio_status_t), radio);
-            Add(119, "LOG_REQUEST_DATA", typeof(mavlink_log_request_data_t), "uint32_t ofs,uint32_t count,uint16_t id,uint8_t target_system,uint8_t target_component");
-            Add(120, "LOG_DATA", typeof(mavlink_log_data_t), "uint32_t ofs,uint16_t id,uint8_t count,uint8_t[90] data");
-            Add(124, "GPS2_RAW", typeof(mavlink_gps2_raw_t), "uint64_t time_usec,int32_t lat,int32_t lon,int32_t alt,uint32_t dgps_age,uint16_t eph,uint16_t epv,uint16_t vel,uint16_t cog,uint8_t fix_type,uint8_t satellites_visible,uint8_t dgps_numch"
+            Add(30, "ATTITUDE", "uint32_t time_boot_ms,float roll,float pitch,float yaw,float rollspeed,float pitchspeed,float yawspeed");
+            Add(32, "LOCAL_POSITION_NED", "uint32_t time_boot_ms,float x,float y,float z,float vx,float vy,float vz");
+            Add(33, "GLOBAL_POSITION_INT", "uint32_t time_boot_ms,int32_t lat,int32_t lon,int32_t alt,int32_t relative_alt,int16_t vx,int16_t vy,int16_t vz,uint16_t hdg");
+            Add(38, "MISSION_WRITE_PARTIAL_LIST", "int16_t start_index,int16_t end_index,uint8_t target_system,uint8_t target_component|uint8_t mission_type");
+            Add(40, "MISSION_REQUEST", missionItemRequest);
+            Add(41, "MISSION_SET_CURRENT", "uint16_t seq,uint8_t target_system,uint8_t target_component");
+            Add(42, "MISSION_CURRENT", "uint16_t seq");
+            Add(43, "MISSION_REQUEST_LIST", "uint8_t target_system,uint8_t target_component|uint8_t mission_type");
+            Add(44, "MISSION_COUNT", "uint16_t count,uint8_t target_system,uint8_t target_component|uint8_t mission_type");
+            Add(47, "MISSION_ACK", "uint8_t target_system,uint8_t target_component,uint8_t type|uint8_t mission_type");
+            Add(51, "MISSION_REQUEST_INT", missionItemRequest);
+            Add(62, "NAV_CONTROLLER_OUTPUT", "float nav_roll,float nav_pitch,float alt_error,float aspd_error,float xtrack_error,int16_t nav_bearing,int16_t target_bearing,uint16_t wp_dist");
+            Add(65, "RC_CHANNELS", "uint32_t time_boot_ms," + Channels(1, 18) + "uint8_t chancount,uint8_t rssi");
+            Add(70, "RC_CHANNELS_OVERRIDE", Channels(1, 8) + "uint8_t target_system,uint8_t target_component|" + Channels(9, 18).TrimEnd(','));
+            Add(73, "MISSION_ITEM_INT", "float param1,float param2,float param3,float param4,int32_t x,int32_t y,float z,uint16_t seq,uint16_t command,uint8_t target_system,uint8_t target_component,uint8_t frame,uint8_t current,uint8_t autocontinue|uint8_t mission_type");
+            Add(74, "VFR_HUD", "float airspeed,float groundspeed,float alt,float climb,int16_t heading,uint16_t throttle");
+            Add(76, "COMMAND_LONG", "float param1,float param2,float param3,float param4,float param5,float param6,float param7,uint16_t command,uint8_t target_system,uint8_t target_component,uint8_t confirmation");
+            Add(77, "COMMAND_ACK", "uint16_t command,uint8_t result|uint8_t progress,int32_t result_param2,uint8_t target_system,uint8_t target_component");
+            Add(83, "ATTITUDE_TARGET", "uint32_t time_boot_ms,float[4] q,float body_roll_rate,float body_pitch_rate,float body_yaw_rate,float thrust,uint8_t type_mask");
+            Add(85, "POSITION_TARGET_LOCAL_NED", "uint32_t time_boot_ms,float x,float y,float z," + positionTarget);
+            Add(87, "POSITION_TARGET_GLOBAL_INT", "uint32_t time_boot_ms,int32_t lat_int,int32_t lon_int,float alt," + positionTarget);
+            Add(105, "HIGHRES_IMU", "uint64_t time_usec,float xacc,float yacc,float zacc,float xgyro,float ygyro,float zgyro,float xmag,float ymag,float zmag,float abs_pressure,float diff_pressure,float pressure_alt,float temperature,uint16_t fields_updated|uint8_t id");
+            Add(109, "RADIO_STATUS", radio);
+            Add(119, "LOG_REQUEST_DATA", "uint32_t ofs,uint32_t count,uint16_t id,uint8_t target_system,uint8_t target_component");
+            Add(120, "LOG_DATA", "uint32_t ofs,uint16_t id,uint8_t count,uint8_t[90] data");
+            Add(124, "GPS2_RAW", "uint64_t time_usec,int32_t lat,int32_t lon,int32_t alt,uint32_t dgps_age,uint16_t eph,uint16_t epv,uint16_t vel,uint16_t cog,uint8_t fix_type,uint8_t satellites_visible,uint8_t dgps_numch"
                 + "|uint16_t yaw,int32_t alt_ellipsoid,uint32_t h_acc,uint32_t v_acc,uint32_t vel_acc,uint32_t hdg_acc");
-            Add(132, "DISTANCE_SENSOR", typeof(mavlink_distance_sensor_t), "uint32_t time_boot_ms,uint16_t min_distance,uint16_t max_distance,uint16_t current_distance,uint8_t type,uint8_t id,uint8_t orientation,uint8_t covariance"
+            Add(132, "DISTANCE_SENSOR", "uint32_t time_boot_ms,uint16_t min_distance,uint16_t max_distance,uint16_t current_distance,uint8_t type,uint8_t id,uint8_t orientation,uint8_t covariance"
                 + "|float horizontal_fov,float vertical_fov,float[4] quaternion,uint8_t signal_quality");
-            Add(141, "ALTITUDE", typeof(mavlink_altitude_t), "uint64_t time_usec,float altitude_monotonic,float altitude_amsl,float altitude_local,float altitude_relative,float altitude_terrain,float bottom_clearance");
-            Add(147, "BATTERY_STATUS", typeof(mavlink_battery_status_t), battery);
-            Add(148, "AUTOPILOT_VERSION", typeof(mavlink_autopilot_version_t), "uint64_t capabilities,uint64_t uid,uint32_t flight_sw_version,uint32_t middleware_sw_version,uint32_t os_sw_version,uint32_t board_version,uint16_t vendor_id,uint16_t product_id,uint8_t[8] flight_custom_version,uint8_t[8] middleware_custom_version,uint8_t[8] os_custom_version"
+            Add(141, "ALTITUDE", "uint64_t time_usec,float altitude_monotonic,float altitude_amsl,float altitude_local,float altitude_relative,float altitude_terrain,float bottom_clearance");
+            Add(147, "BATTERY_STATUS", battery);
+            Add(148, "AUTOPILOT_VERSION", "uint64_t capabilities,uint64_t uid,uint32_t flight_sw_version,uint32_t middleware_sw_version,uint32_t os_sw_version,uint32_t board_version,uint16_t vendor_id,uint16_t product_id,uint8_t[8] flight_custom_version,uint8_t[8] middleware_custom_version,uint8_t[8] os_custom_version"
                 + "|uint8_t[18] uid2");
-            Add(231, "WIND_COV", typeof(mavlink_wind_cov_t), "uint64_t time_usec,float wind_x,float wind_y,float wind_z,float var_horiz,float var_vert,float wind_alt,float horiz_accuracy,float vert_accuracy");
-            Add(241, "VIBRATION", typeof(mavlink_vibration_t), "uint64_t time_usec,float vibration_x,float vibration_y,float vibration_z,uint32_t clipping_0,uint32_t clipping_1,uint32_t clipping_2");
-            Add(242, "HOME_POSITION", typeof(mavlink_home_position_t), "int32_t latitude,int32_t longitude,int32_t altitude,float x,float y,float z,float[4] q,float approach_x,float approach_y,float approach_z|uint64_t time_usec");
-            Add(245, "EXTENDED_SYS_STATE", typeof(mavlink_extended_sys_state_t), "uint8_t vtol_state,uint8_t landed_state");
-            Add(246, "ADSB_VEHICLE", typeof(mavlink_adsb_vehicle_t), "uint32_t ICAO_address,int32_t lat,int32_t lon,int32_t altitude,uint16_t heading,uint16_t hor_velocity,int16_t ver_velocity,uint16_t flags,uint16_t squawk,uint8_t altitude_type,char[9] callsign,uint8_t emitter_type,uint8_t tslc");
-            Add(248, "V2_EXTENSION", typeof(mavlink_v2_extension_t), "uint16_t message_type,uint8_t target_network,uint8_t target_system,uint8_t target_component,uint8_t[249] payload");
-            Add(251, "NAMED_VALUE_FLOAT", typeof(mavlink_named_value_float_t), "uint32_t time_boot_ms,float value,char[10] name");
-            Add(253, "STATUSTEXT", typeof(mavlink_statustext_t), "uint8_t severity,char[50] text|uint16_t id,uint8_t chunk_seq");
-            Add(264, "FLIGHT_INFORMATION", typeof(mavlink_flight_information_t), "uint64_t arming_time_utc,uint64_t takeoff_time_utc,uint64_t flight_uuid,uint32_t time_boot_ms");
-            Add(265, "MOUNT_ORIENTATION", typeof(mavlink_mount_orientation_t), "uint32_t time_boot_ms,float roll,float pitch,float yaw|float yaw_absolute");
+            Add(231, "WIND_COV", "uint64_t time_usec,float wind_x,float wind_y,float wind_z,float var_horiz,float var_vert,float wind_alt,float horiz_accuracy,float vert_accuracy");
+            Add(241, "VIBRATION", "uint64_t time_usec,float vibration_x,float vibration_y,float vibration_z,uint32_t clipping_0,uint32_t clipping_1,uint32_t clipping_2");
+            Add(242, "HOME_POSITION", "int32_t latitude,int32_t longitude,int32_t altitude,float x,float y,float z,float[4] q,float approach_x,float approach_y,float approach_z|uint64_t time_usec");
+            Add(245, "EXTENDED_SYS_STATE", "uint8_t vtol_state,uint8_t landed_state");
+            Add(246, "ADSB_VEHICLE", "uint32_t ICAO_address,int32_t lat,int32_t lon,int32_t altitude,uint16_t heading,uint16_t hor_velocity,int16_t ver_velocity,uint16_t flags,uint16_t squawk,uint8_t altitude_type,char[9] callsign,uint8_t emitter_type,uint8_t tslc");
+            Add(248, "V2_EXTENSION", "uint16_t message_type,uint8_t target_network,uint8_t target_system,uint8_t target_component,uint8_t[249] payload");
+            Add(251, "NAMED_VALUE_FLOAT", "uint32_t time_boot_ms,float value,char[10] name");
+            Add(253, "STATUSTEXT", "uint8_t severity,char[50] text|uint16_t id,uint8_t chunk_seq");
+            Add(264, "FLIGHT_INFORMATION", "uint64_t arming_time_utc,uint64_t takeoff_time_utc,uint64_t flight_uuid,uint32_t time_boot_ms");
+            Add(265, "MOUNT_ORIENTATION", "uint32_t time_boot_ms,float roll,float pitch,float yaw|float yaw_absolute");
 
             // The vehicle's own messages: a payload battery, an LTE radio, and the gimbal reports
             // whose leading word CurrentState skips (see mavlink_v2_extension_SysReport_t).
-            Add(99000, "BATTERY_STATUS_PAYLOAD", typeof(mavlink_battery_status_t), battery);
-            Add(99001, "RADIO_STATUS_LTE", typeof(mavlink_radio_status_t), radio);
-            Add(99002, "LOS_REPORT", null, "uint16_t message_type,float upperLeftLat,float upperLeftLon,float upperRightLat,float upperRightLon,float lowerRightLat,float lowerRightLon,float lowerLeftLat,float lowerLeftLon");
-            Add(99003, "GND_CRS_REPORT", null, "uint16_t message_type,float gndCrsLat,float gndCrsLon");
+            Add(99000, "BATTERY_STATUS_PAYLOAD", battery);
+            Add(99001, "RADIO_STATUS_LTE", radio);
+            Add(99002, "LOS_REPORT", "uint16_t message_type,float upperLeftLat,float upperLeftLon,float upperRightLat,float upperRightLon,float lowerRightLat,float lowerRightLon,float lowerLeftLat,float lowerLeftLon");
+            Add(99003, "GND_CRS_REPORT", "uint16_t message_type,float gndCrsLat,float gndCrsLon");
         }
 
         /// <summary>
@@ -118,7 +116,7 @@ namespace MAVLink
             return text;
         }
 
-        private static void Add(uint msgid, string name, Type type, string signature)
+        private static void Add(uint msgid, string name, string signature)
         {
             // crc_extra: X.25 over "NAME " and, per base field, "type name " plus the array
             // length byte for arrays; the two CRC bytes are folded into one.
@@ -154,12 +152,10 @@ namespace MAVLink
             }
             _infos[msgid] = new message_info
             {
-                msgid = msgid,
                 name = name,
                 crc = (byte)((crc & 0xFF) ^ (crc >> 8)),
                 minlength = minlength,
                 length = length,
-                type = type,
             };
         }
 

@@ -267,7 +267,7 @@ namespace MAVLink
     }
 
     /// <summary>
-    /// The mission protocol: MISSION_WRITE_PARTIAL_LIST (38), MISSION_REQUEST (40),
+    /// The mission protocol: MISSION_WRITE_PARTIAL_LIST (38),
     /// MISSION_SET_CURRENT (41), MISSION_CURRENT (42), MISSION_REQUEST_LIST (43),
     /// MISSION_COUNT (44), MISSION_ACK (47), MISSION_REQUEST_INT (51), MISSION_ITEM_INT (73).
     /// </summary>
@@ -276,15 +276,6 @@ namespace MAVLink
     {
         public short start_index;
         public short end_index;
-        public byte target_system;
-        public byte target_component;
-        public byte mission_type;
-    }
-
-    [StructLayout(LayoutKind.Sequential, Pack = 1)]
-    public struct mavlink_mission_request_t
-    {
-        public ushort seq;
         public byte target_system;
         public byte target_component;
         public byte mission_type;
@@ -641,20 +632,6 @@ namespace MAVLink
         public byte[] callsign;
         public byte emitter_type;
         public byte tslc;
-    }
-
-    /// <summary>
-    /// V2_EXTENSION (248): a 249-byte opaque payload tagged with message_type.
-    /// </summary>
-    [StructLayout(LayoutKind.Sequential, Pack = 1)]
-    public struct mavlink_v2_extension_t
-    {
-        public ushort message_type;
-        public byte target_network;
-        public byte target_system;
-        public byte target_component;
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 249)]
-        public byte[] payload;
     }
 
     /// <summary>

@@ -41,11 +41,6 @@ namespace Utilities
         {
         }
 
-        public PointLatLngAlt(PointLatLngAlt other) : this(other.Lat, other.Lng, other.Alt)
-        {
-            Tag = other.Tag;
-        }
-
         /// <summary>Great-circle distance to <paramref name="p2"/> in metres (haversine).</summary>
         public double GetDistance(PointLatLngAlt p2)
         {
