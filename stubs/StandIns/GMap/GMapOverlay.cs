@@ -15,15 +15,15 @@ namespace GMap.NET.WindowsForms
         public GMapOverlay(string id)
         {
             Markers = new OwnedCollection<GMapMarker>(m => m.Overlay = this, m => m.Overlay = null, m => Control?.UpdateMarkerLocalPosition(m), Changed);
-            Routes = new OwnedCollection<GMapRoute>(r => { }, r => { }, null, Changed);
-            Polygons = new OwnedCollection<GMapPolygon>(p => { }, p => { }, null, Changed);
+            Routes.CollectionChanged += (sender, e) => Changed();
+            Polygons.CollectionChanged += (sender, e) => Changed();
         }
 
         public ObservableCollection<GMapMarker> Markers { get; }
 
-        public ObservableCollection<GMapRoute> Routes { get; }
+        public ObservableCollection<GMapRoute> Routes { get; } = new ObservableCollection<GMapRoute>();
 
-        public ObservableCollection<GMapPolygon> Polygons { get; }
+        public ObservableCollection<GMapPolygon> Polygons { get; } = new ObservableCollection<GMapPolygon>();
 
         /// <summary>The control whose <see cref="GMapControl.Overlays"/> hold this overlay.</summary>
         public GMapControl Control { get; internal set; }
