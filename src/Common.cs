@@ -299,10 +299,10 @@ namespace torsaFen
             lock (runlock) running++;
 
             string port = (string)o;
+            CommSerial commPort = new CommSerial();
 
             try
             {
-                CommSerial commPort = new CommSerial();
                 commPort.PortName = port;
 
                 foreach (int baud in bauds)
@@ -370,14 +370,23 @@ namespace torsaFen
 
                 return;
             }
-            catch { } // ignore bad ports
+            catch
+            {
+                // ignore bad ports, but do not leave one open
+                try
+                {
+                    commPort.Close();
+                }
+                catch { }
+            }
             finally
             {
-                // The last probe to finish clears run, so a later Scan starts fresh.
+                // Once a port is found, the last probe to finish clears run, so the probes of the
+                // ports after it stop after their first wait.
                 lock (runlock)
                 {
                     running--;
-                    if (running == 0)
+                    if (running == 0 && foundport)
                         run = 0;
                 }
             }
@@ -427,13 +436,13 @@ namespace torsaFen
 
         public void CleanQueue()
         {
-            SpeechMessages.Clear();
+            lock (SpeechMessages) SpeechMessages.Clear();
         }
         public void PushNewMessage(string message)
         {
             if (SpeechThreadRun)
             {
-                if (message.Length>0) SpeechMessages.Add(message);
+                if (message.Length>0) lock (SpeechMessages) SpeechMessages.Add(message);
             }
         }
 
@@ -441,13 +450,16 @@ namespace torsaFen
         {
             while (SpeechThreadRun)
             {
-                if (SpeechMessages.Count > 0) //Speech
+                string message = null;
+                lock (SpeechMessages) if (SpeechMessages.Count > 0) message = SpeechMessages[0];
+                if (message != null) //Speech
                 {
                     //synth.Speak out the current item in the speech buffer 
-                    SpeechSynth.Speak(SpeechMessages[0]);
-                    // Checked again because CleanQueue may have emptied the list while the speech
-                    // was playing.
-                    if (SpeechMessages.Count > 0) SpeechMessages.RemoveAt(0);
+                    SpeechSynth.Speak(message);
+                    // Checked again because CleanQueue may have emptied the list, and a new
+                    // message taken its place, while the speech was playing.
+                    lock (SpeechMessages)
+                        if (SpeechMessages.Count > 0 && ReferenceEquals(SpeechMessages[0], message)) SpeechMessages.RemoveAt(0);
                 }
                 Thread.Sleep(1000);
             }
@@ -489,9 +501,13 @@ namespace torsaFen
 
             progress_sender.Aborted += (s, e) =>
             {
-                ms.Close();
-                mavInterface.MAV.OnPacketReceived -= MAV_OnPacketReceived;
-                isFinished = true;
+                // Under the lock that the packet handler writes in, so no write meets a closed file.
+                lock (ms)
+                {
+                    ms.Close();
+                    mavInterface.MAV.OnPacketReceived -= MAV_OnPacketReceived;
+                    isFinished = true;
+                }
             };
 
             // calculating speed
@@ -551,8 +567,9 @@ namespace torsaFen
             MAVLink.mavlink_log_data_t packet = message.ToStructure<MAVLink.mavlink_log_data_t>();
 
             // A packet for another log or another offset is not written, but still triggers a new
-            // request for the expected offset.
-            if (packet.id == logID && packet.ofs == offset)
+            // request for the expected offset. After an abort nothing is written.
+            lock (ms)
+            if (!isFinished && packet.id == logID && packet.ofs == offset)
             {
                 if (ms.Position != packet.ofs)
                     ms.Seek(packet.ofs, SeekOrigin.Begin);

@@ -1592,7 +1592,10 @@ namespace torsaFen
                 // return NaN, which ends as 0.
                 var Beta = Math.Asin(Math.Sin(WindAngle * MathHelper.deg2rad) * _WindSpeed / airspeed_TAS) * MathHelper.rad2deg;
 
-                var Gamma = _WindSpeed * Math.Sin(WindAngle * MathHelper.deg2rad - Beta * MathHelper.deg2rad) / Math.Sin(Beta * MathHelper.deg2rad);
+                // Ground speed along the bearing home: the air speed's share of it less the wind's.
+                // This is the sine rule's third side, kept finite when Beta is 0 (no wind, or wind
+                // along the bearing).
+                var Gamma = airspeed_TAS * Math.Cos(Beta * MathHelper.deg2rad) - _WindSpeed * Math.Cos(WindAngle * MathHelper.deg2rad);
 
                 // Seconds, from distance over the ground speed along the bearing home.
                 var HomeFlightTime = _DistanceHome / Gamma;

@@ -788,6 +788,9 @@ namespace torsaFen.MissionStorage
                 throw new IndexOutOfRangeException();
             int index = _selectedWaypoint;
             _waypoints.RemoveAt(index);
+            // The last item's deletion selects the new last one.
+            if (_selectedWaypoint >= _waypoints.Count)
+                _selectedWaypoint = _waypoints.Count - 1;
             OnCollectionChanged(_waypoints, new CollectionChangedEventArguments { Action = Action.Remove, ItemID = index });
         }
 
@@ -796,6 +799,8 @@ namespace torsaFen.MissionStorage
             if (index < 0 || index >= _waypoints.Count)
                 return;
             _waypoints.RemoveAt(index);
+            if (_selectedWaypoint >= _waypoints.Count)
+                _selectedWaypoint = _waypoints.Count - 1;
             if (silent)
                 return;
             OnCollectionChanged(_waypoints, new CollectionChangedEventArguments { Action = Action.Remove, ItemID = index });
@@ -989,8 +994,13 @@ namespace torsaFen.MissionStorage
             try
             {
                 MAVLinkInterface mav = MainView.MavInterface;
+                // Returns before the plan is cleared, so a closed link keeps the plan and its
+                // unsaved edits.
                 if (!mav.BaseStream.IsOpen)
-                    throw new Exception("Please connect first!");
+                {
+                    DarkMessageBox.ShowWarning("Please connect first!", "Warning", DarkDialogButton.Ok);
+                    return;
+                }
 
                 // Clears without notifying, so the UI does not refresh with a half-loaded plan.
                 // The notification at the end reports the final state.
@@ -1132,10 +1142,11 @@ namespace torsaFen.MissionStorage
                             return false;
                         case MAVLink.MAV_MISSION_RESULT.MAV_MISSION_INVALID_SEQUENCE:
                             // The autopilot asked for a different item. The loop continues from
-                            // the requested number, as i is incremented after break.
+                            // the requested number, as i is incremented after break; a request
+                            // for item 0 sends item 0 again.
                             i = mav.getRequestedWPNo() - 1;
-                            if (i < 0)
-                                i = 0;
+                            if (i < -1)
+                                i = -1;
                             break;
                         case MAVLink.MAV_MISSION_RESULT.MAV_MISSION_DENIED:
                             DarkMessageBox.ShowError("Upload waypoints error. Denied.", "Mission upload error.", DarkDialogButton.Ok);
@@ -1193,7 +1204,10 @@ namespace torsaFen.MissionStorage
                                         DarkMessageBox.ShowError("Geofence upload failed, mission was rejected by the UAV,\n item had a bad option wp# " + vertexIndex + " " + result, "Error", DarkDialogButton.Ok);
                                         return false;
                                     case MAVLink.MAV_MISSION_RESULT.MAV_MISSION_INVALID_SEQUENCE:
-                                        vertexIndex = mav.getRequestedWPNo() - 1;
+                                        // The request counts over the whole fence list: back to
+                                        // the requested vertex of this polygon and its number.
+                                        vertexIndex += mav.getRequestedWPNo() - sequence;
+                                        sequence = (ushort)mav.getRequestedWPNo();
                                         break;
                                     case MAVLink.MAV_MISSION_RESULT.MAV_MISSION_DENIED:
                                         DarkMessageBox.ShowError("Geofence upload finished with error.", "Mission upload error.", DarkDialogButton.Ok);
@@ -1445,12 +1459,11 @@ namespace torsaFen.MissionStorage
         }
 
         /// <summary>
-        /// Writes plan version 2. Errors are logged, not thrown, and MissionFilename is set even
-        /// when the write fails.
+        /// Writes plan version 2. Errors are logged and shown, not thrown, and MissionFilename is
+        /// set only when the write succeeds.
         /// </summary>
         public void SaveToFile(string file)
         {
-            MissionFilename = file;
             try
             {
                 QGPlan plan = new QGPlan();
@@ -1586,10 +1599,12 @@ namespace torsaFen.MissionStorage
                 plan.mission.plannedHomePosition.Add(HomePosition.alt.ToString(CultureInfo.InvariantCulture));
 
                 File.WriteAllText(file, JsonConvert.SerializeObject(plan, Formatting.Indented));
+                MissionFilename = file;
             }
             catch (Exception ex)
             {
                 MainView.log.Error("Mission: Save mission to file failed", ex);
+                DarkMessageBox.ShowError("Mission could not be saved: " + ex.Message, "Save failed", DarkDialogButton.Ok);
             }
         }
 

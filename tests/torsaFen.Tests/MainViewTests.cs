@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -63,6 +64,14 @@ namespace torsaFen.Tests
             Item("Connect").PerformClick();
         }
 
+        /// <summary>Links a pseudo-terminal that sends nothing as port, for the scan to probe.</summary>
+        private static Process SilentPort(string port)
+        {
+            Process socat = Process.Start(new ProcessStartInfo("socat", $"PTY,link={port},raw,echo=0 PTY,raw,echo=0") { UseShellExecute = false });
+            VehicleLink.WaitFor(() => File.Exists(port));
+            return socat;
+        }
+
         private ToolStripMenuItem Item(string text)
         {
             return _view.MainMenuStrip.Items.OfType<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>().Prepend(m)).Single(i => i.Text == text);
@@ -88,8 +97,18 @@ namespace torsaFen.Tests
             MainView.Connected += (sender, e) => connected = true;
             AHRS_Garmin horizon = All(_view).OfType<AHRS_Garmin>().Single();
 
-            Connect(false);
+            // Silent ports made before and after the vehicle's: the scan probes one of them first,
+            // whatever order it lists the ports in.
+            Process before = SilentPort("/dev/ttyUSB88");
+            _vehicle = new VehicleLink("/dev/ttyUSB89", false);
+            Process after = SilentPort("/dev/ttyUSB90");
+            string message = VehicleLinkTests.MessageShownBy(() => Item("Connect").PerformClick());
+            foreach (Process silent in new[] { before, after })
+                silent.Kill();
+            File.Delete("/dev/ttyUSB88");
+            File.Delete("/dev/ttyUSB90");
 
+            Assert.Null(message);
             Assert.True(connected);
             Assert.Equal("/dev/ttyUSB89", MainView.MavInterface.BaseStream.PortName);
             // The battery is shown last in a telemetry pass: Disconnect comes between passes.

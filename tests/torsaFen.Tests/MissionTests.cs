@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using torsaFen.MissionStorage;
 using Utilities;
 using Xunit;
@@ -133,6 +134,28 @@ namespace torsaFen.Tests
             Assert.Equal(52.52, mission.GetWaypoint(0).Waypoint.lat);
             Assert.Equal(40f, mission.GetWaypoint(0).Waypoint.alt);
             Assert.Equal(0f, mission.GetWaypoint(2).Waypoint.alt);
+        }
+
+        [Fact]
+        public void DeletingTheSelectedLastWaypointSelectsTheNewLast()
+        {
+            Mission mission = MissionOf(Wp(Waypoint, 52.50, 13.40, 100f), Wp(Waypoint, 52.51, 13.40, 100f), Wp(Waypoint, 52.52, 13.40, 100f));
+            mission.SelectedWaypoint = 2;
+
+            mission.DeleteCurrentWaypoint();
+            Assert.Same(mission.GetWaypoint(1), mission.GetCurrentWaypoint());
+            mission.DeleteWaypoint(1);
+            Assert.Same(mission.GetWaypoint(0), mission.GetCurrentWaypoint());
+        }
+
+        [Fact]
+        public void DownloadWithTheLinkClosedKeepsTheUnsavedPlan()
+        {
+            Mission mission = MissionOf(Wp(Waypoint, 52.50, 13.40, 100f));
+
+            Assert.Equal("Please connect first!", VehicleLinkTests.MessageShownBy(() => mission.DownloadWPS(new ProgressBar())));
+            Assert.Equal(1, mission.WaypointCount);
+            Assert.True(mission.IsDirty);
         }
 
         [Fact]

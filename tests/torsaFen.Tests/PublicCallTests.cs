@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using torsaFen.MissionStorage;
@@ -43,6 +44,14 @@ namespace torsaFen.Tests
             // The polygon is the 200 m square about the centre; near is 71 m and far 150 m from it.
             Assert.Equal(new[] { false, true, true, false }, new[] { mission.GetFence(0).CheckGeofenceViolation(near),
                 mission.GetFence(0).CheckGeofenceViolation(far), mission.GetFence(1).CheckGeofenceViolation(near), mission.GetFence(1).CheckGeofenceViolation(far) });
+        }
+
+        [Fact]
+        public void TimeToHomeInStillAirAndWithTheWindAlongTheBearing()
+        {
+            // 20 m/s at sea level, 1200 m home to the east: still air 60 s; wind of 5 m/s blowing
+            // west (from home) 80 s, blowing east 48 s.
+            Assert.Equal(new[] { 60d, 80d, 48d }, new[] { 0, 270, 90 }.Select(wind => Math.Round(CurrentState.ComputeFlightTimeToHome(0, 20, wind, wind == 0 ? 0 : 5, 90, 1200))));
         }
 
         [Fact]

@@ -82,7 +82,7 @@ namespace torsaFen.Tests
         /// Runs action while a second thread closes each DarkMessageBox it shows; gives the first
         /// box's message, or null when none was shown.
         /// </summary>
-        private static string MessageShownBy(Action action)
+        internal static string MessageShownBy(Action action)
         {
             string message = null;
             bool done = false;
