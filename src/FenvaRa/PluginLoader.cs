@@ -180,9 +180,17 @@ namespace FenvaRa
             ICollection<Assembly> assemblies = new List<Assembly>(dllFileNames.Length);
             foreach (string dllFile in dllFileNames)
             {
-                // GetAssemblyName is outside the try, so a file that is not a .NET assembly throws
-                // out of LoadPlugins.
-                AssemblyName an = AssemblyName.GetAssemblyName(dllFile);
+                // A file that is not a .NET assembly, such as a native library a plugin needs, is
+                // no plugin and is passed over.
+                AssemblyName an;
+                try
+                {
+                    an = AssemblyName.GetAssemblyName(dllFile);
+                }
+                catch (BadImageFormatException)
+                {
+                    continue;
+                }
                 try
                 {
                     Assembly assembly = Assembly.Load(an);

@@ -106,18 +106,17 @@ namespace torsaFen.ModuleManager
 
             foreach (var module in data)
             {
-                // Matching is a case-insensitive substring test on the file path, so a product
-                // name contained in another plugin's file name also counts as installed.
-                var isAlreadyInstalled = modulesInstalled.Exists(x => (x.ToLower().Contains(module.ProductName.ToLower())));
+                // A module is installed when a plugin file bears its product name, in any case.
+                var isAlreadyInstalled = modulesInstalled.Exists(x => Path.GetFileNameWithoutExtension(x).Equals(module.ProductName, StringComparison.OrdinalIgnoreCase));
 
                 // Get installed version
                 string moduleInstalledVersion = string.Empty;
                 if (isAlreadyInstalled && PluginLoader.InstalledPluginsInfo != null)
                 {
-                    // Find returns null when no plugin info entry matches, and reading
-                    // PluginVersion then throws.
+                    // PluginInfo is a struct: when no entry matches, Find gives an empty one and
+                    // the version is null.
                     moduleInstalledVersion = PluginLoader.InstalledPluginsInfo.Find(item =>
-                    item.PluginFileName.ToLower().Contains(module.ProductName.ToLower())).PluginVersion;
+                    item.PluginFileName.Equals(module.ProductName + ".dll", StringComparison.OrdinalIgnoreCase)).PluginVersion;
                 }
                 ModuleControlUI moduleControl = new ModuleControlUI()
                 {

@@ -36,12 +36,12 @@ namespace torsaFen.ModuleManager
 
         public async Task<List<ModuleData>> GetAllModules()
         {
-            // A new HttpClient is built on every call and not disposed.
-            HttpClient httpClient = new HttpClient(new HttpClientHandler());
+            // A new HttpClient is built on every call and disposed, with its response, at the end.
+            using HttpClient httpClient = new HttpClient(new HttpClientHandler());
             httpClient.DefaultRequestHeaders.Accept.Clear();
             httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             var uri = Settings.Instance["ModuleRepositoryUri"] ?? BASE_URI;
-            var response = await httpClient.GetAsync(uri);
+            using var response = await httpClient.GetAsync(uri);
             // Only status 200 is deserialized; every other status returns null instead of
             // throwing.
             if (response.StatusCode == HttpStatusCode.OK)

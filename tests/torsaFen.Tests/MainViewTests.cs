@@ -16,7 +16,7 @@ namespace torsaFen.Tests
 {
     /// <summary>
     /// The main window as the program starts it, in a folder whose Plugins/ holds a plugin that
-    /// fits and one too new.
+    /// fits, one too new and a native library.
     /// </summary>
     public class StartedMainView : IDisposable
     {
@@ -27,6 +27,7 @@ namespace torsaFen.Tests
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), previous = Directory.GetCurrentDirectory();
             SamplePlugin.Build(Path.Combine(folder, "Plugins"), "Fits", "1.0.0.0", "1.0.0");
             SamplePlugin.Build(Path.Combine(folder, "Plugins"), "TooNew", "1.0.0.0", "1.0.1");
+            File.WriteAllBytes(Path.Combine(folder, "Plugins", "native.dll"), new byte[] { 0x7f, (byte)'E', (byte)'L', (byte)'F' });
             Directory.SetCurrentDirectory(folder);
             MainView view = new MainView();
             view.Show();

@@ -171,8 +171,10 @@ namespace torsaFen.ElbeLor.GMapMarkers
             // projection. The pickers rely on what this left behind.
             ReGenerateBoundPoints();
 
-            g.FillPolygon(new SolidBrush(Color.FromArgb(50, Color.LightBlue)), m_polygon);
-            g.DrawPolygon(new Pen(Color.LightGray, 2), m_polygon);
+            using (var fill = new SolidBrush(Color.FromArgb(50, Color.LightBlue)))
+                g.FillPolygon(fill, m_polygon);
+            using (var edge = new Pen(Color.LightGray, 2))
+                g.DrawPolygon(edge, m_polygon);
 
             if (m_points.Count > 0)
             {
@@ -199,7 +201,7 @@ namespace torsaFen.ElbeLor.GMapMarkers
                     {
                         ymin = p.Y;
                     }
-                    g.FillEllipse(new SolidBrush(Color.White), (int)(p.X - wprad), (int)(p.Y - wprad), m_wprad, m_wprad);
+                    g.FillEllipse(Brushes.White, (int)(p.X - wprad), (int)(p.Y - wprad), m_wprad, m_wprad);
                 }
 
                 // The label is only drawn above zoom 14, so it does not clutter wide views.
@@ -213,12 +215,14 @@ namespace torsaFen.ElbeLor.GMapMarkers
                     // a shadow that keeps it readable on any map tile.
                     g.DrawString(m_textInfo, f, Brushes.Black, new PointF((int)xc-1, (int)yc-1));
                     g.DrawString(m_textInfo, f, Brushes.White, new PointF((int)xc, (int)yc));
+                    f.Dispose();
                 }
             }
 
             foreach (var p in m_midPoints)
             {
-                g.DrawEllipse(new Pen(Color.LightGray, 2), (int)(p.X - wprad), (int)(p.Y - wprad), m_wprad, m_wprad);
+                using (var edge = new Pen(Color.LightGray, 2))
+                    g.DrawEllipse(edge, (int)(p.X - wprad), (int)(p.Y - wprad), m_wprad, m_wprad);
             }
         }
     }
