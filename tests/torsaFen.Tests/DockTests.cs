@@ -4,6 +4,8 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using DarkUI.Controls;
 using GMap.NET;
@@ -100,6 +102,27 @@ namespace torsaFen.Tests
         }
 
         private DarkListView ManagerList => (DarkListView)In("DockWaypointManager", "WaypointList");
+
+        private Control[] Rows => In("DockWaypoints", "missionItemsFlowLayout").Controls.Cast<Control>().ToArray();
+
+        private static bool Active(Control row) => (bool)row.GetType().GetField("isActive").GetValue(row);
+
+        private static void Raise(Control control, string handler, EventArgs e)
+        {
+            typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
+        }
+
+        private static void ClickLabel(Control row)
+        {
+            Raise(row.Controls.Find("LBL_Command", true)[0], "OnClick", EventArgs.Empty);
+        }
+
+        /// <summary>Types text into a box and presses Enter.</summary>
+        private static void Enter(Control box, string text)
+        {
+            box.Text = text;
+            Raise(box, "OnKeyPress", new KeyPressEventArgs('\r'));
+        }
 
         private T Editor<T>(string label) where T : Control
         {
@@ -266,6 +289,84 @@ namespace torsaFen.Tests
             Assert.Equal(tag, MainView.Mission.GetWaypoint(1).WaypointTag);
             Assert.StartsWith("[" + (tag + 1).ToString("000") + "]", ManagerList.Items[1].Text);
             Assert.Equal((tag + 1).ToString(), In("DockWaypoints", "missionItemsFlowLayout").Controls[1].Controls.Find("LBL_WaypointID", true)[0].Text);
+        }
+
+        [Fact]
+        public void RallyRowsPositionMovesItsRallyPointAndUnreadableTextNothing()
+        {
+            Click(At(new PointLatLng(10.5, 10.5)));
+            Click(At(new PointLatLng(10.501, 10.5)));
+            Press("DockWaypoints", "BTN_RallyTab");
+            Click(At(new PointLatLng(10.502, 10.5)));
+            Click(At(new PointLatLng(10.503, 10.5)));
+            Func<string> plan = () => string.Join(" ", MainView.Mission.GetWaypoints().Select(w => w.Waypoint).Concat(MainView.Mission.GetRallyPoints().Select(r => r.Waypoint)).Select(w => w.lat + "," + w.lng));
+            string before = plan();
+            double lng = MainView.Mission.GetRally(1).Waypoint.lng;
+            ClickLabel(Rows[1]);
+
+            Enter(Rows[1].Controls.Find("LatInput", true)[0], "-");
+            Enter(Rows[1].Controls.Find("LonInput", true)[0], "");
+            Enter(In("DockWaypointManager", "LatInput"), "");
+            Assert.Equal(before, plan());
+            Enter(Rows[1].Controls.Find("LatInput", true)[0], "10.504");
+
+            Assert.Equal(before.Split(' ').Take(3), plan().Split(' ').Take(3));
+            Assert.Equal(new[] { 10.504, lng }, new[] { Math.Round(MainView.Mission.GetRally(1).Waypoint.lat, 5), MainView.Mission.GetRally(1).Waypoint.lng });
+            // The row rebuilt for the move and the row before it are one list again.
+            ClickLabel(Rows[0]);
+            ClickLabel(Rows[1]);
+            Assert.Equal(new[] { false, true }, Rows.Select(Active));
+        }
+
+        [Fact]
+        public void MarkerClickAfterAClickOnAnotherRowMovesTheHighlightBack()
+        {
+            Point first = At(new PointLatLng(10.5, 10.5));
+            Click(first);
+            Click(At(new PointLatLng(10.501, 10.5)));
+            Click(first);
+            ClickLabel(Rows[1]);
+
+            Click(first);
+
+            Assert.Equal(new[] { true, false }, Rows.Select(Active));
+        }
+
+        [Fact]
+        public void ItemAddedOnAnotherThreadGetsItsRowsOnTheWindowsThread()
+        {
+            Click(At(new PointLatLng(10.5, 10.5)));
+            bool offThread = false;
+            Control rows = In("DockWaypoints", "missionItemsFlowLayout"), command = In("DockWaypointManager", "LBL_Command");
+            rows.ControlAdded += (sender, e) => offThread |= rows.InvokeRequired;
+            command.TextChanged += (sender, e) => offThread |= command.InvokeRequired;
+
+            Task add = Task.Run(() => MainView.Mission.AddWP(new Locationwp().Set(10.501, 10.5, 50, (ushort)MAVLink.MAV_CMD.WAYPOINT, 3)));
+            while (!add.IsCompleted)
+                Application.DoEvents();
+
+            Assert.False(offThread);
+            Assert.Equal(new[] { "Waypoint", "Waypoint" }, WaypointsRows());
+            Assert.Equal(2, ManagerList.Items.Count);
+        }
+
+        [Fact]
+        public void PlanLoadedOnAnotherThreadLeavesTheWaypointsListFreeMeanwhile()
+        {
+            Click(At(new PointLatLng(10.5, 10.5)));
+            Control dock = _view.Controls.Find("DockWaypoints", true)[0];
+            Func<string, object> field = name => dock.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dock);
+
+            Task load = Task.Run(() => MainView.Mission.ForceMissionUpdate(0, Mission.Action.Load));
+            // The rebuild there waits for this thread; a tab press here must not wait for it.
+            Assert.True(SpinWait.SpinUntil(() => (bool)field("operationPending"), 5000));
+            bool free = Monitor.TryEnter(field("syncObj"), 1000);
+            if (free)
+                Monitor.Exit(field("syncObj"));
+            while (!load.IsCompleted)
+                Application.DoEvents();
+
+            Assert.True(free);
         }
 
         [Fact]

@@ -92,6 +92,15 @@ namespace torsaFen.Tests
             Row<SingleRowTextBox>(rows, "Angle").Value = 30f;
             Press(rows, "Apply");
             Assert.Equal(new[] { 30d, 150d }, new[] { survey.Angle, survey.Altitude });
+
+            // In feet, the rows show the applied distances in feet as well.
+            MainView.UnitsConverter = new UnitsConverter(UnitsConverter.UnitsType.Imperial);
+            rows = UI_SurveyGrid.GenerateControls(0, survey);
+            Row<SingleRowTextBox>(rows, "Angle").Value = 20f;
+            Press(rows, "Apply");
+            MainView.UnitsConverter = new UnitsConverter();
+            Assert.Equal(new[] { survey.Spacing * 3.28084, survey.TrigDist * 3.28084 }.Select(v => Math.Round(v, 2)),
+                new[] { Row<SingleRowTextBox>(rows, "Spacing").Value, Row<SingleRowTextBox>(rows, "Trigger").Value }.Select(v => Math.Round((double)v, 2)));
         }
 
         [Fact]

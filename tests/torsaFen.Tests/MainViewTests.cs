@@ -96,6 +96,11 @@ namespace torsaFen.Tests
             bool connected = false;
             MainView.Connected += (sender, e) => connected = true;
             AHRS_Garmin horizon = All(_view).OfType<AHRS_Garmin>().Single();
+            // The status colours are set on the window's thread, as the status texts are.
+            Control gps = All(_view).OfType<Label>().Single(l => l.Text == "GPS STATUS");
+            gps.BackColor = System.Drawing.Color.Black;
+            bool offThread = false;
+            gps.BackColorChanged += (sender, e) => offThread |= gps.InvokeRequired;
 
             // Silent ports made before and after the vehicle's: the scan probes one of them first,
             // whatever order it lists the ports in.
@@ -112,7 +117,8 @@ namespace torsaFen.Tests
             Assert.True(connected);
             Assert.Equal("/dev/ttyUSB89", MainView.MavInterface.BaseStream.PortName);
             // The battery is shown last in a telemetry pass: Disconnect comes between passes.
-            Assert.True(Until(() => horizon.Heading != 0 && horizon.Altitude == 50 && All(_view).OfType<Label>().Any(l => l.Text == "76 %")));
+            Assert.True(Until(() => horizon.Heading != 0 && horizon.Altitude == 50 && All(_view).OfType<Label>().Any(l => l.Text == "76 %") && gps.BackColor != System.Drawing.Color.Black));
+            Assert.False(offThread);
             MainView.Disconnect();
             // A telemetry pass may still run after the link closes.
             Assert.False(Until(() => horizon.Altitude != 0, 0.5));

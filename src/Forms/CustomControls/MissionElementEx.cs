@@ -602,9 +602,16 @@ namespace torsaFen.Forms.CustomControls
                 if (e.KeyChar == '\r')
                 {
                     float lat;
-                    float.TryParse(LatInput.Text, System.Globalization.NumberStyles.Any,
-                        System.Globalization.CultureInfo.InvariantCulture, out lat);
+                    if (!float.TryParse(LatInput.Text, System.Globalization.NumberStyles.Any,
+                        System.Globalization.CultureInfo.InvariantCulture, out lat))
+                        return;
 
+                    // A rally row moves its rally point, not the mission item with the same index.
+                    if (WaypointType == WP_TYPE.RALLY)
+                    {
+                        MainView.Mission.ModifyRallyPosition(WaypointID, new PointLatLngAlt(lat, MainView.Mission.GetRally(WaypointID).Waypoint.lng));
+                        return;
+                    }
                     PointLatLngAlt loc = MainView.Mission.GetWaypoint(WaypointID).Waypoint.toLatLonAlt();
                     MainView.Mission.ModifyPosition(WaypointID,
                         new PointLatLngAlt(lat, loc.Lng, loc.Alt), true, false);
@@ -629,9 +636,15 @@ namespace torsaFen.Forms.CustomControls
                 if (e.KeyChar == '\r')
                 {
                     float lng;
-                    float.TryParse(LonInput.Text, System.Globalization.NumberStyles.Any,
-                        System.Globalization.CultureInfo.InvariantCulture, out lng);
+                    if (!float.TryParse(LonInput.Text, System.Globalization.NumberStyles.Any,
+                        System.Globalization.CultureInfo.InvariantCulture, out lng))
+                        return;
 
+                    if (WaypointType == WP_TYPE.RALLY)
+                    {
+                        MainView.Mission.ModifyRallyPosition(WaypointID, new PointLatLngAlt(MainView.Mission.GetRally(WaypointID).Waypoint.lat, lng));
+                        return;
+                    }
                     PointLatLngAlt loc = MainView.Mission.GetWaypoint(WaypointID).Waypoint.toLatLonAlt();
                     MainView.Mission.ModifyPosition(WaypointID,
                         new PointLatLngAlt(loc.Lat, lng, loc.Alt), true, false);

@@ -414,8 +414,8 @@ namespace torsaFen.Forms.Docking
                 }));
 
                 // Passing cs by ref lets the theme-switch handler reuse the same method with the
-                // shared state object.
-                updateStatusGridColors(ref cs);
+                // shared state object. The colours are set on the UI thread, as the labels are.
+                this.Invoke((MethodInvoker)(() => updateStatusGridColors(ref cs)));
             }
             catch
             {

@@ -177,10 +177,10 @@ namespace torsaFen.Forms.Docking
             {
                 double lat = 0;
                 double lon = 0;
-                // An empty field leaves its value at 0. Text that does not parse aborts the submit
-                // without applying either coordinate.
-                if (LatInput.Text.Length > 0 && !Double.TryParse(LatInput.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out lat)) return;
-                if (LonInput.Text.Length > 0 && !Double.TryParse(LonInput.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out lon)) return;
+                // Text that does not parse, an empty field too, aborts the submit without applying
+                // either coordinate.
+                if (!Double.TryParse(LatInput.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out lat)) return;
+                if (!Double.TryParse(LonInput.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out lon)) return;
 
                 ApplyLatLonChanges(lat, lon, USEUTM);
             }
@@ -317,7 +317,7 @@ namespace torsaFen.Forms.Docking
         private void ChangeCommandMenu_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
             // Clicks are ignored while no item is selected.
-            if (SELECTED_INDEX < 0 || SELECTED_INDEX > WaypointList.Items.Count) return;
+            if (SELECTED_INDEX < 0 || SELECTED_INDEX >= WaypointList.Items.Count) return;
             ToolStripItem clickedItem = e.ClickedItem as ToolStripItem;
 
             // The menu holds readable names, so the clicked text is mapped back to its key.
@@ -368,10 +368,13 @@ namespace torsaFen.Forms.Docking
 
             this.WindowClosed += (sender, e) =>
             {
-                // Closing the dock puts the map back into mission tools mode and drops the mission
-                // and marker subscriptions.
+                // Closing the dock puts the map back into mission tools mode and drops the mission,
+                // marker, connection and arming subscriptions.
                 MainView._dockMap.SetToolsMode((int)ToolsMode.MISSION);
                 UnHookMissionEvents();
+                MainView.Connected -= MainView_Connected;
+                MainView.Disconnected -= MainView_Disconnected;
+                MainView.MavInterface.MAV.cs.OnArmingStateChanged -= OnArmingStateChanged;
             };
 
             BTN_WaypointTab.Click += SwitchToolsLayout;
@@ -571,9 +574,13 @@ namespace torsaFen.Forms.Docking
                     });
                     break;
                 case Mission.Action.Add:
-                    // A newly added item is appended and then selected as the last row.
-                    addSingleItem(e.ItemID);
-                    selectLastWaypoint();
+                    // A newly added item is appended and then selected as the last row, on the UI
+                    // thread.
+                    ControlHelpers.BeginInvokeIfRequired(this, () =>
+                    {
+                        addSingleItem(e.ItemID);
+                        selectLastWaypoint();
+                    });
                     break;
                 case Mission.Action.Remove:
                     deleteMissionElement(e.ItemID);
@@ -834,8 +841,8 @@ namespace torsaFen.Forms.Docking
                     // and removals shift the numbering of every later item.
                     for (int itemId = startItem; itemId < WaypointList.Items.Count; itemId++)
                     {
-                        // The walk stops once the index passes the mission's waypoint count.
-                        if (itemId > MainView.Mission.WaypointCount) break;
+                        // The walk stops once the index reaches the mission's waypoint count.
+                        if (itemId >= MainView.Mission.WaypointCount) break;
 
                         var waypointItem = MainView.Mission.GetWaypoint(itemId);
 

@@ -189,7 +189,9 @@ namespace torsaFen.Forms.Docking
                 int itemId = e.ItemID;
                 if (itemId >= 0 && updateSingleItem(itemId))
                 {
-                    updateIndexesOnly();
+                    // Fence rows keep their own labels; the labels follow mission tags only.
+                    if (_currentLayout == ToolsMode.MISSION)
+                        updateIndexesOnly();
                     return;
                 }
                 else
@@ -217,7 +219,8 @@ namespace torsaFen.Forms.Docking
             }
             if (e.Action == Mission.Action.Add)
             {
-                if (addSingleItem(e.ItemID))
+                // The row is made and added on the UI thread, as a rebuild's rows are.
+                if (IsHandleCreated && (bool)Invoke(new Func<bool>(() => addSingleItem(e.ItemID))))
                 {
                     return;
                 }
@@ -390,7 +393,7 @@ namespace torsaFen.Forms.Docking
                     missionElementsList[itemId].WaypointID = (ushort)(itemId);
                     missionElementsList[itemId].UpdateUI();
                 }
-                catch { }
+                catch { return false; }
                 return true;
             }
             return false;
@@ -419,13 +422,17 @@ namespace torsaFen.Forms.Docking
                     return;
                 }
                 operationPending = true;
+            }
+            // The lock is not held while the rebuild waits for the UI thread, so a rebuild asked
+            // for there meanwhile is dropped instead of waiting on the lock.
+            try
+            {
                 Invoke(new MethodInvoker(() =>
                 {
                     int index = fromIndex;
-                    // The whole backing list is cleared while only the controls from fromIndex
-                    // onward are removed. With fromIndex above 0, the list and the panel then hold
-                    // different numbers of rows.
-                    missionElementsList.Clear();
+                    // The backing list and the panel both lose their rows from fromIndex onward.
+                    while (missionElementsList.Count > fromIndex)
+                        missionElementsList.RemoveAt(fromIndex);
                     this.missionItemsFlowLayout.SuspendLayout();
                     this.missionItemsFlowLayout.Visible = false;
                     while (this.missionItemsFlowLayout.Controls.Count > fromIndex)
@@ -462,6 +469,9 @@ namespace torsaFen.Forms.Docking
 
                     this.missionItemsFlowLayout.ResumeLayout();
                 }));
+            }
+            finally
+            {
                 lock (syncObj)
                 {
                     operationPending = false;
@@ -539,6 +549,10 @@ namespace torsaFen.Forms.Docking
                 }
                 newWP.isActive = true;
                 newWP.UpdateLayout();
+                // Tracked as activateMissionElement tracks it, so that activating the row
+                // highlighted before from the map is not taken for a repeat.
+                if (newWP.WaypointType == MissionElementEx.WP_TYPE.MISSION)
+                    _currentActiveElement = newWP.WaypointID;
             });
             newWP.UpdateUI();
             missionElementsList.Add(newWP);

@@ -115,10 +115,10 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 GroundSampling.Value = sGrid.GroundRes.GSD_CM.ToString("0.00");
                 GroundResHeight.Value = sGrid.GroundRes.GroundResHeight.ToString("0.0");
                 GroundResWidth.Value = sGrid.GroundRes.GroundResWidth.ToString("0.0");
-                // Trigger distance and spacing are written back in AP units, without conversion to
-                // display units.
-                surveyTriggerDistanceRow.Value = (float)sGrid.TrigDist;
-                surveySpacingRow.Value = (float)sGrid.Spacing;
+                // Trigger distance and spacing are written back in display units, as the rows show
+                // them.
+                surveyTriggerDistanceRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.TrigDist);
+                surveySpacingRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.Spacing);
 
                 applyActionButton.Visible = false;
                 sGrid.Update();

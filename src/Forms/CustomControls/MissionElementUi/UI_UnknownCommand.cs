@@ -29,7 +29,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             SingleRowTextBox altitudeRow = generatedControls[generatedControls.Length - 1] as SingleRowTextBox;
 
             // Coordinates are shown as float, so precision below about a metre may be lost when
-            // applied.
+            // an edited one is applied; one left as shown keeps its full value.
             SingleRowTextBox latitudeRow = new SingleRowTextBox("Latitude:", (float)wp.lat, float.MinValue, float.MaxValue, 1f, false);
             SingleRowTextBox longitudeRow = new SingleRowTextBox("Longitude:", (float)wp.lng, float.MinValue, float.MaxValue, 1f, false);
             SingleRowTextBox holdParam1Row = new SingleRowTextBox("Parameter 1:", wp.p1, float.MinValue, float.MaxValue, 1f, false);
@@ -48,8 +48,10 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             {
                 // Parameters are written before the position; both come from the same Apply press.
                 MainView.Mission.ModifyParams(WaypointID, holdParam1Row.Value, holdParam2Row.Value, holdParam3Row.Value, holdParam4Row.Value, true);
-                PointLatLngAlt pll = new PointLatLngAlt(latitudeRow.Value, longitudeRow.Value, altitudeRow.Value);
+                PointLatLngAlt pll = new PointLatLngAlt(latitudeRow.Value == (float)wp.lat ? wp.lat : latitudeRow.Value,
+                    longitudeRow.Value == (float)wp.lng ? wp.lng : longitudeRow.Value, altitudeRow.Value);
                 MainView.Mission.ModifyPosition(WaypointID, pll);
+                applyActionButton.Visible = false;
             };
 
             // Cancel restores the rows from wp, the state captured when the panel was built.
