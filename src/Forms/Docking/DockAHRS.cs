@@ -411,11 +411,11 @@ namespace torsaFen.Forms.Docking
                     {
                         GPSValue.Text += " GPS2: " + cs.VehicleGPS2_Count.ToString();
                     }
-                }));
 
-                // Passing cs by ref lets the theme-switch handler reuse the same method with the
-                // shared state object. The colours are set on the UI thread, as the labels are.
-                this.Invoke((MethodInvoker)(() => updateStatusGridColors(ref cs)));
+                    // Passing cs by ref lets the theme-switch handler reuse the same method with
+                    // the shared state object. The colours are set here, with the labels.
+                    updateStatusGridColors(ref cs);
+                }));
             }
             catch
             {
