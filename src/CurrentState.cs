@@ -305,7 +305,7 @@ namespace torsaFen
         /// <summary>
         /// Returns the mav is 'land' state, where it relies on the copters internal landing routines
         /// </summary>
-        public bool IsVehicleLandet
+        public bool IsVehicleLanded
         { 
             get 
             {
@@ -366,7 +366,7 @@ namespace torsaFen
         /// Returns the vehicles battery voltage measured from telemetry
         /// </summary>
         [DisplayText("Battery Voltage (V)", 27.4f)]
-        public double VehicleBateryVoltage
+        public double VehicleBatteryVoltage
         {
             get
             {
@@ -464,7 +464,7 @@ namespace torsaFen
             {
                 // current_battery in tens of milliamps times the vehicle voltage, truncated: 1500
                 // at 24 V gives 360 W.
-                return (int)(_battery_status_vehicle.current_battery * 0.01f * VehicleBateryVoltage);
+                return (int)(_battery_status_vehicle.current_battery * 0.01f * VehicleBatteryVoltage);
             }
         }
 
@@ -497,7 +497,7 @@ namespace torsaFen
             get
             {
                 // Pairs the payload current with the vehicle battery voltage.
-                return (int)(_battery_status_payload.current_battery * 0.01f * VehicleBateryVoltage);
+                return (int)(_battery_status_payload.current_battery * 0.01f * VehicleBatteryVoltage);
             }
         }
 

@@ -162,7 +162,7 @@ namespace torsaFen
         private void LoadPlugins()
         {
             bool isAdmin = new WindowsPrincipal(WindowsIdentity.GetCurrent()).IsInRole(WindowsBuiltInRole.Administrator);
-            if (!PluginLoader.DeletePengingPlugins(isAdmin) || !PluginLoader.ExtractPengingPlugins(isAdmin))
+            if (!PluginLoader.DeletePendingPlugins(isAdmin) || !PluginLoader.ExtractPendingPlugins(isAdmin))
                 return;
             _plugins = PluginLoader.LoadPlugins() ?? new List<IPlugin>();
             foreach (IPlugin plugin in _plugins)

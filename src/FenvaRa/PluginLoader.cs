@@ -76,7 +76,7 @@ namespace FenvaRa
         /// Returns false when the deletion needs admin rights, so the caller skips loading plugins
         /// that may still be replaced.
         /// </summary>
-        public static bool DeletePengingPlugins(bool isAdmin)
+        public static bool DeletePendingPlugins(bool isAdmin)
         {
             string path = "to_be_deleted.txt";
             if (File.Exists(path)) // if there are deletion pending
@@ -116,7 +116,7 @@ namespace FenvaRa
         /// Extracts each zip listed in to_be_updated.txt over the working directory, then deletes
         /// the zip and the list. It uses the same admin gate and false return as the deletion step.
         /// </summary>
-        public static bool ExtractPengingPlugins(bool isAdmin)
+        public static bool ExtractPendingPlugins(bool isAdmin)
         {
             string path = "to_be_updated.txt";
             if (File.Exists(path)) // if there are updates pending

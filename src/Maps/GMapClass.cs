@@ -24,7 +24,7 @@ namespace torsaFen.Maps
         private int _selectedRallyPoint = -1;
 
         public bool isMouseDown = false;
-        public bool isMouseDraging = false;
+        public bool isMouseDragging = false;
 
         public bool isMouseClickOffMenu;
 

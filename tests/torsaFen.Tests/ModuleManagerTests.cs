@@ -146,7 +146,7 @@ namespace torsaFen.Tests
             beta.BTN_Install.PerformClick();
 
             Assert.Equal(new[] { "Beta.zip" }, File.ReadAllLines("to_be_updated.txt"));
-            Assert.True(PluginLoader.ExtractPengingPlugins(true));
+            Assert.True(PluginLoader.ExtractPendingPlugins(true));
             Assert.Equal("Beta", PluginLoader.LoadPlugins().Single().Name);
             Assert.Empty(_messages);
         }
@@ -162,7 +162,7 @@ namespace torsaFen.Tests
             beta.BTN_Uninstall.PerformClick();
 
             Assert.Equal(new[] { "Beta" }, File.ReadAllLines("to_be_deleted.txt"));
-            Assert.True(PluginLoader.DeletePengingPlugins(true));
+            Assert.True(PluginLoader.DeletePendingPlugins(true));
             Assert.Empty(PluginLoader.LoadPlugins());
         }
 

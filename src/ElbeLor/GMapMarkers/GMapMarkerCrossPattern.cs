@@ -73,14 +73,14 @@ namespace torsaFen.ElbeLor.GMapMarkers
         /// Hit-tests the edge midpoints. On a hit, a new corner is made at the cursor position, not
         /// at the midpoint itself, so the drag starts where the mouse is.
         /// </summary>
-        public bool MidpointsPicker(int x, int y, int cusorX, int cursorY, int picker_offset = 15)
+        public bool MidpointsPicker(int x, int y, int cursorX, int cursorY, int picker_offset = 15)
         {
             int i = 0;
             foreach (var p in m_midPoints)
             {
                 if (Math.Abs(x - p.X) < picker_offset && Math.Abs(y - p.Y) < picker_offset)
                 {
-                    PointLatLng pm = Overlay.Control.FromLocalToLatLng(cusorX, cursorY);
+                    PointLatLng pm = Overlay.Control.FromLocalToLatLng(cursorX, cursorY);
                     PointLatLngAlt latlng = new PointLatLngAlt(pm.Lat, pm.Lng, 0);
                     // Midpoint i lies between corners i and i+1, so the new corner goes in at i+1.
                     // The last midpoint closes the ring from the last corner back to corner 0.

@@ -131,7 +131,7 @@ namespace torsaFen.Forms.Docking
             };
         }
 
-        private ushort batWarningTreshold
+        private ushort batWarningThreshold
         {
             get
             {
@@ -152,7 +152,7 @@ namespace torsaFen.Forms.Docking
             }
         }
 
-        private ushort batCriticalTreshold
+        private ushort batCriticalThreshold
         {
             get
             {
@@ -430,25 +430,25 @@ namespace torsaFen.Forms.Docking
                 setTimeHighlightColor(DarkUI.Config.Colors.LightBackground);
 
                 // Battery status colors
-                if (cs.VehicleBatteryRemaining <= batWarningTreshold && cs.VehicleBatteryRemaining > batCriticalTreshold)
+                if (cs.VehicleBatteryRemaining <= batWarningThreshold && cs.VehicleBatteryRemaining > batCriticalThreshold)
                     setBatteryHighlightColor(Color.Orange);
-                else if (cs.VehicleBatteryRemaining <= batCriticalTreshold)
+                else if (cs.VehicleBatteryRemaining <= batCriticalThreshold)
                     setBatteryHighlightColor(Color.Red);
                 else
                     setBatteryHighlightColor(DarkUI.Config.Colors.LightBackground);
 
                 // GPS status colors
                 if (cs.VehicleGPS_Count <= 7 && cs.VehicleGPS_Count > 5)
-                    setSateliteHighlightColor(Color.Orange);
+                    setSatelliteHighlightColor(Color.Orange);
                 else if (cs.VehicleGPS_Count <= 5)
-                    setSateliteHighlightColor(Color.Red);
+                    setSatelliteHighlightColor(Color.Red);
                 else
-                    setSateliteHighlightColor(DarkUI.Config.Colors.LightBackground);
+                    setSatelliteHighlightColor(DarkUI.Config.Colors.LightBackground);
             }
             else
             {
                 setTimeHighlightColor(DarkUI.Config.Colors.LightBackground);
-                setSateliteHighlightColor(DarkUI.Config.Colors.LightBackground);
+                setSatelliteHighlightColor(DarkUI.Config.Colors.LightBackground);
                 setBatteryHighlightColor(DarkUI.Config.Colors.LightBackground);
             }
 
@@ -468,7 +468,7 @@ namespace torsaFen.Forms.Docking
             StatusGrid.Controls[3].BackColor = color;
         }
 
-        private void setSateliteHighlightColor(Color color)
+        private void setSatelliteHighlightColor(Color color)
         {
             // Index 1 is the GPS header and index 4 is its value label.
             StatusGrid.Controls[1].BackColor = color;

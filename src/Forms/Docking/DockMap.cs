@@ -199,14 +199,14 @@ namespace torsaFen.Forms.Docking
             PointLatLng point = MainMap.FromLocalToLatLng(e.X, e.Y);
             if (ElbeLor.CurrentRectMarker != null)
             {
-                ElbeLor.isMouseDraging = true;
+                ElbeLor.isMouseDragging = true;
                 ElbeLor.CurrentRectMarker.Position = point;
                 if (ElbeLor.CurrentRectMarker.InnerMarker != null)
                     ElbeLor.CurrentRectMarker.InnerMarker.Position = point;
             }
             else if (DraggedShape != null)
             {
-                ElbeLor.isMouseDraging = true;
+                ElbeLor.isMouseDragging = true;
                 DraggedShape.MoveSelectedBound(point);
                 MainMap.Invalidate();
             }
@@ -233,9 +233,9 @@ namespace torsaFen.Forms.Docking
             }
             if (e.Button != MouseButtons.Left || !ElbeLor.isMouseDown)
                 return;
-            bool dragged = ElbeLor.isMouseDraging;
+            bool dragged = ElbeLor.isMouseDragging;
             ElbeLor.isMouseDown = false;
-            ElbeLor.isMouseDraging = false;
+            ElbeLor.isMouseDragging = false;
 
             PointLatLngAlt point = new PointLatLngAlt(ElbeLor.MouseDownEnd.Lat, ElbeLor.MouseDownEnd.Lng, double.NaN);
             if (dragged && ElbeLor.CurrentRectMarker != null)

@@ -14,7 +14,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
     {
         public static Control[] GenerateControls(int WaypointID, CorridorMissionItem cGrid)
         {
-            List<Control> retrunControls = new List<Control>();
+            List<Control> returnControls = new List<Control>();
             UnitsConverter units = MainView.UnitsConverter;
             string unit = " (" + units.GetDistanceUnits + "):";
             float min = (float)units.DistanceToDisplayUnits(1);
@@ -71,13 +71,13 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             turnaroundRow.OnValueChanged += (sender, e) => { applyActionButton.Visible = true; };
 
             // Added in reverse of display order.
-            retrunControls.Add(applyActionButton);
-            retrunControls.Add(turnaroundRow);
-            retrunControls.Add(triggerDistanceRow);
-            retrunControls.Add(spacingRow);
-            retrunControls.Add(widthRow);
-            retrunControls.Add(gridRow);
-            return retrunControls.ToArray();
+            returnControls.Add(applyActionButton);
+            returnControls.Add(turnaroundRow);
+            returnControls.Add(triggerDistanceRow);
+            returnControls.Add(spacingRow);
+            returnControls.Add(widthRow);
+            returnControls.Add(gridRow);
+            return returnControls.ToArray();
         }
     }
 }

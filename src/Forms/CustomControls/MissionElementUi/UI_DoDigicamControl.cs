@@ -20,7 +20,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
 
         public static Control[] GenerateControls(int WaypointID, Locationwp wp)
         {
-            List<Control> retrunControls = new List<Control>();
+            List<Control> returnControls = new List<Control>();
 
             int action = Math.Max(Array.IndexOf(ActionParam1, wp.p1), 0);
             SingleRowComboBox actionRow = new SingleRowComboBox("Action:", Actions[action], Actions);
@@ -45,12 +45,12 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 {
                     MainView.Mission.ModifyParam2(WaypointID, SettingParam2[action][settingRow.SelectedIndex]);
                 };
-                retrunControls.Add(settingRow);
+                returnControls.Add(settingRow);
             }
 
             // Added in reverse of display order.
-            retrunControls.Add(actionRow);
-            return retrunControls.ToArray();
+            returnControls.Add(actionRow);
+            return returnControls.ToArray();
         }
     }
 }

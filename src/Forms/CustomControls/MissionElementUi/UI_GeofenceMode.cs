@@ -13,7 +13,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
     {
         public static Control[] GenerateControls(int WaypointID, Locationwp wp)
         {
-            List<Control> retrunControls = new List<Control>();
+            List<Control> returnControls = new List<Control>();
             string[] modes = { "Inclusion", "Exclusion" };
             bool exclusion = wp.id == (ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_EXCLUSION
                 || wp.id == (ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_EXCLUSION;
@@ -33,12 +33,12 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 {
                     MainView.Mission.ModifyFenceRadius(WaypointID, (float)MainView.UnitsConverter.DistanceToApUnits(radiusRow.Value));
                 };
-                retrunControls.Add(radiusRow);
+                returnControls.Add(radiusRow);
             }
 
             // Added in reverse of display order.
-            retrunControls.Add(modeRow);
-            return retrunControls.ToArray();
+            returnControls.Add(modeRow);
+            return returnControls.ToArray();
         }
     }
 }

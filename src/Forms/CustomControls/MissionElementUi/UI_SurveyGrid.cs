@@ -15,7 +15,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
         public static Control[] GenerateControls(int WaypointID, SurveyMissionItem sGrid)
         {
 
-            List<Control> retrunControls = new List<Control>();
+            List<Control> returnControls = new List<Control>();
 
             SingleRowButtonApplyCancel applyActionButton = new SingleRowButtonApplyCancel("Apply", "Cancel", true, true)
             {
@@ -185,25 +185,25 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
 
 
             // Rows are added in reverse of their on-screen order, with altitude last.
-            retrunControls.Add(GroundSampling);
-            retrunControls.Add(GroundResWidth);
-            retrunControls.Add(GroundResHeight);
-            retrunControls.Add(applyActionButton);
-            retrunControls.Add(surveySidelap);
-            retrunControls.Add(surveyOverlap);
-            retrunControls.Add(cameraPreset);
-            retrunControls.Add(footprintDrawRow);
-            retrunControls.Add(doCrossFlight);
-            retrunControls.Add(swapStartPointButton);
-            retrunControls.Add(surveySeparationRow);
-            retrunControls.Add(surveyTurnaroundDistanceRow);
-            retrunControls.Add(surveyTriggerDistanceRow);
-            retrunControls.Add(surveySpacingRow);
-            retrunControls.Add(surveyAngleRow);
-            retrunControls.Add(surveyAltitude2);
-            retrunControls.Add(surveyAltitude);
+            returnControls.Add(GroundSampling);
+            returnControls.Add(GroundResWidth);
+            returnControls.Add(GroundResHeight);
+            returnControls.Add(applyActionButton);
+            returnControls.Add(surveySidelap);
+            returnControls.Add(surveyOverlap);
+            returnControls.Add(cameraPreset);
+            returnControls.Add(footprintDrawRow);
+            returnControls.Add(doCrossFlight);
+            returnControls.Add(swapStartPointButton);
+            returnControls.Add(surveySeparationRow);
+            returnControls.Add(surveyTurnaroundDistanceRow);
+            returnControls.Add(surveyTriggerDistanceRow);
+            returnControls.Add(surveySpacingRow);
+            returnControls.Add(surveyAngleRow);
+            returnControls.Add(surveyAltitude2);
+            returnControls.Add(surveyAltitude);
 
-            return retrunControls.ToArray();
+            return returnControls.ToArray();
         }
 
     }

@@ -12,7 +12,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
     {
         public static Control[] GenerateControls(int WaypointID, Locationwp wp)
         {
-            List<Control> retrunControls = new List<Control>();
+            List<Control> returnControls = new List<Control>();
 
             SingleRowButtonApplyCancel applyActionButton = new SingleRowButtonApplyCancel("Apply", "Cancel", true, true)
             {
@@ -69,15 +69,15 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
 
 
             // Added in reverse of display order, the altitude controls last.
-            retrunControls.Add(applyActionButton);
-            retrunControls.Add(holdParam4Row);
-            retrunControls.Add(holdParam3Row);
-            retrunControls.Add(holdParam2Row);
-            retrunControls.Add(holdParam1Row);
-            retrunControls.Add(longitudeRow);
-            retrunControls.Add(latitudeRow);
-            retrunControls.AddRange(generatedControls);
-            return retrunControls.ToArray();
+            returnControls.Add(applyActionButton);
+            returnControls.Add(holdParam4Row);
+            returnControls.Add(holdParam3Row);
+            returnControls.Add(holdParam2Row);
+            returnControls.Add(holdParam1Row);
+            returnControls.Add(longitudeRow);
+            returnControls.Add(latitudeRow);
+            returnControls.AddRange(generatedControls);
+            return returnControls.ToArray();
 
         }
 

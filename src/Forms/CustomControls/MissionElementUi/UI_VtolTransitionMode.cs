@@ -14,7 +14,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
         /// </summary>
         public static Control[] GenerateControls(int WaypointID, Locationwp wp)
         {
-            List<Control> retrunControls = new List<Control>();
+            List<Control> returnControls = new List<Control>();
 
 
 
@@ -40,8 +40,8 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 MainView.Mission.ModifyParam1(WaypointID, transitionModeRow.SelectedIndex + 3, false);
             };
 
-            retrunControls.Add(transitionModeRow);
-            return retrunControls.ToArray();
+            returnControls.Add(transitionModeRow);
+            return returnControls.ToArray();
 
         }
     }

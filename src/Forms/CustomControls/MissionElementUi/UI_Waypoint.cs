@@ -12,7 +12,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
     {
         public static Control[] GenerateControls(int[] WaypointID, Locationwp wp)
         {
-            List<Control> retrunControls = new List<Control>();
+            List<Control> returnControls = new List<Control>();
 
             SingleRowButtonApplyCancel applyActionButton = new SingleRowButtonApplyCancel("Apply", "Cancel", true, true)
             {
@@ -55,13 +55,13 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 applyActionButton.Visible = false;
             };
 
-            retrunControls.Add(applyActionButton);
+            returnControls.Add(applyActionButton);
 
 
-            retrunControls.AddRange(generatedControls);
+            returnControls.AddRange(generatedControls);
 
 
-            return retrunControls.ToArray();
+            return returnControls.ToArray();
 
         }
     }
