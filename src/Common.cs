@@ -226,9 +226,9 @@ namespace torsaFen
         /// Blocks the caller until the task finishes by waiting on a thread-pool task. Exceptions
         /// are rethrown unwrapped.
         /// </summary>
-        public static T AwaitSync<T>(this Task<T> infunc)
+        public static T AwaitSync<T>(this Task<T> task)
         {
-            return Task.Run(async () => await infunc.ConfigureAwait(true)).GetAwaiter().GetResult();
+            return Task.Run(async () => await task.ConfigureAwait(true)).GetAwaiter().GetResult();
         }
     }
     /// <summary>
@@ -326,15 +326,15 @@ namespace torsaFen
                     }
 
                     int readcount = commPort.BytesToRead;
-                    byte[] data1 = new byte[readcount];
+                    byte[] buffer = new byte[readcount];
 
-                    int len1 = commPort.Read(data1, 0, readcount);
+                    int bytesRead = commPort.Read(buffer, 0, readcount);
 
-                    if (len1 > 0)
+                    if (bytesRead > 0)
                     {
-                        using (var ms = new MemoryStream(data1, 0, len1))
+                        using (var ms = new MemoryStream(buffer, 0, bytesRead))
                         {
-                            var mav1 = new MAVLink.MavlinkParse(false);
+                            var parser = new MAVLink.MavlinkParse(false);
 
                             try
                             {
@@ -345,7 +345,7 @@ namespace torsaFen
                                 // next baud is tried.
                                 do
                                 {
-                                    packet = mav1.ReadPacket(ms);
+                                    packet = parser.ReadPacket(ms);
                                 } while (packet == null || packet.Length <= 0);
 
                                 commPort.Close();
@@ -473,7 +473,7 @@ namespace torsaFen
     {
         private MAVLinkInterface mavInterface;
 
-        private FileStream ms = null;
+        private FileStream logFile = null;
         private ushort logID = 0;
         private uint offset = 0;
         private volatile bool isFinished = false;
@@ -491,7 +491,7 @@ namespace torsaFen
         /// </summary>
         public void DownloadToFile(IProgressReporterDialog progress_sender, ushort logID, string fullPath, uint logsize = 0)
         {
-            ms = new FileStream(fullPath, FileMode.Create, FileAccess.ReadWrite);
+            logFile = new FileStream(fullPath, FileMode.Create, FileAccess.ReadWrite);
 
             this.logID = logID;
             offset = 0;
@@ -502,9 +502,9 @@ namespace torsaFen
             progress_sender.Aborted += (s, e) =>
             {
                 // Under the lock that the packet handler writes in, so no write meets a closed file.
-                lock (ms)
+                lock (logFile)
                 {
-                    ms.Close();
+                    logFile.Close();
                     mavInterface.MAV.OnPacketReceived -= MAV_OnPacketReceived;
                     isFinished = true;
                 }
@@ -568,13 +568,13 @@ namespace torsaFen
 
             // A packet for another log or another offset is not written, but still triggers a new
             // request for the expected offset. After an abort nothing is written.
-            lock (ms)
+            lock (logFile)
             if (!isFinished && packet.id == logID && packet.ofs == offset)
             {
-                if (ms.Position != packet.ofs)
-                    ms.Seek(packet.ofs, SeekOrigin.Begin);
+                if (logFile.Position != packet.ofs)
+                    logFile.Seek(packet.ofs, SeekOrigin.Begin);
 
-                ms.Write(packet.data, 0, packet.count);
+                logFile.Write(packet.data, 0, packet.count);
 
                 offset = packet.ofs + packet.count;
 
@@ -585,7 +585,7 @@ namespace torsaFen
                 // got it all
                 if (packet.count < 90 || packet.count == 0)
                 {
-                    ms.Close();
+                    logFile.Close();
                     mavInterface.MAV.OnPacketReceived -= MAV_OnPacketReceived;
                     isFinished = true;
 
@@ -632,13 +632,13 @@ namespace torsaFen
         /// </summary>
         public static Dictionary<string, string> readCMDXML()
         {
-            Dictionary<string, string> thisdict = new Dictionary<string, string>();
+            Dictionary<string, string> descriptions = new Dictionary<string, string>();
 
             string file = "xml_definitions/mavcmd.xml";
             if (!File.Exists(file))
             {
                 MessageBox.Show("Missing mavcmd.xml file");
-                return thisdict;
+                return descriptions;
             }
 
             using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(file))
@@ -680,12 +680,12 @@ namespace torsaFen
                             }
                         }
 
-                        thisdict[(command)] = param_description;
+                        descriptions[(command)] = param_description;
                     }
                 }
             }
 
-            return thisdict;
+            return descriptions;
         }
     }
     public static class ControlPropertyHelper
@@ -750,7 +750,7 @@ namespace torsaFen
             try
             {
                 string url = CurrentUrl.Replace("@LOC@", location);
-                GetFormattedXml(url);
+                ReadForecastXml(url);
             }
             catch
             {
@@ -767,7 +767,7 @@ namespace torsaFen
             {
                 string url = CurrentUrlLatLng.Replace("@LAT@", lat.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 url = url.Replace("@LNG@", lng.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                GetFormattedXml(url);
+                ReadForecastXml(url);
             }
             catch
             {
@@ -778,7 +778,7 @@ namespace torsaFen
             return true;
         }
 
-        private void GetFormattedXml(string url)
+        private void ReadForecastXml(string url)
         {
             using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(url))
             {

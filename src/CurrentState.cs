@@ -349,9 +349,9 @@ namespace torsaFen
                             if (modeid == _heartBeat.custom_mode)
                             {
                                 // Reading has a side effect. Once 2 s have passed since
-                                // isGuidedModeSetTime, any mode other than LOITER clears
+                                // guidedModeSetTime, any mode other than LOITER clears
                                 // MainView.isGuidedModeSet.
-                                if (mode.Value.ToString() != "LOITER" && MainView.isGuidedModeSetTime.AddSeconds(2) < DateTime.Now)
+                                if (mode.Value.ToString() != "LOITER" && MainView.guidedModeSetTime.AddSeconds(2) < DateTime.Now)
                                     MainView.isGuidedModeSet = false;
                                 return mode.Value.ToString();
                             }
@@ -1595,10 +1595,10 @@ namespace torsaFen
                 // Ground speed along the bearing home: the air speed's share of it less the wind's.
                 // This is the sine rule's third side, kept finite when Beta is 0 (no wind, or wind
                 // along the bearing).
-                var Gamma = airspeed_TAS * Math.Cos(Beta * MathHelper.deg2rad) - _WindSpeed * Math.Cos(WindAngle * MathHelper.deg2rad);
+                var GroundSpeedHome = airspeed_TAS * Math.Cos(Beta * MathHelper.deg2rad) - _WindSpeed * Math.Cos(WindAngle * MathHelper.deg2rad);
 
                 // Seconds, from distance over the ground speed along the bearing home.
-                var HomeFlightTime = _DistanceHome / Gamma;
+                var HomeFlightTime = _DistanceHome / GroundSpeedHome;
 
                 if (Double.IsNaN(HomeFlightTime))
                     return 0;
@@ -2230,15 +2230,15 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.NAMED_VALUE_FLOAT);
                     if (packet != null)
                     {
-                        MAVLink.mavlink_named_value_float_t nambytes = (MAVLink.mavlink_named_value_float_t)(packet).ToStructure<MAVLink.mavlink_named_value_float_t>();
+                        MAVLink.mavlink_named_value_float_t namedValue = (MAVLink.mavlink_named_value_float_t)(packet).ToStructure<MAVLink.mavlink_named_value_float_t>();
 
                         try
                         {
                             // Contains also matches when the fixed-length name array carries
                             // trailing padding bytes.
-                            if (System.Text.Encoding.UTF8.GetString(nambytes.name, 0, nambytes.name.Length).Contains("tempPDB"))
+                            if (System.Text.Encoding.UTF8.GetString(namedValue.name, 0, namedValue.name.Length).Contains("tempPDB"))
                             {
-                                 PDBTemperature = nambytes.value;
+                                 PDBTemperature = namedValue.value;
                             }
                         }
                         catch { MainView.log.Warning("CurrentState: tempPDB parse failed."); }

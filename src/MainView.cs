@@ -26,7 +26,7 @@ namespace torsaFen
         public static UnitsConverter UnitsConverter = new UnitsConverter();
         public static bool isDayMode = false;
         public static bool isGuidedModeSet = false;
-        public static DateTime isGuidedModeSetTime = DateTime.MinValue;
+        public static DateTime guidedModeSetTime = DateTime.MinValue;
         public static DockMap _dockMap;
         internal static DockWaypoints _dockWaypoints;
 

@@ -52,7 +52,7 @@ namespace torsaFen.Maps
         }
 
         /// <summary>
-        /// Built here but not added to any overlay in this class; RegeneratePolygon only clears its
+        /// Built here but not added to any overlay in this class; RegenerateRoute only clears its
         /// points.
         /// </summary>
         public GMapRoute planetrack = new GMapRoute("planetrack");
@@ -80,7 +80,7 @@ namespace torsaFen.Maps
 
 
         /// <summary>
-        /// Must run before any add*Marker or RegeneratePolygon call, because those use the overlays
+        /// Must run before any add*Marker or RegenerateRoute call, because those use the overlays
         /// and settings set up here.
         /// </summary>
         public void InitializeMap(GMapControl mapControl)
@@ -454,7 +454,7 @@ namespace torsaFen.Maps
             return dist;
         }
 
-        public void RegeneratePolygon(List<Utilities.PointLatLngAlt> wps, bool renderDistances, int routeNoDrawIndex = -1, bool doVisualize = true)
+        public void RegenerateRoute(List<Utilities.PointLatLngAlt> wps, bool renderDistances, int routeNoDrawIndex = -1, bool doVisualize = true)
         {
             //Plan Route should not be visible for plan, it should only be visible when synced
             if (MainView.MissionLocked)

@@ -115,9 +115,8 @@ namespace torsaFen.MissionStorage
                             {
                                 // Placed at the previous grid point. p1 is not set, so its default
                                 // value applies, unlike the "SM" trigger, which sets TrigDist.
-                                Locationwp temp1 = new Locationwp().Set(lastGridPoint.Lat,
-                                                                        lastGridPoint.Lng, lastGridPoint.Alt, (ushort)MAVLink.MAV_CMD.DO_SET_CAM_TRIGG_DIST, frame);
-                                Waypoints.Add(temp1);
+                                Waypoints.Add(new Locationwp().Set(lastGridPoint.Lat,
+                                                                        lastGridPoint.Lng, lastGridPoint.Alt, (ushort)MAVLink.MAV_CMD.DO_SET_CAM_TRIGG_DIST, frame));
                             }
                             break;
 
@@ -127,10 +126,10 @@ namespace torsaFen.MissionStorage
                             
                             if (Overshoot > 0)
                             {
-                                Locationwp temp1 = new Locationwp().Set(Grid[0].Lat, Grid[0].Lng, Grid[0].Alt, (ushort)MAVLink.MAV_CMD.DO_SET_CAM_TRIGG_DIST, frame);
-                                temp1.p1 = (float)TrigDist;
+                                Locationwp trigger = new Locationwp().Set(Grid[0].Lat, Grid[0].Lng, Grid[0].Alt, (ushort)MAVLink.MAV_CMD.DO_SET_CAM_TRIGG_DIST, frame);
+                                trigger.p1 = (float)TrigDist;
 
-                                Waypoints.Add(temp1);
+                                Waypoints.Add(trigger);
                             }
                             break;
 
@@ -145,10 +144,10 @@ namespace torsaFen.MissionStorage
                 {
                     // Runs only once, after the first grid point's waypoint, and uses Grid[0] as
                     // its position.
-                    Locationwp temp = new Locationwp().Set(Grid[0].Lat, Grid[0].Lng, Grid[0].Alt, (ushort)MAVLink.MAV_CMD.DO_SET_CAM_TRIGG_DIST, frame);
-                    temp.p1 = (float)TrigDist;
+                    Locationwp trigger = new Locationwp().Set(Grid[0].Lat, Grid[0].Lng, Grid[0].Alt, (ushort)MAVLink.MAV_CMD.DO_SET_CAM_TRIGG_DIST, frame);
+                    trigger.p1 = (float)TrigDist;
 
-                    Waypoints.Add(temp);
+                    Waypoints.Add(trigger);
 
                     hasTriggerBeenUsed = true;
                 }
@@ -161,9 +160,7 @@ namespace torsaFen.MissionStorage
             // If Grid is empty, this still adds one trigger at PointLatLngAlt.Zero.
             if (Overshoot == 0)
             {
-                Locationwp temp1 = new Locationwp().Set(lastGridPoint.Lat, lastGridPoint.Lng, lastGridPoint.Alt, (ushort)MAVLink.MAV_CMD.DO_SET_CAM_TRIGG_DIST, frame);
-
-                Waypoints.Add(temp1);
+                Waypoints.Add(new Locationwp().Set(lastGridPoint.Lat, lastGridPoint.Lng, lastGridPoint.Alt, (ushort)MAVLink.MAV_CMD.DO_SET_CAM_TRIGG_DIST, frame));
             }            
 
             return Waypoints;

@@ -22,7 +22,7 @@ namespace torsaFen.MissionStorage
         /// <summary>
         /// Converts generated waypoints to points, one per Locationwp, including trigger commands.
         /// </summary>
-        public List<PointLatLngAlt> ConvertGridToWaypoints()
+        public List<PointLatLngAlt> ConvertWaypointsToPoints()
         {
             // Items without generated waypoints, such as SimpleMissionItem, map to their single
             // Waypoint, which must then be set.

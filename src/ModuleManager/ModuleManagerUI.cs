@@ -82,8 +82,7 @@ namespace torsaFen.ModuleManager
             {
                 // Only .dll files directly inside the relative Plugins folder count as installed,
                 // resolved against the current working directory.
-                string[] directories = Directory.GetFiles("Plugins", "*.dll");
-                modulesInstalled = new List<string>(directories);
+                modulesInstalled = new List<string>(Directory.GetFiles("Plugins", "*.dll"));
             }
 
             // Get all available modules
@@ -136,15 +135,15 @@ namespace torsaFen.ModuleManager
                 // mark that thw plugin download was complete and required reload to enable plugin again
                 moduleControl.BTN_Install.Click += (bs, be) =>
                 {
-                    ToggleReloadRequired();
+                    SetReloadRequired();
                 };
                 moduleControl.BTN_Update.Click += (bs, be) =>
                 {
-                    ToggleReloadRequired();
+                    SetReloadRequired();
                 };
                 moduleControl.BTN_Uninstall.Click += (bs, be) =>
                 {
-                    ToggleReloadRequired();
+                    SetReloadRequired();
                 };
                 PanelMain.Controls.Add(moduleControl);
             }
@@ -154,7 +153,7 @@ namespace torsaFen.ModuleManager
         /// Only ever sets the flag; nothing here clears it, so once set the Close button stays
         /// "Reload...".
         /// </summary>
-        void ToggleReloadRequired()
+        void SetReloadRequired()
         {
             IsReloadRequired = true;
             if (IsReloadRequired)

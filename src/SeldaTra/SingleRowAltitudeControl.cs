@@ -19,7 +19,7 @@ namespace torsaFen.SeldaTra
             MAVLink.MAV_FRAME.GLOBAL_TERRAIN_ALT
         };
 
-        public static Control[] GenerateControls(int[] WaypointID, Locationwp wp, Action onChanged)
+        public static Control[] GenerateControls(int[] WaypointIDs, Locationwp wp, Action onChanged)
         {
             int frame = Array.IndexOf(Frames, (MAVLink.MAV_FRAME)wp.frame);
             SingleRowComboBox frameRow = new SingleRowComboBox("Altitude frame:", frame < 0 ? "Unknown" : FrameNames[frame], FrameNames);
@@ -30,8 +30,8 @@ namespace torsaFen.SeldaTra
             frameRow.OnValueChanged += (sender, e) =>
             {
                 // One mission update, after the last waypoint.
-                for (int i = 0; i < WaypointID.Length; ++i)
-                    MainView.Mission.ModifyWaypointFrame(WaypointID[i], Frames[frameRow.SelectedIndex], i < WaypointID.Length - 1);
+                for (int i = 0; i < WaypointIDs.Length; ++i)
+                    MainView.Mission.ModifyWaypointFrame(WaypointIDs[i], Frames[frameRow.SelectedIndex], i < WaypointIDs.Length - 1);
             };
             altitudeRow.OnValueChanged += (sender, e) => { onChanged(); };
 

@@ -118,26 +118,26 @@ namespace torsaFen.Forms.CustomControls
                     // Get ushort representation of the command
                     var mavName = torsaFen.GDMission.CmdParamName.GetValue()
                         .FirstOrDefault(x => x.Value == item.Text).Key;
-                    ushort cmdName = (ushort)Enum.Parse(typeof(MAV_CMD), mavName);
+                    ushort commandId = (ushort)Enum.Parse(typeof(MAV_CMD), mavName);
 
                     // Don't set first waypoint to action commands
-                    if (WaypointID == 0 && !Common.isNavigationCommand(cmdName))
+                    if (WaypointID == 0 && !Common.isNavigationCommand(commandId))
                     {
                         DarkMessageBox.ShowWarning("Unable to change first waypoint command to action command. \n" +
                             "First waypoint must be a navigation command.", "Warning", DarkDialogButton.OkCancel);
                         return;
                     }
 
-                    CommandID = cmdName;
+                    CommandID = commandId;
                     Command = item.Text;
 
                     // Add a 10 meter offset when switching to certain command types
                     try
                     {
-                        ushort cmdi = MainView.Mission.GetWaypoint(WaypointID).Waypoint.id;
-                        if (cmdi == (ushort)MAV_CMD.DO_DIGICAM_CONTROL ||
-                            cmdi == (ushort)MAV_CMD.DELAY ||
-                            cmdi == (ushort)MAV_CMD.DO_VTOL_TRANSITION)
+                        ushort previousCommandId = MainView.Mission.GetWaypoint(WaypointID).Waypoint.id;
+                        if (previousCommandId == (ushort)MAV_CMD.DO_DIGICAM_CONTROL ||
+                            previousCommandId == (ushort)MAV_CMD.DELAY ||
+                            previousCommandId == (ushort)MAV_CMD.DO_VTOL_TRANSITION)
                         {
                             if (this.WaypointID > 0)
                             {

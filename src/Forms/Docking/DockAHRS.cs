@@ -278,7 +278,7 @@ namespace torsaFen.Forms.Docking
 
             // insert collected data
 
-            bool notStandardChemistry = false;
+            bool presetMatched = false;
             foreach (KeyValuePair<string, float> item in BatterySet)
             {
                 ToolStripMenuItem batteryItem = new ToolStripMenuItem(item.Key);
@@ -290,7 +290,7 @@ namespace torsaFen.Forms.Docking
                     // lookup throws, the item stays unchecked and the failure is logged.
                     if (MainView.MavInterface.MAV.param["BAT_CAPACITY"].GetValue() == item.Value)
                     {
-                        notStandardChemistry = true;
+                        presetMatched = true;
                         batteryItem.Checked = true;
                     }
                     else
@@ -335,7 +335,7 @@ namespace torsaFen.Forms.Docking
 
             ToolStripMenuItem userItem = new ToolStripMenuItem("Other value");
             // "Other value" is checked only when no preset matched the vehicle's capacity.
-            if (!notStandardChemistry)
+            if (!presetMatched)
             {
                 userItem.Checked = true;
             }

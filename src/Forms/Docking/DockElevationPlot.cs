@@ -20,7 +20,7 @@ namespace torsaFen.Forms.Docking
             }
         }
 
-        private LineSeries areaSeriesWP = new LineSeries
+        private LineSeries lineSeriesWP = new LineSeries
         {
             StrokeThickness = 2,
             LineStyle = LineStyle.Solid,
@@ -54,9 +54,9 @@ namespace torsaFen.Forms.Docking
             Plot.LegendPosition = LegendPosition.LeftTop;
             Plot.LegendTextColor = OxyColors.Gray;
 
-            areaSeriesWP.TrackerFormatString = "AMSL: {4:0.0} m";
+            lineSeriesWP.TrackerFormatString = "AMSL: {4:0.0} m";
             areaSeriesSRTM.TrackerFormatString = "SRTM: {4:0.0} m";
-            Plot.Series.Add(areaSeriesWP);
+            Plot.Series.Add(lineSeriesWP);
             Plot.Series.Add(areaSeriesSRTM);
 
             ElevationPlotOxy.Model = Plot;
@@ -153,11 +153,11 @@ namespace torsaFen.Forms.Docking
         /// </summary>
         private int UpdatePlot(List<Locationwp> wps)
         {
-            areaSeriesWP.Points.Clear();
+            lineSeriesWP.Points.Clear();
             areaSeriesSRTM.Points.Clear();
             Plot.Annotations.Clear();
             Plot.InvalidatePlot(true);
-            PointLatLngAlt first, second;
+            PointLatLngAlt legEnd, legStart;
             int previous = -1;
             float distance = 0;
             int offsetStack = 0;
@@ -168,14 +168,14 @@ namespace torsaFen.Forms.Docking
                 {
                     if (previous >= 0)
                     {
-                        first = wps[i].toLatLonAlt();
-                        second = wps[previous].toLatLonAlt();
+                        legEnd = wps[i].toLatLonAlt();
+                        legStart = wps[previous].toLatLonAlt();
 
                         // Terrain is sampled about every 50 m along each leg. For example, a 230 m
                         // leg gives interval 4 and samples at offsets 0, 50, 100 and 150 m. Legs
                         // shorter than 50 m still get one sample at their start, so the division
                         // below never uses zero.
-                        int interval = (int)(second.GetDistance(first) / 50);
+                        int interval = (int)(legStart.GetDistance(legEnd) / 50);
                         if (interval == 0)
                         {
                             interval = 1;
@@ -183,11 +183,11 @@ namespace torsaFen.Forms.Docking
 
                         // Per-sample steps in degrees. Lat/lng are stepped linearly, which matches
                         // the 50 m spacing used for the X values only approximately.
-                        float latDif = (float)(first.Lat - second.Lat) / interval;
-                        float lngDif = (float)(first.Lng - second.Lng) / interval;
+                        float latDif = (float)(legEnd.Lat - legStart.Lat) / interval;
+                        float lngDif = (float)(legEnd.Lng - legStart.Lng) / interval;
                         for (int j = 0; j < interval; j++)
                         {
-                            srtm.altresponce alt = srtm.getAltitude(second.Lat + j * latDif, second.Lng + j * lngDif, 16);
+                            srtm.altresponce alt = srtm.getAltitude(legStart.Lat + j * latDif, legStart.Lng + j * lngDif, 16);
                             // Ocean or invalid elevation responses are plotted at 0 m, so the
                             // terrain series keeps exactly one point per sample and the X spacing
                             // stays even.
@@ -202,17 +202,16 @@ namespace torsaFen.Forms.Docking
                         }
                         // Distance is advanced only after the intermediate samples, because those
                         // samples are placed relative to the start of the leg.
-                        distance += (float)(second.GetDistance(first));
+                        distance += (float)(legStart.GetDistance(legEnd));
 
-                        double wpalt = GetWaypointAbsoluteAltitude(wps[i]);
-                        areaSeriesWP.Points.Add(new DataPoint(distance, wpalt));
+                        lineSeriesWP.Points.Add(new DataPoint(distance, GetWaypointAbsoluteAltitude(wps[i])));
 
                         // A terrain point is also added at the waypoint itself, so the terrain
                         // profile ends exactly under each plotted waypoint.
-                        srtm.altresponce alt2 = srtm.getAltitude(wps[i].lat, wps[i].lng, 16);
-                        if (alt2 != srtm.altresponce.Ocean && alt2 != srtm.altresponce.Invalid)
+                        srtm.altresponce terrainAtWaypoint = srtm.getAltitude(wps[i].lat, wps[i].lng, 16);
+                        if (terrainAtWaypoint != srtm.altresponce.Ocean && terrainAtWaypoint != srtm.altresponce.Invalid)
                         {
-                            areaSeriesSRTM.Points.Add(new DataPoint(distance, alt2.alt));
+                            areaSeriesSRTM.Points.Add(new DataPoint(distance, terrainAtWaypoint.alt));
                         }
                         else
                         {
@@ -222,7 +221,7 @@ namespace torsaFen.Forms.Docking
                         // Consecutive waypoints at the same lat/lng land on the same X.
                         // offsetStack counts how many are stacked there, so their number labels
                         // are lifted 15 px each instead of overlapping.
-                        if (second.Lat == first.Lat && second.Lng == first.Lng)
+                        if (legStart.Lat == legEnd.Lat && legStart.Lng == legEnd.Lng)
                         {
                             offsetStack++;
                         }
@@ -233,8 +232,7 @@ namespace torsaFen.Forms.Docking
                     }
                     else
                     {
-                        double wpalt = GetWaypointAbsoluteAltitude(wps[i]);
-                        areaSeriesWP.Points.Add(new DataPoint(0.0, wpalt));
+                        lineSeriesWP.Points.Add(new DataPoint(0.0, GetWaypointAbsoluteAltitude(wps[i])));
 
                         srtm.altresponce alt = srtm.getAltitude(wps[i].lat, wps[i].lng, 16);
                         if (alt != srtm.altresponce.Ocean && alt != srtm.altresponce.Invalid)
@@ -276,7 +274,7 @@ namespace torsaFen.Forms.Docking
             {
                 this.Invoke((MethodInvoker)delegate
                 {
-                    areaSeriesWP.Points.Clear();
+                    lineSeriesWP.Points.Clear();
                     areaSeriesSRTM.Points.Clear();
                     Plot.Annotations.Clear();
                     Plot.InvalidatePlot(true);
@@ -304,11 +302,11 @@ namespace torsaFen.Forms.Docking
                         double yMin = 0.0;
                         double yMax = 0.0;
 
-                        if (areaSeriesWP.Points.Count > 0)
+                        if (lineSeriesWP.Points.Count > 0)
                         {
                             // Each value is seeded from the first point instead of 0, so that
                             // all-negative or all-high data still gives a correct extreme.
-                            yMax = areaSeriesWP.Points[0].Y;
+                            yMax = lineSeriesWP.Points[0].Y;
                         }
 
                         if (areaSeriesSRTM.Points.Count > 0)
@@ -316,7 +314,7 @@ namespace torsaFen.Forms.Docking
                             yMin = areaSeriesSRTM.Points[0].Y;
                         }
 
-                        areaSeriesWP.Points.ForEach((DataPoint pt) =>
+                        lineSeriesWP.Points.ForEach((DataPoint pt) =>
                         {
                             if (pt.Y > yMax)
                             {
@@ -340,9 +338,9 @@ namespace torsaFen.Forms.Docking
                             // Absolute limits are set equal to the visible range, so the user
                             // cannot pan or zoom outside it.
                             Plot.DefaultYAxis.AbsoluteMinimum = (yMin - 20);
-                            double diff = (yMax + 50);
-                            Plot.DefaultYAxis.Maximum = diff + (diff * PLOT_PADDING);
-                            Plot.DefaultYAxis.AbsoluteMaximum = diff + (diff * PLOT_PADDING);
+                            double yTop = (yMax + 50);
+                            Plot.DefaultYAxis.Maximum = yTop + (yTop * PLOT_PADDING);
+                            Plot.DefaultYAxis.AbsoluteMaximum = yTop + (yTop * PLOT_PADDING);
                         }
                     });
                 }

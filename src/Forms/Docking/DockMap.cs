@@ -409,7 +409,7 @@ namespace torsaFen.Forms.Docking
             for (int i = 0; i < rallyPoints.Count; i++)
                 ElbeLor.addRallyPointMarker(i.ToString(), AltitudeText(rallyPoints[i].Waypoint.alt), rallyPoints[i].Waypoint.lng, rallyPoints[i].Waypoint.lat);
 
-            ElbeLor.RegeneratePolygon(route, true);
+            ElbeLor.RegenerateRoute(route, true);
             if (e != null && e.Action == Mission.Action.Load && route.Count > 0)
                 ElbeLor.PointTo(route[0]);
             OnFlightRouteGenerated?.Invoke(this, EventArgs.Empty);

@@ -735,14 +735,14 @@ namespace torsaFen.Forms.Docking
                         int prevId = -1;
                         foreach (var index in group)
                         {
-                            var obj = MainView.Mission.GetWaypoint(index);
+                            var waypointItem = MainView.Mission.GetWaypoint(index);
                             if (prevId < 0)
                             {
-                                prevId = obj.Waypoint.id;
+                                prevId = waypointItem.Waypoint.id;
                                 continue;
                             }
 
-                            if (prevId != obj.Waypoint.id)
+                            if (prevId != waypointItem.Waypoint.id)
                             {
                                 LBL_Command.Text = "Not the same waypoint type.";
                                 return;
@@ -881,33 +881,33 @@ namespace torsaFen.Forms.Docking
             if (MainView.MissionLocked) return;
 
             var list = WaypointList.SelectedIndices;
-            // The order must be ascending for the missIndex offset below to hit the right items.
+            // The order must be ascending for the deletedCount offset below to hit the right items.
             list.Sort();     //Sorting for backward deleting
             // Each deletion shifts every later item down by one, so with ascending indices the
             // offset equals the number already deleted. For example, selecting 2, 5 and 7 deletes
             // storage items 2, then 4, then 5.
-            int missIndex = 0;  //index if
+            int deletedCount = 0;
             switch (currentLayout)
             {
                 case ToolsMode.MISSION:
                     foreach (int storageItemId in list)
                     {
-                        MainView.Mission.DeleteWaypoint(storageItemId - missIndex, true);
-                        missIndex++;
+                        MainView.Mission.DeleteWaypoint(storageItemId - deletedCount, true);
+                        deletedCount++;
                     }
                     break;
                 case ToolsMode.FENCE:
                     foreach (var storageItemId in list)
                     {
-                        MainView.Mission.DeleteFence(storageItemId - missIndex, true);
-                        missIndex++;
+                        MainView.Mission.DeleteFence(storageItemId - deletedCount, true);
+                        deletedCount++;
                     }
                     break;
                 case ToolsMode.RALLY:
                     foreach (var storageItemId in list)
                     {
-                        MainView.Mission.DeleteRally(storageItemId - missIndex, true);
-                        missIndex++;
+                        MainView.Mission.DeleteRally(storageItemId - deletedCount, true);
+                        deletedCount++;
                     }
                     break;
             }

@@ -32,22 +32,22 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             // an edited one is applied; one left as shown keeps its full value.
             SingleRowTextBox latitudeRow = new SingleRowTextBox("Latitude:", (float)wp.lat, float.MinValue, float.MaxValue, 1f, false);
             SingleRowTextBox longitudeRow = new SingleRowTextBox("Longitude:", (float)wp.lng, float.MinValue, float.MaxValue, 1f, false);
-            SingleRowTextBox holdParam1Row = new SingleRowTextBox("Parameter 1:", wp.p1, float.MinValue, float.MaxValue, 1f, false);
-            SingleRowTextBox holdParam2Row = new SingleRowTextBox("Parameter 2:", wp.p2, float.MinValue, float.MaxValue, 1f, false);
-            SingleRowTextBox holdParam3Row = new SingleRowTextBox("Parameter 3:", wp.p3, float.MinValue, float.MaxValue, 1f, false);
-            SingleRowTextBox holdParam4Row = new SingleRowTextBox("Parameter 4:", wp.p4, float.MinValue, float.MaxValue, 1f, false);
+            SingleRowTextBox param1Row = new SingleRowTextBox("Parameter 1:", wp.p1, float.MinValue, float.MaxValue, 1f, false);
+            SingleRowTextBox param2Row = new SingleRowTextBox("Parameter 2:", wp.p2, float.MinValue, float.MaxValue, 1f, false);
+            SingleRowTextBox param3Row = new SingleRowTextBox("Parameter 3:", wp.p3, float.MinValue, float.MaxValue, 1f, false);
+            SingleRowTextBox param4Row = new SingleRowTextBox("Parameter 4:", wp.p4, float.MinValue, float.MaxValue, 1f, false);
 
-            holdParam1Row.OnValueChanged += (sender, e) => { applyActionButton.Visible = true; };
-            holdParam2Row.OnValueChanged += (sender, e) => { applyActionButton.Visible = true; };
-            holdParam3Row.OnValueChanged += (sender, e) => { applyActionButton.Visible = true; };
-            holdParam4Row.OnValueChanged += (sender, e) => { applyActionButton.Visible = true; };
+            param1Row.OnValueChanged += (sender, e) => { applyActionButton.Visible = true; };
+            param2Row.OnValueChanged += (sender, e) => { applyActionButton.Visible = true; };
+            param3Row.OnValueChanged += (sender, e) => { applyActionButton.Visible = true; };
+            param4Row.OnValueChanged += (sender, e) => { applyActionButton.Visible = true; };
             latitudeRow.OnValueChanged += (sender, e) => { applyActionButton.Visible = true; };
             longitudeRow.OnValueChanged += (sender, e) => { applyActionButton.Visible = true; };
            
             applyActionButton.OnApplyPressed += (sender, e) =>
             {
                 // Parameters are written before the position; both come from the same Apply press.
-                MainView.Mission.ModifyParams(WaypointID, holdParam1Row.Value, holdParam2Row.Value, holdParam3Row.Value, holdParam4Row.Value, true);
+                MainView.Mission.ModifyParams(WaypointID, param1Row.Value, param2Row.Value, param3Row.Value, param4Row.Value, true);
                 PointLatLngAlt pll = new PointLatLngAlt(latitudeRow.Value == (float)wp.lat ? wp.lat : latitudeRow.Value,
                     longitudeRow.Value == (float)wp.lng ? wp.lng : longitudeRow.Value, altitudeRow.Value);
                 MainView.Mission.ModifyPosition(WaypointID, pll);
@@ -60,20 +60,20 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 altitudeRow.Value = wp.alt;
                 latitudeRow.Value = (float)wp.lat;
                 longitudeRow.Value = (float)wp.lng;
-                holdParam1Row.Value = wp.p1;
-                holdParam2Row.Value = wp.p2;
-                holdParam3Row.Value = wp.p3;
-                holdParam4Row.Value = wp.p4;
+                param1Row.Value = wp.p1;
+                param2Row.Value = wp.p2;
+                param3Row.Value = wp.p3;
+                param4Row.Value = wp.p4;
                 applyActionButton.Visible = false;
             };
 
 
             // Added in reverse of display order, the altitude controls last.
             returnControls.Add(applyActionButton);
-            returnControls.Add(holdParam4Row);
-            returnControls.Add(holdParam3Row);
-            returnControls.Add(holdParam2Row);
-            returnControls.Add(holdParam1Row);
+            returnControls.Add(param4Row);
+            returnControls.Add(param3Row);
+            returnControls.Add(param2Row);
+            returnControls.Add(param1Row);
             returnControls.Add(longitudeRow);
             returnControls.Add(latitudeRow);
             returnControls.AddRange(generatedControls);

@@ -10,7 +10,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
     /// </summary>
     public static class UI_Waypoint
     {
-        public static Control[] GenerateControls(int[] WaypointID, Locationwp wp)
+        public static Control[] GenerateControls(int[] WaypointIDs, Locationwp wp)
         {
             List<Control> returnControls = new List<Control>();
 
@@ -21,7 +21,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             };
 
 
-            Control[] generatedControls = SingleRowAltitudeControl.GenerateControls(WaypointID, wp, () => { applyActionButton.Visible = true; });
+            Control[] generatedControls = SingleRowAltitudeControl.GenerateControls(WaypointIDs, wp, () => { applyActionButton.Visible = true; });
 
 
  
@@ -39,12 +39,12 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             {
                 // Every selected waypoint gets the same altitude; one mission update follows for
                 // the first ID, and an empty array changes nothing.
-                for (int i = 0; i < WaypointID.Length; ++i)
-                    MainView.Mission.ModifyAltitude(WaypointID[i], altitudeRow.Value, true);
+                for (int i = 0; i < WaypointIDs.Length; ++i)
+                    MainView.Mission.ModifyAltitude(WaypointIDs[i], altitudeRow.Value, true);
 
-                if (WaypointID.Length > 0)
+                if (WaypointIDs.Length > 0)
                 {
-                    MainView.Mission.ForceMissionUpdate(WaypointID[0], MissionStorage.Mission.Action.Modify);
+                    MainView.Mission.ForceMissionUpdate(WaypointIDs[0], MissionStorage.Mission.Action.Modify);
                 }
                 applyActionButton.Visible = false;
             };
