@@ -79,7 +79,7 @@ namespace torsaFen
         /// </summary>
         static public List<KeyValuePair<Modes2Name, string>> getAvailableModesList()
         {
-            List<KeyValuePair<Modes2Name, string>> list = new List<KeyValuePair<Modes2Name, string>>{
+            return new List<KeyValuePair<Modes2Name, string>>{
                 new KeyValuePair<Modes2Name, string> (new Modes2Name{ main_mode = 1 , sub_mode = 0, canBeSet = false, fixedWing = true, multiRotor = true}, "MANUAL"),
                
                 new KeyValuePair<Modes2Name, string> (new Modes2Name{ main_mode = 7 , sub_mode = 0, canBeSet = false, fixedWing = true, multiRotor = true}, "STABILIZED"),
@@ -98,9 +98,6 @@ namespace torsaFen
                 new KeyValuePair<Modes2Name, string> (new Modes2Name{ main_mode = 4 , sub_mode = 7, canBeSet = false, fixedWing = true, multiRotor = true}, "RTGS"),
                 new KeyValuePair<Modes2Name, string> (new Modes2Name{ main_mode = 4 , sub_mode = 2, canBeSet = false, fixedWing = true, multiRotor = true}, "TAKEOFF"),
             };
-
-
-            return list;
         }
         /// <summary>
         /// Matching is a substring test on the upper-cased name, so "RTL" finds nothing and returns
@@ -272,7 +269,7 @@ namespace torsaFen
             };
 
             new SeldaTra.ColorTheme() { Theme = MainView.isDayMode? SeldaTra.ColorTheme.ColorScheme.Light : SeldaTra.ColorTheme.ColorScheme.Dark }
-                                                .ApplyTheme(((System.Windows.Forms.Control)(progressReporterDialogue as torsaFen.Forms.Dialogs.ProgressReporterDialog)).Controls);
+                                                .ApplyTheme(progressReporterDialogue.Controls);
 
             progressReporterDialogue.DoWork += ProgressScan;
             progressReporterDialogue.UpdateStatus("Searching for COM ports...");
@@ -352,7 +349,7 @@ namespace torsaFen
 
                                 foundport = true;
                                 portinterface.Add(commPort);
-                                portName = (string)port;
+                                portName = port;
                                 break;
                             }
                             catch { }
@@ -540,7 +537,7 @@ namespace torsaFen
                 }
 
                 progress_sender.UpdateStatus(String.Format("Downloading: {0} kb / {1} kb ({2} kbps)",
-                    Math.Round((float)totalBytesDownloaded / 1024f, 2), Math.Round(logsize / 1024f),
+                    Math.Round(totalBytesDownloaded / 1024f, 2), Math.Round(logsize / 1024f),
                     Math.Round((bytesDiff) * 0.008, 2)));
             }
         }

@@ -351,9 +351,9 @@ namespace torsaFen
                                 // Reading has a side effect. Once 2 s have passed since
                                 // guidedModeSetTime, any mode other than LOITER clears
                                 // MainView.isGuidedModeSet.
-                                if (mode.Value.ToString() != "LOITER" && MainView.guidedModeSetTime.AddSeconds(2) < DateTime.Now)
+                                if (mode.Value != "LOITER" && MainView.guidedModeSetTime.AddSeconds(2) < DateTime.Now)
                                     MainView.isGuidedModeSet = false;
-                                return mode.Value.ToString();
+                                return mode.Value;
                             }
                         }
                     }
@@ -657,9 +657,9 @@ namespace torsaFen
                 {
                     // climbrate takes the raw rate; VerticalSpeed blends it in through its setter.
                     // Rising 3 m in 0.5 s gives a raw 6 m/s.
-                    climbrate = (float)(VehicleAltitude - oldalt) / (float)((datetime - lastalt).TotalSeconds);
+                    climbrate = (VehicleAltitude - oldalt) / (float)((datetime - lastalt).TotalSeconds);
 
-                    VerticalSpeed = (float)(VehicleAltitude - oldalt) / (float)((datetime - lastalt).TotalSeconds);
+                    VerticalSpeed = (VehicleAltitude - oldalt) / (float)((datetime - lastalt).TotalSeconds);
                    
                     // avoid Infinity
                     if (float.IsInfinity(this._verticalspeed))
@@ -1547,10 +1547,10 @@ namespace torsaFen
                 {
                     // The difference is scaled by 0.001, so 125000 becomes 125 seconds.
                     _flightTimeSec = (int)((_attitude.time_boot_ms - _flight_information.arming_time_utc) * 0.001);
-                    return (int)(_flightTimeSec);
+                    return _flightTimeSec;
                 }
 
-                return (int)_flightTimeSec;
+                return _flightTimeSec;
             }
         }
 
@@ -1791,7 +1791,7 @@ namespace torsaFen
                     packet = MAV.getPacket((uint)MAVLink.MAVLINK_MSG_ID.BATTERY_STATUS);
                     if (packet != null)
                     {
-                        _battery_status_vehicle = (MAVLink.mavlink_battery_status_t)(packet).ToStructure<MAVLink.mavlink_battery_status_t>();
+                        _battery_status_vehicle = packet.ToStructure<MAVLink.mavlink_battery_status_t>();
                     }
 
                     // This id is decoded with the BATTERY_STATUS layout and kept as the payload
@@ -1799,7 +1799,7 @@ namespace torsaFen
                     packet = MAV.getPacket(99000u);
                     if (packet != null)
                     {
-                        _battery_status_payload = (MAVLink.mavlink_battery_status_t)(packet).ToStructure<MAVLink.mavlink_battery_status_t>();
+                        _battery_status_payload = packet.ToStructure<MAVLink.mavlink_battery_status_t>();
                     }
 
                     packet = MAV.getPacket(99003u);
@@ -1857,7 +1857,7 @@ namespace torsaFen
                     packet = MAV.getPacket((uint)MAVLink.MAVLINK_MSG_ID.MOUNT_ORIENTATION);
                     if (packet != null)
                     {
-                        _mount_orientation = (mavlink_mount_orientation_t)(packet).ToStructure<mavlink_mount_orientation_t>();
+                        _mount_orientation = packet.ToStructure<mavlink_mount_orientation_t>();
                         MAV.clearPacket((uint)MAVLink.MAVLINK_MSG_ID.MOUNT_ORIENTATION);
                     }
 
@@ -1907,7 +1907,7 @@ namespace torsaFen
                     {
                         // _heartBeat must be stored before the checks below, since IsVehicleArmed
                         // and VehicleFlightMode both read it.
-                        _heartBeat = (mavlink_heartbeat_t)(packet).ToStructure<mavlink_heartbeat_t>();
+                        _heartBeat = packet.ToStructure<mavlink_heartbeat_t>();
 
                         // _armedState starts false, so the first armed heartbeat raises the event.
                         // _flightMode starts null, so the first heartbeat always raises a flight
@@ -1935,14 +1935,14 @@ namespace torsaFen
                     packet = MAV.getPacket((uint)MAVLink.MAVLINK_MSG_ID.SYS_STATUS);
                     if (packet != null)
                     {
-                        _sys_status = (mavlink_sys_status_t)(packet).ToStructure<MAVLink.mavlink_sys_status_t>();
+                        _sys_status = packet.ToStructure<MAVLink.mavlink_sys_status_t>();
                         MAV.clearPacket((uint)MAVLink.MAVLINK_MSG_ID.SYS_STATUS);
                     }
 
                     packet = MAV.getPacket((uint)MAVLink.MAVLINK_MSG_ID.PING);
                     if (packet != null)
                     {
-                        MAVLink.mavlink_ping_t ping = (MAVLink.mavlink_ping_t)packet.ToStructure<MAVLink.mavlink_ping_t>();
+                        MAVLink.mavlink_ping_t ping = packet.ToStructure<MAVLink.mavlink_ping_t>();
                         // The reply echoes time_usec and seq and targets the sender's sysid and
                         // compid, so the sender can match it to its request.
                         MAVLink.mavlink_ping_t pong = new mavlink_ping_t { time_usec = ping.time_usec, seq = ping.seq, target_system = packet.sysid, target_component = packet.compid };
@@ -1959,7 +1959,7 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.GPS_RAW_INT);
                     if (packet != null)
                     {
-                        _gps_raw_int = (MAVLink.mavlink_gps_raw_int_t)(packet).ToStructure<MAVLink.mavlink_gps_raw_int_t>();
+                        _gps_raw_int = packet.ToStructure<MAVLink.mavlink_gps_raw_int_t>();
                         // Raw GPS sets the position only while GLOBAL_POSITION_INT has not
                         // supplied a non-zero fix. This block runs first, so GLOBAL_POSITION_INT
                         // wins when both arrive in one pass.
@@ -1975,7 +1975,7 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.GPS2_RAW);
                     if (packet != null)
                     {
-                        _gps2_raw = (MAVLink.mavlink_gps2_raw_t)(packet).ToStructure<MAVLink.mavlink_gps2_raw_t>();
+                        _gps2_raw = packet.ToStructure<MAVLink.mavlink_gps2_raw_t>();
 
                         MAV.clearPacket(MAVLink.MAVLINK_MSG_ID.GPS2_RAW);
                     }
@@ -1983,21 +1983,21 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.ATTITUDE);
                     if (packet != null)
                     {
-                        _attitude = (MAVLink.mavlink_attitude_t)(packet).ToStructure<MAVLink.mavlink_attitude_t>();
+                        _attitude = packet.ToStructure<MAVLink.mavlink_attitude_t>();
                         MAV.clearPacket(MAVLink.MAVLINK_MSG_ID.ATTITUDE);
                     }
 
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.LOCAL_POSITION_NED);
                     if (packet != null)
                     {
-                        _local_position_ned = (MAVLink.mavlink_local_position_ned_t)(packet).ToStructure<MAVLink.mavlink_local_position_ned_t>();
+                        _local_position_ned = packet.ToStructure<MAVLink.mavlink_local_position_ned_t>();
                         MAV.clearPacket(MAVLink.MAVLINK_MSG_ID.LOCAL_POSITION_NED);
                     }
 
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.GLOBAL_POSITION_INT);
                     if (packet != null)
                     {
-                        _global_position_int = (MAVLink.mavlink_global_position_int_t)(packet).ToStructure<MAVLink.mavlink_global_position_int_t>();
+                        _global_position_int = packet.ToStructure<MAVLink.mavlink_global_position_int_t>();
                        
                         // relative_alt is in millimetres. Going through the VehicleAltitude setter
                         // also updates climbrate and VerticalSpeed.
@@ -2022,14 +2022,14 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.MISSION_CURRENT);
                     if (packet != null)
                     {
-                        _mission_current = (MAVLink.mavlink_mission_current_t)(packet).ToStructure<MAVLink.mavlink_mission_current_t>();
+                        _mission_current = packet.ToStructure<MAVLink.mavlink_mission_current_t>();
                         MAV.clearPacket(MAVLink.MAVLINK_MSG_ID.MISSION_CURRENT);
                     }
 
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.NAV_CONTROLLER_OUTPUT);
                     if (packet != null)
                     {
-                        _nav_controller_output = (MAVLink.mavlink_nav_controller_output_t)(packet).ToStructure<MAVLink.mavlink_nav_controller_output_t>();
+                        _nav_controller_output = packet.ToStructure<MAVLink.mavlink_nav_controller_output_t>();
 
                         MAV.clearPacket(MAVLink.MAVLINK_MSG_ID.NAV_CONTROLLER_OUTPUT);
                     }
@@ -2037,7 +2037,7 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.RC_CHANNELS);
                     if (packet != null)
                     {
-                        _rc_channels = (MAVLink.mavlink_rc_channels_t)(packet).ToStructure<MAVLink.mavlink_rc_channels_t>();
+                        _rc_channels = packet.ToStructure<MAVLink.mavlink_rc_channels_t>();
 
                         MAV.clearPacket(MAVLink.MAVLINK_MSG_ID.RC_CHANNELS);
                     }
@@ -2045,7 +2045,7 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.RC_CHANNELS_OVERRIDE);
                     if (packet != null)
                     {
-                        _rc_channels_override = (MAVLink.mavlink_rc_channels_override_t)(packet).ToStructure<MAVLink.mavlink_rc_channels_override_t>();
+                        _rc_channels_override = packet.ToStructure<MAVLink.mavlink_rc_channels_override_t>();
 
                         MAV.clearPacket(MAVLink.MAVLINK_MSG_ID.RC_CHANNELS_OVERRIDE);
                     }
@@ -2053,7 +2053,7 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.MISSION_ITEM_INT);
                     if (packet != null)
                     {
-                        _mission_item_int = (MAVLink.mavlink_mission_item_int_t)(packet).ToStructure<MAVLink.mavlink_mission_item_int_t>();
+                        _mission_item_int = packet.ToStructure<MAVLink.mavlink_mission_item_int_t>();
 
                         MAV.clearPacket(MAVLink.MAVLINK_MSG_ID.MISSION_ITEM_INT);
                     }
@@ -2061,7 +2061,7 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.VFR_HUD); 
                     if (packet != null)
                     {
-                        _vfr_hud = (MAVLink.mavlink_vfr_hud_t)(packet).ToStructure<MAVLink.mavlink_vfr_hud_t>();
+                        _vfr_hud = packet.ToStructure<MAVLink.mavlink_vfr_hud_t>();
 
                         MAV.clearPacket(MAVLink.MAVLINK_MSG_ID.VFR_HUD);
                     }
@@ -2069,7 +2069,7 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.ATTITUDE_TARGET);
                     if (packet != null)
                     {
-                        _attitude_target = (MAVLink.mavlink_attitude_target_t)(packet).ToStructure<MAVLink.mavlink_attitude_target_t>();
+                        _attitude_target = packet.ToStructure<MAVLink.mavlink_attitude_target_t>();
 
                         MAV.clearPacket(MAVLink.MAVLINK_MSG_ID.ATTITUDE_TARGET);
                     }
@@ -2077,7 +2077,7 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.POSITION_TARGET_LOCAL_NED);
                     if (packet != null)
                     {
-                        _position_target_local_ned = (MAVLink.mavlink_position_target_local_ned_t)(packet).ToStructure<MAVLink.mavlink_position_target_local_ned_t>();
+                        _position_target_local_ned = packet.ToStructure<MAVLink.mavlink_position_target_local_ned_t>();
 
                         MAV.clearPacket(MAVLink.MAVLINK_MSG_ID.POSITION_TARGET_LOCAL_NED);
                     }
@@ -2085,7 +2085,7 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.POSITION_TARGET_GLOBAL_INT);
                     if (packet != null)
                     {
-                        MAVLink.mavlink_position_target_global_int_t position_target_global_int = (MAVLink.mavlink_position_target_global_int_t)(packet).ToStructure<MAVLink.mavlink_position_target_global_int_t>();
+                        MAVLink.mavlink_position_target_global_int_t position_target_global_int = packet.ToStructure<MAVLink.mavlink_position_target_global_int_t>();
                         _position_target_global_int.lat_int = position_target_global_int.lat_int;
                         _position_target_global_int.lon_int = position_target_global_int.lon_int;
                         _position_target_global_int.alt = position_target_global_int.alt;
@@ -2104,7 +2104,7 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.HIGHRES_IMU);
                     if (packet != null)
                     {
-                        _high_res_imu = (MAVLink.mavlink_highres_imu_t)(packet).ToStructure<MAVLink.mavlink_highres_imu_t>();
+                        _high_res_imu = packet.ToStructure<MAVLink.mavlink_highres_imu_t>();
 
                         MAV.clearPacket(MAVLink.MAVLINK_MSG_ID.HIGHRES_IMU);
                     }
@@ -2112,7 +2112,7 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.ALTITUDE);
                     if (packet != null)
                     {
-                        _altitude = (MAVLink.mavlink_altitude_t)(packet).ToStructure<MAVLink.mavlink_altitude_t>();
+                        _altitude = packet.ToStructure<MAVLink.mavlink_altitude_t>();
                         // Feeds the same setter as GLOBAL_POSITION_INT. datetime does not change
                         // within a pass, so at most one of the two sources recomputes the climb
                         // rate per pass.
@@ -2125,7 +2125,7 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.WIND_COV);
                     if (packet != null)
                     {
-                        _wind_cov = (MAVLink.mavlink_wind_cov_t)(packet).ToStructure<MAVLink.mavlink_wind_cov_t>();
+                        _wind_cov = packet.ToStructure<MAVLink.mavlink_wind_cov_t>();
                         // atan2(wind_y, wind_x) is measured from the wind_x axis towards wind_y
                         // and floored to whole degrees.
                         WindDirection = (int)Math.Floor(Math.Atan2(_wind_cov.wind_y, _wind_cov.wind_x) * MathHelper.rad2deg);
@@ -2145,7 +2145,7 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.VIBRATION);
                     if (packet != null)
                     {
-                        mavlink_vibration_t vibration = (MAVLink.mavlink_vibration_t)(packet).ToStructure<MAVLink.mavlink_vibration_t>();
+                        mavlink_vibration_t vibration = packet.ToStructure<MAVLink.mavlink_vibration_t>();
 
                         MAV.clearPacket(MAVLink.MAVLINK_MSG_ID.VIBRATION);
                     }
@@ -2153,7 +2153,7 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.FLIGHT_INFORMATION);
                     if (packet != null)
                     {
-                        _flight_information = (MAVLink.mavlink_flight_information_t)(packet).ToStructure<MAVLink.mavlink_flight_information_t>();
+                        _flight_information = packet.ToStructure<MAVLink.mavlink_flight_information_t>();
 
                         MAV.clearPacket(MAVLink.MAVLINK_MSG_ID.FLIGHT_INFORMATION);
                     }
@@ -2161,7 +2161,7 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.HOME_POSITION);
                     if (packet != null)
                     {
-                        _home_position = (MAVLink.mavlink_home_position_t)(packet).ToStructure<MAVLink.mavlink_home_position_t>();
+                        _home_position = packet.ToStructure<MAVLink.mavlink_home_position_t>();
 
                         MAV.clearPacket(MAVLink.MAVLINK_MSG_ID.HOME_POSITION);
                     }
@@ -2173,7 +2173,7 @@ namespace torsaFen
                         // detected. It starts at 0, so the first non-zero state raises the event.
                         byte oldVTOLState = _extended_sys_state.vtol_state;
 
-                        _extended_sys_state = (MAVLink.mavlink_extended_sys_state_t)(packet).ToStructure<MAVLink.mavlink_extended_sys_state_t>();
+                        _extended_sys_state = packet.ToStructure<MAVLink.mavlink_extended_sys_state_t>();
 
                         if(oldVTOLState != _extended_sys_state.vtol_state)
                         {
@@ -2185,7 +2185,7 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.STATUSTEXT);
                     if (packet != null)
                     {
-                        MAVLink.mavlink_statustext_t statustext = (MAVLink.mavlink_statustext_t)(packet).ToStructure<MAVLink.mavlink_statustext_t>();
+                        MAVLink.mavlink_statustext_t statustext = packet.ToStructure<MAVLink.mavlink_statustext_t>();
                         
                         MAV.clearPacket(MAVLink.MAVLINK_MSG_ID.STATUSTEXT);
                     }
@@ -2193,16 +2193,16 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.DISTANCE_SENSOR);
                     if (packet != null)
                     {
-                        MAVLink.mavlink_distance_sensor_t sensorrange = (MAVLink.mavlink_distance_sensor_t)(packet).ToStructure<MAVLink.mavlink_distance_sensor_t>();
+                        MAVLink.mavlink_distance_sensor_t sensorrange = packet.ToStructure<MAVLink.mavlink_distance_sensor_t>();
                         // current_distance is in centimetres, so 250 gives 2.5 m.
-                        dist_sensor = (float)(sensorrange.current_distance * 0.01f);
+                        dist_sensor = sensorrange.current_distance * 0.01f;
                         MAV.clearPacket(MAVLink.MAVLINK_MSG_ID.DISTANCE_SENSOR);
                     }
 
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.RADIO_STATUS);
                     if (packet != null)
                     {
-                        _radio_status = (MAVLink.mavlink_radio_status_t)(packet).ToStructure<MAVLink.mavlink_radio_status_t>();
+                        _radio_status = packet.ToStructure<MAVLink.mavlink_radio_status_t>();
 
                         MAV.clearPacket(MAVLink.MAVLINK_MSG_ID.RADIO_STATUS);
                     }
@@ -2212,7 +2212,7 @@ namespace torsaFen
                     {
                         // This id is decoded with the RADIO_STATUS layout and feeds the LTE_*
                         // properties.
-                        _radio_status_lte = (MAVLink.mavlink_radio_status_t)(packet).ToStructure<MAVLink.mavlink_radio_status_t>();
+                        _radio_status_lte = packet.ToStructure<MAVLink.mavlink_radio_status_t>();
 
                         MAV.clearPacket(99001u);
                     }
@@ -2220,7 +2220,7 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.ADSB_VEHICLE);
                     if (packet != null)
                     {
-                        MAVLink.mavlink_adsb_vehicle_t adsb_vehicle = (MAVLink.mavlink_adsb_vehicle_t)(packet).ToStructure<MAVLink.mavlink_adsb_vehicle_t>();
+                        MAVLink.mavlink_adsb_vehicle_t adsb_vehicle = packet.ToStructure<MAVLink.mavlink_adsb_vehicle_t>();
                         
                         this.HandleAdsbVehicle(adsb_vehicle);
 
@@ -2230,7 +2230,7 @@ namespace torsaFen
                     packet = MAV.getPacket(MAVLink.MAVLINK_MSG_ID.NAMED_VALUE_FLOAT);
                     if (packet != null)
                     {
-                        MAVLink.mavlink_named_value_float_t namedValue = (MAVLink.mavlink_named_value_float_t)(packet).ToStructure<MAVLink.mavlink_named_value_float_t>();
+                        MAVLink.mavlink_named_value_float_t namedValue = packet.ToStructure<MAVLink.mavlink_named_value_float_t>();
 
                         try
                         {

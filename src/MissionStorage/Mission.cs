@@ -1152,7 +1152,7 @@ namespace torsaFen.MissionStorage
                             DarkMessageBox.ShowError("Upload waypoints error. Denied.", "Mission upload error.", DarkDialogButton.Ok);
                             return false;
                         default:
-                            DarkMessageBox.ShowError("Upload wps failed " + Enum.Parse(typeof(MAVLink.MAV_CMD), wp.id.ToString()) + " " + Enum.Parse(typeof(MAVLink.MAV_MISSION_RESULT), result.ToString()), "Error", DarkDialogButton.Ok);
+                            DarkMessageBox.ShowError("Upload wps failed " + (MAVLink.MAV_CMD)wp.id + " " + result, "Error", DarkDialogButton.Ok);
                             return false;
                     }
                 }
@@ -1213,7 +1213,7 @@ namespace torsaFen.MissionStorage
                                         DarkMessageBox.ShowError("Geofence upload finished with error.", "Mission upload error.", DarkDialogButton.Ok);
                                         return false;
                                     default:
-                                        DarkMessageBox.ShowError("Upload geofence failed: " + Enum.Parse(typeof(MAVLink.MAV_MISSION_RESULT), result.ToString()), "Error", DarkDialogButton.Ok);
+                                        DarkMessageBox.ShowError("Upload geofence failed: " + result, "Error", DarkDialogButton.Ok);
                                         return false;
                                 }
                             }

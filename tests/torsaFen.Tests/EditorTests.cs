@@ -100,7 +100,7 @@ namespace torsaFen.Tests
             Press(rows, "Apply");
             MainView.UnitsConverter = new UnitsConverter();
             Assert.Equal(new[] { survey.Spacing * 3.28084, survey.TrigDist * 3.28084 }.Select(v => Math.Round(v, 2)),
-                new[] { Row<SingleRowTextBox>(rows, "Spacing").Value, Row<SingleRowTextBox>(rows, "Trigger").Value }.Select(v => Math.Round((double)v, 2)));
+                new[] { Row<SingleRowTextBox>(rows, "Spacing").Value, Row<SingleRowTextBox>(rows, "Trigger").Value }.Select(v => Math.Round(v, 2)));
         }
 
         [Fact]

@@ -110,7 +110,7 @@ namespace torsaFen.ElbeLor.GMapMarkers
                 PointLatLng p = latlng;
                 GPoint pt = new GPoint(LocalPosition.X - (Overlay.Control.FromLatLngToLocal(Position).X - Overlay.Control.FromLatLngToLocal(p).X),
                     LocalPosition.Y - (Overlay.Control.FromLatLngToLocal(Position).Y - Overlay.Control.FromLatLngToLocal(p).Y));
-                m_polygon[i++] = new PointF((float)pt.X, (float)pt.Y);
+                m_polygon[i++] = new PointF(pt.X, pt.Y);
                 m_points.Add(pt);
 
                 // Once two points exist, adds the midpoint of the edge just closed. Example: (0,0)

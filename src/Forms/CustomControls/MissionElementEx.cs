@@ -518,7 +518,7 @@ namespace torsaFen.Forms.CustomControls
 
                     if (wpid > 0)
                     {
-                        MainView.Mission.SwapWaypoints(wpid, (ushort)(wpid - 1));
+                        MainView.Mission.SwapWaypoints(wpid, wpid - 1);
                         //Reorder to update waypointlist automatically
                         MainView._dockWaypoints.updateIndexesOnly();
                         MainView._dockWaypoints.activateMissionElement(WaypointID-1);
@@ -539,7 +539,7 @@ namespace torsaFen.Forms.CustomControls
 
                     if (wpid < MainView.Mission.WaypointCount - 1)
                     {
-                        MainView.Mission.SwapWaypoints(wpid, (ushort)(wpid + 1));
+                        MainView.Mission.SwapWaypoints(wpid, wpid + 1);
                         //Reorder to update waypointlist automatically
                         MainView._dockWaypoints.updateIndexesOnly();
                         MainView._dockWaypoints.activateMissionElement(WaypointID + 1);
