@@ -30,10 +30,7 @@ namespace FenvaRa
                 int minor = Int32.Parse(version.Split('.')[1]);
                 int build = Int32.Parse(version.Split('.')[2]);
 
-                Tuple<int, int, int> result = new Tuple<int, int, int>(major,minor,build);
-
-
-                return result;
+                return new Tuple<int, int, int>(major,minor,build);
             }
             catch (Exception) { }
             return null;

@@ -249,7 +249,7 @@ namespace torsaFen.Forms.Docking
             {
                 // With a 659 px container and 0.5, the height is Math.Round(329.5) = 330 (round
                 // half to even), so the distance is 329.
-                int height = (int)Math.Round((double)(MainContainer.Height * percent));
+                int height = (int)Math.Round(MainContainer.Height * percent);
                 int dist = MainContainer.Height - height;
                 if (dist < 0) dist = 0;
 
@@ -318,7 +318,7 @@ namespace torsaFen.Forms.Docking
         {
             // Clicks are ignored while no item is selected.
             if (SELECTED_INDEX < 0 || SELECTED_INDEX >= WaypointList.Items.Count) return;
-            ToolStripItem clickedItem = e.ClickedItem as ToolStripItem;
+            ToolStripItem clickedItem = e.ClickedItem;
 
             // The menu holds readable names, so the clicked text is mapped back to its key.
             // Enum.Parse throws if that key is not a MAV_CMD name.
@@ -792,8 +792,8 @@ namespace torsaFen.Forms.Docking
                     }
                     // The list row and the header label must show the same text, so both are set
                     // from one format.
-                    WaypointList.Items[itemId].Text = "[" + tag.ToString().PadLeft(3, '0') + "]  " + readableName;
-                    LBL_Command.Text = "[" + tag.ToString().PadLeft(3, '0') + "]  " + readableName;
+                    WaypointList.Items[itemId].Text = "[" + tag.PadLeft(3, '0') + "]  " + readableName;
+                    LBL_Command.Text = "[" + tag.PadLeft(3, '0') + "]  " + readableName;
                     break;
             }
         }
@@ -823,7 +823,7 @@ namespace torsaFen.Forms.Docking
                         tag = "L";
                     }
 
-                    m.Text = "[" + tag.ToString().PadLeft(3, '0') + "]  " + readableName;
+                    m.Text = "[" + tag.PadLeft(3, '0') + "]  " + readableName;
 
                     // The row is inserted at the storage index, so list and storage positions must
                     // already line up.
@@ -859,7 +859,7 @@ namespace torsaFen.Forms.Docking
                             tag = "L";
                         }
 
-                        WaypointList.Items[itemId].Text = "[" + tag.ToString().PadLeft(3, '0') + "]  " + readableName;
+                        WaypointList.Items[itemId].Text = "[" + tag.PadLeft(3, '0') + "]  " + readableName;
                     }
                     break;
             }
@@ -944,19 +944,13 @@ namespace torsaFen.Forms.Docking
 
                     var readableName = CmdParamName.GetValue().FirstOrDefault(x => x.Key == command).Value;
 
-                    m.Text = "[" + tag.ToString().PadLeft(3, '0') + "]  " + readableName;
+                    m.Text = "[" + tag.PadLeft(3, '0') + "]  " + readableName;
                     break;
                 case GeoFence _:
-                    var t = "F";
-                    var commandStr = "Geofence";
-
-                    m.Text = "[" + t.ToString().PadLeft(3, '0') + "] " + commandStr;
+                    m.Text = "[00F] Geofence";
                     break;
                 case RallyPoint _:
-                    var rt = "R";
-                    var rcommandStr = "Rally";
-
-                    m.Text = "[" + rt.ToString().PadLeft(3, '0') + "] " + rcommandStr;
+                    m.Text = "[00R] Rally";
                     break;
             }
             WaypointList.Items.Add(m);
