@@ -182,8 +182,8 @@ namespace torsaFen
                 command == (ushort)MAVLink.MAV_CMD.DO_SET_ROI_LOCATION ||
                 command == (ushort)MAVLink.MAV_CMD.DO_JUMP ||
                 command == (ushort)MAVLink.MAV_CMD.DO_SET_ROI ||
-                command == 50000 ||
-                command == 50001
+                command == (ushort)MAVLink.MAV_CMD.SURVEY_GRID_PATTERN ||
+                command == (ushort)MAVLink.MAV_CMD.CORRIDOR_GRID_PATTERN
                 ))
                 return true;
 

@@ -555,8 +555,8 @@ namespace torsaFen.MissionStorage
                     break;
                 // Only p1 values 3 and 4 are kept. Any other p1 is reset to 3.
                 case CmdDoVtolTransition:
-                    if (waypoint.p1 != 3f && waypoint.p1 != 4f)
-                        waypoint.p1 = 3f;
+                    if (waypoint.p1 != (float)MAVLink.MAV_VTOL_STATE.MC && waypoint.p1 != (float)MAVLink.MAV_VTOL_STATE.FW)
+                        waypoint.p1 = (float)MAVLink.MAV_VTOL_STATE.MC;
                     waypoint.p2 = 0f;
                     waypoint.p3 = 0f;
                     waypoint.p4 = 0f;
@@ -1514,7 +1514,7 @@ namespace torsaFen.MissionStorage
 
                 plan.mission = new QGMission();
                 plan.mission.cruiseSpeed = 18;
-                plan.mission.firmwareType = 12;
+                plan.mission.firmwareType = (int)MAVLink.MAV_AUTOPILOT.PX4;
                 plan.mission.hoverSpeed = 5;
                 plan.mission.items = new List<QGMissionItem>();
                 plan.mission.vehicleType = 20;

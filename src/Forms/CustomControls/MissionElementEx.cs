@@ -207,10 +207,10 @@ namespace torsaFen.Forms.CustomControls
                             MainView.Mission.ModifyParams(WaypointID, float.NaN, float.NaN, float.NaN, float.NaN);
                             break;
                         case (ushort)MAV_CMD.DO_VTOL_TRANSITION:
-                            if (MainView.Mission.GetWaypoint(WaypointID).Waypoint.p1 != 3f
-                                && MainView.Mission.GetWaypoint(WaypointID).Waypoint.p1 != 4f)
+                            if (MainView.Mission.GetWaypoint(WaypointID).Waypoint.p1 != (float)MAV_VTOL_STATE.MC
+                                && MainView.Mission.GetWaypoint(WaypointID).Waypoint.p1 != (float)MAV_VTOL_STATE.FW)
                             {
-                                MainView.Mission.ModifyParams(WaypointID, 3f, 0f, 0f, 0f);
+                                MainView.Mission.ModifyParams(WaypointID, (float)MAV_VTOL_STATE.MC, 0f, 0f, 0f);
                             }
                             break;
                         case (ushort)MAV_CMD.LOITER_TO_ALT:
@@ -723,7 +723,7 @@ namespace torsaFen.Forms.CustomControls
                     break;
 
                 //2D Survey scan pattern
-                case (ushort)50000:
+                case (ushort)MAV_CMD.SURVEY_GRID_PATTERN:
                     LatLonPanel.Visible = false;
                     LatLonPanel.Height = 0;
                     var srv_wp = MainView.Mission.GetWaypoint(WaypointID) as SurveyMissionItem;
@@ -734,7 +734,7 @@ namespace torsaFen.Forms.CustomControls
                     break;
 
                 //Corridor scan pattern
-                case (ushort)50001:
+                case (ushort)MAV_CMD.CORRIDOR_GRID_PATTERN:
                     LatLonPanel.Visible = false;
                     LatLonPanel.Height = 0;
                     var crr_wp = MainView.Mission.GetWaypoint(WaypointID) as CorridorMissionItem;

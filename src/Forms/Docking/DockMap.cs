@@ -77,8 +77,8 @@ namespace torsaFen.Forms.Docking
             MainMap.MouseUp += MainMap_MouseUp;
             MainMap.MouseDoubleClick += MainMap_MouseDoubleClick;
 
-            surveyGridToolStripMenuItem.Click += (sender, e) => MainView.Mission.AddWP(NewItem(50000, _menuPoint), true);
-            corridorToolStripMenuItem.Click += (sender, e) => MainView.Mission.AddWP(NewItem(50001, _menuPoint), true);
+            surveyGridToolStripMenuItem.Click += (sender, e) => MainView.Mission.AddWP(NewItem((ushort)MAVLink.MAV_CMD.SURVEY_GRID_PATTERN, _menuPoint), true);
+            corridorToolStripMenuItem.Click += (sender, e) => MainView.Mission.AddWP(NewItem((ushort)MAVLink.MAV_CMD.CORRIDOR_GRID_PATTERN, _menuPoint), true);
             polygonFenceToolStripMenuItem.Click += (sender, e) => MainView.Mission.AddFence(NewItem((ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_INCLUSION, _menuPoint));
             circleFenceToolStripMenuItem.Click += (sender, e) =>
             {
@@ -358,13 +358,13 @@ namespace torsaFen.Forms.Docking
                     case (ushort)MAVLink.MAV_CMD.DO_SET_ROI_LOCATION:
                         ElbeLor.addROIMarker(tag.ToString(), AltitudeText(wp.alt), wp.lng, wp.lat);
                         break;
-                    case 50000:
+                    case (ushort)MAVLink.MAV_CMD.SURVEY_GRID_PATTERN:
                         SurveyMissionItem survey = (SurveyMissionItem)item;
                         ElbeLor.addSurveyGridMarker(tag.ToString(), survey.Bounds, survey.Position ?? survey.Bounds[0], "GSD " + survey.GroundRes.GSD_CM.ToString("0.00") + " cm/px");
                         foreach (List<PointLatLngAlt> footprint in survey.FootPrints)
                             ElbeLor.objectsoverlay.Polygons.Add(new GMapPolygon(footprint.Select(p => (PointLatLng)p).ToList(), "footprint"));
                         break;
-                    case 50001:
+                    case (ushort)MAVLink.MAV_CMD.CORRIDOR_GRID_PATTERN:
                         ElbeLor.addCoridorGridMarker(tag.ToString(), item.Bounds, item.Position ?? item.Bounds[0]);
                         break;
                     default:

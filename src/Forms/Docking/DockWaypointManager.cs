@@ -1034,7 +1034,7 @@ namespace torsaFen.Forms.Docking
                         break;
 
 
-                    case (ushort)0xC350:
+                    case (ushort)MAVLink.MAV_CMD.SURVEY_GRID_PATTERN:
                         LatLonPanelVisible = false;
 
                         var survey_wp = MainView.Mission.GetWaypoint(fi) as SurveyMissionItem;
@@ -1045,7 +1045,7 @@ namespace torsaFen.Forms.Docking
                         DynamicControls.Controls.AddRange(UI_SurveyGrid.GenerateControls(fi, survey_wp));
                         break;
 
-                    case (ushort)0xC351:
+                    case (ushort)MAVLink.MAV_CMD.CORRIDOR_GRID_PATTERN:
                         LatLonPanelVisible = false;
                         var cor_wp = MainView.Mission.GetWaypoint(fi) as CorridorMissionItem;
                         WaypointInfoLabel.Text = "Corridor scan pattern.";

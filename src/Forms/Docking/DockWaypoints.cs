@@ -90,7 +90,7 @@ namespace torsaFen.Forms.Docking
             {
                 // Closing the panel puts the map back into tools mode 0 and stops mission updates,
                 // so no handler runs on a closed window.
-                MainView._dockMap.SetToolsMode(0);
+                MainView._dockMap.SetToolsMode((int)ToolsMode.MISSION);
                 UnHookMissionEvents();
             };
 
@@ -252,13 +252,13 @@ namespace torsaFen.Forms.Docking
                     MissionElementEx wpEX = missionElementsList[ci];
                     switch (wp.Waypoint.id)
                     {
-                        case 22: //TAKEOFF
-                        case 84: //VTOL_TAKEOFF
-                            wpEX.ID = 'T'.ToString();
+                        case (ushort)MAVLink.MAV_CMD.TAKEOFF:
+                        case (ushort)MAVLink.MAV_CMD.VTOL_TAKEOFF:
+                            wpEX.ID = "T";
                             break;
-                        case 21: //LAND
-                        case 85: //VTOL_LAND
-                            wpEX.ID = 'L'.ToString();
+                        case (ushort)MAVLink.MAV_CMD.LAND:
+                        case (ushort)MAVLink.MAV_CMD.VTOL_LAND:
+                            wpEX.ID = "L";
                             break;
                         default:
                             wpEX.ID = wp.WaypointTag.ToString();
@@ -387,7 +387,7 @@ namespace torsaFen.Forms.Docking
                 {
                     var item = MainView.Mission.GetFence(itemId);
                     missionElementsList[itemId].CommandID = item.Waypoint.id;
-                    missionElementsList[itemId].ID = 'F'.ToString();
+                    missionElementsList[itemId].ID = "F";
                     missionElementsList[itemId].Command = "Fence";
                     missionElementsList[itemId].WaypointType = MissionElementEx.WP_TYPE.FENCE;
                     missionElementsList[itemId].WaypointID = (ushort)(itemId);
@@ -494,13 +494,13 @@ namespace torsaFen.Forms.Docking
                 // Take-off and landing rows show T or L. All other rows show the waypoint tag.
                 switch (wp.Waypoint.id)
                 {
-                    case 22: //TAKEOFF
-                    case 84: //VTOL_TAKEOFF
-                        newWP.ID = 'T'.ToString();
+                    case (ushort)MAVLink.MAV_CMD.TAKEOFF:
+                    case (ushort)MAVLink.MAV_CMD.VTOL_TAKEOFF:
+                        newWP.ID = "T";
                         break;
-                    case 21: //LAND
-                    case 85: //VTOL_LAND
-                        newWP.ID = 'L'.ToString();
+                    case (ushort)MAVLink.MAV_CMD.LAND:
+                    case (ushort)MAVLink.MAV_CMD.VTOL_LAND:
+                        newWP.ID = "L";
                         break;
                     default:
                         newWP.ID = wp.WaypointTag.ToString();
@@ -513,7 +513,7 @@ namespace torsaFen.Forms.Docking
             {
                 GeoFence wp = item as GeoFence;
                 newWP.CommandID = wp.Waypoint.id;
-                newWP.ID = 'F'.ToString();
+                newWP.ID = "F";
                 newWP.Command = "Fence polygon";
                 if (wp.Waypoint.id == (ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_EXCLUSION
                 |wp.Waypoint.id == (ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_INCLUSION)
@@ -528,7 +528,7 @@ namespace torsaFen.Forms.Docking
             {
                 RallyPoint wp = item as RallyPoint;
                 newWP.CommandID = wp.Waypoint.id;
-                newWP.ID = 'R'.ToString();
+                newWP.ID = "R";
                 newWP.Command = "Rally";
                 newWP.WaypointID = (ushort)itemIndex;
                 newWP.WaypointType = MissionElementEx.WP_TYPE.RALLY;

@@ -36,8 +36,8 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
 
             transitionModeRow.OnValueChanged += (sender, e) =>
             {
-                // Index 0 maps to 3 and index 1 to 4, which assumes MC and FW equal those values.
-                MainView.Mission.ModifyParam1(WaypointID, transitionModeRow.SelectedIndex + 3, false);
+                // Index 0 maps to MC and index 1 to FW, which assumes FW follows MC.
+                MainView.Mission.ModifyParam1(WaypointID, transitionModeRow.SelectedIndex + (int)MAVLink.MAV_VTOL_STATE.MC, false);
             };
 
             returnControls.Add(transitionModeRow);
