@@ -39,7 +39,7 @@ namespace torsaFen.Tests
         [Fact]
         public void WaypointAltitudeApplyChangesEverySelectedWaypoint()
         {
-            Mission mission = MissionOf(Wp(16, 52.50), Wp(16, 52.51), Wp(16, 52.52));
+            Mission mission = MissionOf(Wp((ushort)MAVLink.MAV_CMD.WAYPOINT, 52.50), Wp((ushort)MAVLink.MAV_CMD.WAYPOINT, 52.51), Wp((ushort)MAVLink.MAV_CMD.WAYPOINT, 52.52));
             Control[] rows = UI_Waypoint.GenerateControls(new[] { 0, 2 }, mission.GetWaypoint(0).Waypoint);
 
             ((SingleRowTextBox)rows.Last()).Value = 250f;
@@ -51,7 +51,7 @@ namespace torsaFen.Tests
         [Fact]
         public void LoiterRadiusLandsInP3AndInP2ForLoiterToAltitude()
         {
-            Mission mission = MissionOf(Wp(19, 52.50), Wp(31, 52.51));
+            Mission mission = MissionOf(Wp((ushort)MAVLink.MAV_CMD.LOITER_TIME, 52.50), Wp((ushort)MAVLink.MAV_CMD.LOITER_TO_ALT, 52.51));
 
             Row<SingleRowTextBox>(UI_LoiterTime.GenerateControls(0, mission.GetWaypoint(0).Waypoint), "Radius").Value = 150f;
             Row<SingleRowTextBox>(UI_LoiterAltitude.GenerateControls(1, mission.GetWaypoint(1).Waypoint), "Radius").Value = 80f;
@@ -64,8 +64,8 @@ namespace torsaFen.Tests
         public void GeofenceEditorSwitchesInclusionAndCircleRadius()
         {
             Mission mission = MissionOf();
-            mission.AddFence(Wp(5001, 52.5, 0f));
-            mission.AddFence(Wp(5003, 52.6, 0f));
+            mission.AddFence(Wp((ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_INCLUSION, 52.5, 0f));
+            mission.AddFence(Wp((ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_INCLUSION, 52.6, 0f));
             Control[] polygon = UI_GeofenceMode.GenerateControls(0, mission.GetFence(0).Waypoint);
             Control[] circle = UI_GeofenceMode.GenerateControls(1, mission.GetFence(1).Waypoint);
 
@@ -74,14 +74,14 @@ namespace torsaFen.Tests
             Row<SingleRowComboBox>(circle, "Fence").SelectedIndex = 1;
             Row<SingleRowTextBox>(circle, "Radius").Value = 300f;
 
-            Assert.Equal(new object[] { (ushort)5002, (ushort)5004, 300f },
+            Assert.Equal(new object[] { (ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_EXCLUSION, (ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_EXCLUSION, 300f },
                 new object[] { mission.GetFence(0).Waypoint.id, mission.GetFence(1).Waypoint.id, mission.GetFence(1).Waypoint.p1 });
         }
 
         [Fact]
         public void SurveyApplyWritesItsRowsAndCancelLeavesTheItem()
         {
-            SurveyMissionItem survey = (SurveyMissionItem)MissionOf(Wp(50000, 52.5)).GetWaypoint(0);
+            SurveyMissionItem survey = (SurveyMissionItem)MissionOf(Wp((ushort)MAVLink.MAV_CMD.SURVEY_GRID_PATTERN, 52.5)).GetWaypoint(0);
             Control[] rows = UI_SurveyGrid.GenerateControls(0, survey);
 
             Row<SingleRowTextBox>(rows, "Angle").Value = 45f;

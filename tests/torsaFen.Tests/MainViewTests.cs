@@ -144,8 +144,8 @@ namespace torsaFen.Tests
         {
             MissionStorage.Mission mission = MainView.Mission;
             mission.ClearMission();
-            mission.AddWP(new Locationwp { id = 16, lat = 48.1, lng = 11.5, alt = 50 });
-            mission.AddWP(new Locationwp { id = 16, lat = 48.2, lng = 11.6, alt = 50 });
+            mission.AddWP(new Locationwp { id = (ushort)MAVLink.MAV_CMD.WAYPOINT, lat = 48.1, lng = 11.5, alt = 50 });
+            mission.AddWP(new Locationwp { id = (ushort)MAVLink.MAV_CMD.WAYPOINT, lat = 48.2, lng = 11.6, alt = 50 });
             mission.ModifyPosition(1, new PointLatLngAlt(48.3, 11.7, 50));
             mission.ModifyPosition(1, new PointLatLngAlt(48.4, 11.8, 50));
             // One move is left to undo and one to redo.

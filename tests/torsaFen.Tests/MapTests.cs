@@ -91,7 +91,7 @@ namespace torsaFen.Tests
             plan.AddWP(new Locationwp().Set(52.500, 13.400, 40, (ushort)MAVLink.MAV_CMD.VTOL_TAKEOFF, 3));
             plan.AddWP(new Locationwp().Set(52.505, 13.400, 100, (ushort)MAVLink.MAV_CMD.WAYPOINT, 3));
             plan.AddWP(new Locationwp().Set(0, 0, 0, (ushort)MAVLink.MAV_CMD.DO_CHANGE_SPEED, 3));
-            plan.AddWP(new Locationwp().Set(52.510, 13.405, 100, 50000, 3));
+            plan.AddWP(new Locationwp().Set(52.510, 13.405, 100, (ushort)MAVLink.MAV_CMD.SURVEY_GRID_PATTERN, 3));
             plan.AddWP(new Locationwp().Set(52.515, 13.400, 100, (ushort)MAVLink.MAV_CMD.LOITER_UNLIM, 3));
             plan.AddWP(new Locationwp().Set(52.520, 13.400, 0, (ushort)MAVLink.MAV_CMD.VTOL_LAND, 3));
             Locationwp circle = new Locationwp().Set(52.51, 13.41, 0, (ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_EXCLUSION, 0);

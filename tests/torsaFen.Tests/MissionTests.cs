@@ -41,11 +41,11 @@ namespace torsaFen.Tests
             loiter.p1 = 45f;
             loiter.p3 = 120f;
             Mission mission = MissionOf(Wp(VtolTakeoff, 52.5, 13.4, 40f), loiter, Wp(Waypoint, 52.52, 13.42, 90f, 10));
-            mission.AddFence(Wp(5001, 52.5, 13.4, 0f));
-            Locationwp circle = Wp(5004, 52.53, 13.43, 0f);
+            mission.AddFence(Wp((ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_INCLUSION, 52.5, 13.4, 0f));
+            Locationwp circle = Wp((ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_EXCLUSION, 52.53, 13.43, 0f);
             circle.p1 = 250f;
             mission.AddFence(circle);
-            mission.AddRally(Wp(5100, 52.54, 13.44, 60f));
+            mission.AddRally(Wp((ushort)MAVLink.MAV_CMD.RALLY_POINT, 52.54, 13.44, 60f));
             string file = Path.GetTempFileName();
 
             mission.SaveToFile(file);
@@ -60,14 +60,14 @@ namespace torsaFen.Tests
                              new object[] { b.id, b.frame, b.lat, b.lng, b.alt, b.p1, b.p2, b.p3, b.p4 });
             }
             Assert.Equal(2, loaded.GeofenceCount);
-            Assert.Equal(5001, loaded.GetFence(0).Waypoint.id);
+            Assert.Equal((ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_INCLUSION, loaded.GetFence(0).Waypoint.id);
             Assert.Equal(4, loaded.GetFence(0).Bounds.Count);
             for (int i = 0; i < 4; i++)
             {
                 Assert.Equal(mission.GetFence(0).Bounds[i].Lat, loaded.GetFence(0).Bounds[i].Lat, 5);
                 Assert.Equal(mission.GetFence(0).Bounds[i].Lng, loaded.GetFence(0).Bounds[i].Lng, 5);
             }
-            Assert.Equal(5004, loaded.GetFence(1).Waypoint.id);
+            Assert.Equal((ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_EXCLUSION, loaded.GetFence(1).Waypoint.id);
             Assert.Equal(250f, loaded.GetFence(1).Waypoint.p1);
             Assert.Equal(52.53, loaded.GetFence(1).Waypoint.lat, 5);
             Assert.Equal(1, loaded.RallypointCount);

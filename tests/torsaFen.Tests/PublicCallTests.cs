@@ -24,7 +24,7 @@ namespace torsaFen.Tests
         [Fact]
         public void NavigationCommandKeepsItsFrameAndADoCommandTakesTheMissionFrame()
         {
-            Locationwp waypoint = new Locationwp().Set(52.5, 13.4, 100, 16, 3), speed = new Locationwp().Set(0, 0, 0, 178, 3);
+            Locationwp waypoint = new Locationwp().Set(52.5, 13.4, 100, (ushort)MAVLink.MAV_CMD.WAYPOINT, 3), speed = new Locationwp().Set(0, 0, 0, (ushort)MAVLink.MAV_CMD.DO_CHANGE_SPEED, 3);
 
             Assert.Equal(new object[] { true, MAVLink.MAV_FRAME.GLOBAL_RELATIVE_ALT, false, MAVLink.MAV_FRAME.MISSION },
                 new object[] { Common.isNavigationCommand(waypoint), Common.getWaypointFrame(waypoint.id, (MAVLink.MAV_FRAME)waypoint.frame),
@@ -35,8 +35,8 @@ namespace torsaFen.Tests
         public void PolygonFenceBreaksOutsideAndCircleExclusionInside()
         {
             Mission mission = new Mission();
-            mission.AddFence(new Locationwp().Set(52.5, 13.4, 0, 5001, 0));
-            Locationwp circle = new Locationwp().Set(52.5, 13.4, 0, 5004, 0);
+            mission.AddFence(new Locationwp().Set(52.5, 13.4, 0, (ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_INCLUSION, 0));
+            Locationwp circle = new Locationwp().Set(52.5, 13.4, 0, (ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_EXCLUSION, 0);
             circle.p1 = 80;
             mission.AddFence(circle);
             PointLatLngAlt centre = new PointLatLngAlt(52.5, 13.4), near = centre.gps_offset(50, 50), far = centre.gps_offset(150, 0);

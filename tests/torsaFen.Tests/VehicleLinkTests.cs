@@ -108,14 +108,14 @@ namespace torsaFen.Tests
         public void UploadedMissionWithSurveyFencesAndRallyPointDownloadTheSame()
         {
             Mission mission = new Mission();
-            mission.AddWP(Wp(84, 48.1372, 11.5755, 40f));
-            mission.AddWP(Wp(16, 48.1391234, 11.5787654, 90f, 5f));
-            mission.AddWP(Wp(50000, 48.1385, 11.5770, 100f));
+            mission.AddWP(Wp((ushort)MAVLink.MAV_CMD.VTOL_TAKEOFF, 48.1372, 11.5755, 40f));
+            mission.AddWP(Wp((ushort)MAVLink.MAV_CMD.WAYPOINT, 48.1391234, 11.5787654, 90f, 5f));
+            mission.AddWP(Wp((ushort)MAVLink.MAV_CMD.SURVEY_GRID_PATTERN, 48.1385, 11.5770, 100f));
             ((SurveyMissionItem)mission.GetWaypoint(2)).Spacing = 50;
-            mission.AddWP(Wp(85, 48.1372, 11.5755, 0f));
-            mission.AddFence(Wp(5001, 48.1380, 11.5770, 0f));
-            mission.AddFence(Wp(5004, 48.1400, 11.5800, 0f, 250f));
-            mission.AddRally(Wp(5100, 48.1365, 11.5741, 60f));
+            mission.AddWP(Wp((ushort)MAVLink.MAV_CMD.VTOL_LAND, 48.1372, 11.5755, 0f));
+            mission.AddFence(Wp((ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_INCLUSION, 48.1380, 11.5770, 0f));
+            mission.AddFence(Wp((ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_EXCLUSION, 48.1400, 11.5800, 0f, 250f));
+            mission.AddRally(Wp((ushort)MAVLink.MAV_CMD.RALLY_POINT, 48.1365, 11.5741, 60f));
             Mission back = new Mission();
             ProgressBar progress = new ProgressBar();
 
@@ -135,7 +135,7 @@ namespace torsaFen.Tests
                 Assert.Equal(a.lat, b.lat, 6);
                 Assert.Equal(a.lng, b.lng, 6);
             }
-            Assert.Equal(new ushort[] { 5001, 5004 }, back.GetGeoFences().Select(fence => fence.Waypoint.id));
+            Assert.Equal(new ushort[] { (ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_INCLUSION, (ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_EXCLUSION }, back.GetGeoFences().Select(fence => fence.Waypoint.id));
             Assert.Equal(4, back.GetFence(0).Bounds.Count);
             for (int i = 0; i < 4; i++)
             {
