@@ -277,7 +277,7 @@ namespace torsaFen.Forms.Docking
         /// <summary>
         /// Property calls SetBottomPanelHeight 
         /// </summary>
-        private void ResizeBottomPannel()
+        private void ResizeBottomPanel()
         {
             // The needed height adds up the info label, the dynamic controls and the command
             // label, plus both coordinate rows while they are shown.
@@ -712,7 +712,7 @@ namespace torsaFen.Forms.Docking
                     break;
             }
 
-            ResizeBottomPannel();
+            ResizeBottomPanel();
         }
 
         /// <summary>
@@ -766,7 +766,7 @@ namespace torsaFen.Forms.Docking
                     break;
             }
 
-            ResizeBottomPannel();
+            ResizeBottomPanel();
         }
 
         private void updateSingleItem(int itemId)
