@@ -126,7 +126,7 @@ namespace torsaFen.Forms.Docking
 
             MainView.Connected += (sender, e) =>
             {
-                // Add this as observer to update this window on GDUpdateManager cycles.
+                // Add this as observer to update this window on each MAVLinkInterface update cycle.
                 MainView.MavInterface.MAV.cs.Attach(this);
             };
         }
@@ -379,7 +379,7 @@ namespace torsaFen.Forms.Docking
         }
 
         /// <summary>
-        /// GDUpdateManager IUpdateObserver update function
+        /// IUpdateObserver update function, called on each MAVLinkInterface update cycle
         /// </summary>
         /// <param name="subject">IUpdateSubject</param>
         public void Update(IUpdateSubject subject)
